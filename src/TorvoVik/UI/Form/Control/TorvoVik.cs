@@ -1,0 +1,24 @@
+using Xamarin.Forms;
+using TorvoVik.UI.Form;
+
+
+namespace TorvoVik.UI.Form.Control {
+	public enum FieldType {
+		/// <summary>
+		/// Default with no special keyboard or text formatting.
+		/// </summary>
+		None,
+		CapitalizeWords,
+		AllCaps,
+		Numbers,
+		Email,
+		EmailList,
+		URL,
+		Password,
+	}
+
+	/// <summary>
+	/// Duration is a separate picker mode from Time, for a length rather than a time of day.
+	/// </summary>
+	public enum PickerType { Date, Time, Duration }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace jalraDex
+{
+    /// <summary>
+    /// No basketball metrics are defined, so the list is empty.
+    /// </summary>
+    public static class Basketball
+    {
+        public const string Offsense = "offense";
+        public const string Defense = "defense";
+
+        public static List<Metric> CreateMetrics()
+        {
+            List<Metric> metrics = new();
+
+            return metrics;
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using TorvoVik.UI.Alert;
+using TorvoVik.UI.Control;
+using TorvoVik.UI.Layout;
+using TorvoVik.Utils;
+using Xamarin.Forms;
+
+namespace jalraDex
+{
+    /// <summary>
+    /// Shows the practice time left, from when recording opens until the event ends.
+    /// </summary>
+    public class DrillPracticeTimer : DXStackLayout
+    {
+        private readonly Label headerLbl;
+        private readonly Label timerLbl;
+        private TimeSpan duration;
+        private DateTimeOffset startTime;
+
+        public DrillPracticeTimer()
+        {
+            Orientation = StackOrientation.Vertical;
+            Padding = 0;
+            headerLbl = new DXLabel
+            {
+                Resource = "record.practice", TextColor = TorvoVik.UI.DXStyle.Light1, FontResource = DXLabel.FontType.Roboto,
+                Horizontal = LayoutOptions.CenterAndExpand, Margin =  new Thickness(-2,0,0,0)
+            };
+            timerLbl = new DXLabel { TextColor = TorvoVik.UI.DXStyle.Light2, FontResource = DXLabel.FontType.Digital7Mono, Horizontal = LayoutOptions.CenterAndExpand, Margin = new Thickness(0,(DXDevice.IsAndroid ? -5 : 0), 0,0) };
+            Add(headerLbl);
+            Add(timerLbl);
+
+            // Updated by DXTimer's minute message, so the text changes at most once a minute.
+            MessagingCenter.Subscribe<DXTimer, DateTimeOffset>(this, "TimerMinutes", (sender, arg) => {
+                UpdateTime(arg);
+            });
+        }
+
+        public void Start(Activity activity)
+        {
+            var evt = activity.Event;
+            // The remaining practice time counts from the activity's scheduled start, not the
+            // current time; for example, a 19:00 event end and an 18:30 start give 0:30.
+            duration = evt.EndTime.Subtract(activity.StartTime);
+            // The countdown is measured from when this view was started, so it restarts each time
+            // recording opens.
+            startTime = DateTimeOffset.Now;
+            UpdateTime(startTime);
+        }
+
+        private void UpdateTime(DateTimeOffset now)
+        {
+            var diff = now.Subtract(startTime);
+            var remain = duration.Subtract(diff);
+            // Once the time runs out, it stops listening and the last shown value stays on screen.
+            if (remain.TotalSeconds < 0)
+            {
+                MessagingCenter.Unsubscribe<DXTimer, DateTimeOffset>(this, "TimerMinutes");
+            }
+            else
+            {
+                // Shown as hours and two-digit minutes, for example 1:05; seconds are dropped.
+                timerLbl.Text = $"{remain.Hours}:{remain.Minutes:D2}";
+            }
+        }
+
+        public override void UpdateLayout(LayoutType type)
+        {
+            double spacing = 6;
+            double ht = 12;
+            double timerHt = 28;
+            switch (type)
+            {
+                case LayoutType.MobileLandscape:
+                    spacing = 3;
+                    ht = 10;
+                    timerHt = 20;
+                    break;
+                case LayoutType.MobilePortrait:
+                    spacing = 2;
+                    ht = 10;
+                    timerHt = 16;
+                    break;
+            }
+            Spacing = spacing;
+            headerLbl.FontSize = ht;
+            timerLbl.FontSize = timerHt;
+        }
+    }
+}

@@ -1,0 +1,84 @@
+using DataSource.Firestore;
+
+namespace jalraDex
+{
+    /// <summary>
+    /// Report grid for add and subtract counts, where a negative value counts as a sub and a
+    /// positive one as an add.
+    /// </summary>
+    public class PluginCountAddSubGrid : PluginGrid
+    {
+        private enum ColumnName { Player, Subs, Adds, Count, Total };
+
+        protected override int GetColumnCount()
+        {
+            return 5;
+        }
+
+        protected override PluginData CreateRow()
+        {
+            // Rows are PluginPointAddSubData, and CalculateRow and PopulateTotals cast to that
+            // same type, so all three must stay in step.
+            return new PluginPointAddSubData();
+        }
+
+        protected override void CalculateRow(Stat stat, PluginData data)
+        {
+            var row = data as PluginPointAddSubData;
+            float addValue = (float)stat.Value;
+            // Only the sign is counted here; a zero value is neither a sub nor an add but still
+            // increases Count and adds 0 to Total. Example: values +2, -1, +3 give Subs 1, Adds 2,
+            // Count 3, Total 4.
+            float subValue = addValue < 0 ? 1 : 0;
+            float addValue2 = addValue > 0 ? 1 : 0;
+
+            row.Subs += subValue;
+            row.Adds += addValue2;
+            row.Count += 1;
+            row.Total += addValue;
+
+            var total = totalRow as PluginPointAddSubData;
+            total.Subs += subValue;
+            total.Adds += addValue2;
+            total.Count += 1;
+            total.Total += addValue;
+        }
+
+        protected override object PopulateTotals(int column)
+        {
+            var totals = totalRow as PluginPointAddSubData;
+
+            switch ((ColumnName)column)
+            {
+                case ColumnName.Player: return totalStr;
+                case ColumnName.Subs: return totals.Subs;
+                case ColumnName.Adds: return totals.Adds;
+                case ColumnName.Count: return totals.Count;
+                case ColumnName.Total: return totals.Total;
+            }
+
+            return null;
+        }
+
+        protected override void Format()
+        {
+            base.Format();
+
+            var subs = new IntColumn { Key = "Subs", Resource = "grid.sub" };
+            StyleColumn(subs);
+            Add(subs);
+
+            var adds = new IntColumn { Key = "Adds", Resource = "grid.add" };
+            StyleColumn(adds);
+            Add(adds);
+
+            var count = new IntColumn { Key = "Count", Resource = "grid.count" };
+            StyleColumn(count);
+            Add(count);
+
+            var total = new IntColumn { Key = "Total", Resource = "grid.total" };
+            StyleColumn(total);
+            Add(total);
+        }
+    }
+}

@@ -1,0 +1,263 @@
+using System.Linq;
+using System.IO;
+using Syncfusion.Pdf;
+using Syncfusion.Pdf.Tables;
+using TorvoVik;
+using TorvoVik.UI.Form;
+using TorvoVik.UI.Card;
+using TorvoVik.UI.Form.Control;
+using TorvoVik.Data.Query;
+using TorvoVik.Data.Model;
+using TorvoVik.Io;
+using TorvoVik.Utils;
+using TorvoVik.Image;
+using Xamarin.Forms;
+using Plugin.CloudFirestore.Attributes;
+
+namespace jalraDex
+{
+    /// <summary>
+    /// Edit form for a statistician; a null statistician means create mode.
+    /// </summary>
+    public class StatisticianForm : DXForm
+    {
+        private readonly Season season;
+
+        public StatisticianForm(Statistician statistician, Season season) :
+            base(statistician, "statistician", false, true, true)
+        {
+            this.season = season;
+
+            // In create mode statistician is null, so the title comes from CreateHeader.
+            header.Title = HasData ? statistician.FullName : CreateHeader();
+
+            imagePanel.Color = season.Color;
+
+            AddControl(
+                new DXSelectorField
+                {
+                    Key = "type",
+                    Title = "form.type",
+                    Items = "statistician.type",
+                    SelectedItem = statistician?.Type,
+                    Hint = HintType.Required,
+                    Help = "statistician.type"
+                },
+                true,
+                true
+            );
+
+            AddControl(
+                new DXTextField
+                {
+                    Key = "first",
+                    Title = "statistician.first",
+                    Text = statistician?.FirstName,
+                    MinLength = 1,
+                    MaxLength = 32,
+                    Type = FieldType.CapitalizeWords,
+                    Hint = HintType.RequiredMin,
+                    Help = "statistician.first"
+                },
+                true,
+                true
+            );
+
+            AddControl(
+                new DXTextField
+                {
+                    Key = "last",
+                    Title = "statistician.last",
+                    Text = statistician?.LastName,
+                    MinLength = 1,
+                    MaxLength = 32,
+                    Type = FieldType.CapitalizeWords,
+                    Hint = HintType.RequiredMin,
+                    Help = "statistician.last"
+                },
+                true,
+                true
+            );
+
+            AddControl(
+                new DXTextField
+                {
+                    Key = "nickname",
+                    Title = "statistician.nickname",
+                    Text = statistician?.Nickname,
+                    MinLength = 1,
+                    MaxLength = 64,
+                    Type = FieldType.CapitalizeWords,
+                    Help = "statistician.nickname"
+                },
+                false,
+                false
+            );
+
+            AddControl(
+                new DXTextArea
+                {
+                    Key = "notes",
+                    Title = "form.notes",
+                    Text = statistician?.Notes,
+                    MaxLength = 1024,
+                    Help = "statistician.notes"
+                },
+                false,
+                false
+            );
+
+            // Image
+            SetImage(statistician?.ImageUrl);
+
+            Init();
+        }
+
+        /// <summary>
+        /// Removes the statistician from the in-memory season as well as the database, then closes
+        /// the form.
+        /// </summary>
+        protected override async void OnDeleteConfirmed()
+        {
+            base.OnDeleteConfirmed();
+            await (data as Statistician).Delete(true);
+            Shell.Instance.HideDataForm(true);
+        }
+
+        protected override void OnCancelConfirmed()
+        {
+            base.OnCancelConfirmed();
+            Shell.Instance.HideDataForm(true);
+        }
+
+        /// <summary>
+        /// Required and optional reads match the required flags given to AddControl for each field.
+        /// </summary>
+        protected override async void OnSaveTapped()
+        {
+            base.OnSaveTapped();
+
+            string type = GetString("type", true);
+            string first = GetString("first", true);
+            string last = GetString("last", true);
+            string nickname = GetString("nickname", false);
+            string notes = GetString("notes", false);
+
+            if (HasData)
+            {
+                var stat = data as Statistician;
+                stat.Type = type;
+                stat.FirstName = first;
+                stat.LastName = last;
+                stat.Nickname = nickname;
+                stat.Notes = notes;
+
+                // The image is saved before Update so the update stores it.
+                await SaveImage(stat);
+                await stat.Update();
+            }
+            else
+            {
+                // SeasonId is the saved link; Season is set only for in-memory use.
+                var stat = new Statistician
+                {
+                    Type = type,
+                    FirstName = first,
+                    LastName = last,
+                    Nickname = nickname,
+                    Notes = notes,
+                    SeasonId = season.UniqueId,
+                    Season = season
+                };
+                await SaveImage(stat);
+
+                // Added to the season list before Create so the reloaded page shows it.
+                season.Statisticians.Add(stat);
+                await stat.Create();
+            }
+
+            Shell.Instance.HideDataForm(true);
+        }
+    }
+
+    /// <summary>
+    /// Card list of a season's statisticians, ordered by last name.
+    /// </summary>
+    public class StatisticianPage : CardPage
+    {
+        public StatisticianPage(Season season) :
+            base(season)
+        {
+            Title = DXString.Get("statistician.plural");
+        }
+
+        public override void LoadCards()
+        {
+            Clear();
+            // Only reads the current user and discards the value.
+            _ = Shell.CurrentUser;
+            Season season = data as Season;
+            foreach (Statistician stat in season.Statisticians.OrderBy(s => s.LastName))
+            {
+                CardSmall card = new CardSmall()
+                {
+                    Data = stat,
+                    DefaultIcon = "statistician",
+                    ImageUrl = stat.ImageUrl,
+                    ImageColor = season.Color,
+                    Title = stat.FullName,
+                    SubTitle = stat.TypeName,
+                    HasAnalyze = true,
+                    IsTappable = false,
+                    IsAnalyzeEnabled = true,
+                    IsEditEnabled = true,
+                    AnalyzeTapped = OnAnalyzeTapped,
+                    EditTapped = OnEditTapped
+                };
+                AddCard(card);
+            }
+            // The new-card tile shows only if the user may create here, so sample seasons hide it
+            // from non-admins.
+            if (Statistician.CanCreate(season))
+            {
+                AddNewCard("statistician", CardSmall.CardHt);
+            }
+        }
+
+        protected override void OnNewCardTapped(DXCard card)
+        {
+            Season season = data as Season;
+            var statForm = new StatisticianForm(null, season);
+            Shell.Instance.ShowDataForm(statForm);
+        }
+
+        /// <summary>
+        /// Gathers statistician-scoped analysis across the season, then shows it under the full
+        /// name.
+        /// </summary>
+        private async void OnAnalyzeTapped(DXCard card)
+        {
+            var statistician = card.Data as Statistician;
+            var season = data as Season;
+            var analyzeData = await statistician.BuildData(new AnalyzeData
+            {
+                Scope = "statistician",
+                ScopeObject = statistician,
+                Season = season
+            });
+            var analyzeForm = new AnalyzeForm("statistician", statistician.FullName, analyzeData);
+            Shell.Instance.ShowAnalyzeForm(analyzeForm);
+        }
+
+        /// <summary>
+        /// Opens the form in edit mode, bound to the card's statistician.
+        /// </summary>
+        private void OnEditTapped(DXCard card)
+        {
+            var stat = card.Data as Statistician;
+            var season = data as Season;
+            var statForm = new StatisticianForm(stat, season);
+            Shell.Instance.ShowDataForm(statForm);
+        }
+    }
+}
