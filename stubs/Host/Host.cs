@@ -1,0 +1,34 @@
+// Stand-in for the phone this app runs on: the settings that say where the app's data folder and the
+// mail outbox are, and the state that the touch-screen commands set (a photo to hand back, offline).
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Stubs
+{
+    public static class Host
+    {
+        static string Setting(string name, string fallback)
+        {
+            var value = Environment.GetEnvironmentVariable(name);
+            return string.IsNullOrEmpty(value) ? fallback : value;
+        }
+
+        static string Home => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+
+        /// <summary>The app's data folder (JALRADEX_DATA, default ~/.jalradex/data).</summary>
+        public static string DataFolder => Directory.CreateDirectory(Setting("JALRADEX_DATA", Path.Combine(Home, ".jalradex", "data"))).FullName;
+
+        /// <summary>The mail outbox (JALRADEX_OUTBOX, default ~/.jalradex/outbox).</summary>
+        public static string Outbox => Directory.CreateDirectory(Setting("JALRADEX_OUTBOX", Path.Combine(Home, ".jalradex", "outbox"))).FullName;
+
+        /// <summary>The image file that `photo PATH` gave the host; null when none.</summary>
+        public static string PhotoPath;
+
+        /// <summary>Set by `offline on|off`.</summary>
+        public static bool Offline;
+
+        /// <summary>Popups that are open over the page, in the order they opened.</summary>
+        public static readonly List<Xamarin.Forms.View> Popups = new List<Xamarin.Forms.View>();
+    }
+}
