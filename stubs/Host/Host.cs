@@ -30,5 +30,20 @@ namespace Stubs
 
         /// <summary>Popups that are open over the page, in the order they opened.</summary>
         public static readonly List<Xamarin.Forms.View> Popups = new List<Xamarin.Forms.View>();
+
+        /// <summary>Called for each element as the headless platform starts rendering it (renderers hook in here).</summary>
+        public static Action<Xamarin.Forms.VisualElement> ElementShown;
+
+        /// <summary>The `back` command: the current activity's back button.</summary>
+        public static Action Back;
+    }
+
+    /// <summary>A stand-in selector that the `pick FIELD ITEM` command can choose in.</summary>
+    public interface IPickTarget
+    {
+        /// <summary>Its own label, hint or title, if it has one.</summary>
+        string Hint { get; }
+        IList<string> Items { get; }
+        void Pick(int index);
     }
 }
