@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using TorvoVik.Data.Model;
-using TorvoVik.Data.Service;
 using TorvoVik.UI.Alert;
 using TorvoVik.UI.Card;
 using TorvoVik.UI.Control;

@@ -4,7 +4,6 @@ using TorvoVik.UI;
 using TorvoVik.UI.Alert;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Layout;
-using TorvoVik.UI.Table;
 using TorvoVik.Utils;
 
 namespace jalraDex

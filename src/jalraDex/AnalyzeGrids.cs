@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using TorvoVik.UI;
 using TorvoVik.UI.Container;
 using TorvoVik.UI.Layout;
-using TorvoVik.UI.Text;
 using TorvoVik.Utils;
 
 namespace jalraDex

@@ -3,7 +3,6 @@ using TorvoVik.UI;
 using TorvoVik.UI.Container;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Layout;
-using TorvoVik.UI.Text;
 using TorvoVik.Utils;
 
 namespace jalraDex

@@ -6,7 +6,6 @@ using Xamarin.Essentials;
 
 using TorvoVik.Data;
 using TorvoVik.Utils;
-using TorvoVik.UI.Control.TreeView;
 using TorvoVik.UI.Control.Image;
 using TorvoVik.UI.Control;
 using jalraDex;

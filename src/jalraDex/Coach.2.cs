@@ -1,16 +1,12 @@
 using System.Linq;
 using System.IO;
 using Syncfusion.Pdf;
-using Syncfusion.Pdf.Tables;
 using TorvoVik;
 using TorvoVik.UI.Form;
 using TorvoVik.UI.Card;
 using TorvoVik.UI.Form.Control;
-using TorvoVik.Data.Query;
 using TorvoVik.Data.Model;
-using TorvoVik.Io;
 using TorvoVik.Utils;
-using TorvoVik.Image;
 using Xamarin.Forms;
 using Plugin.CloudFirestore.Attributes;
 

@@ -6,11 +6,9 @@ using TorvoVik;
 using TorvoVik.UI.Form;
 using TorvoVik.UI.Card;
 using TorvoVik.UI.Form.Control;
-using TorvoVik.Data.Query;
 using TorvoVik.Data.Model;
 using TorvoVik.Utils;
 using TorvoVik.UI;
-using TorvoVik.Image;
 using Xamarin.Forms;
 using Plugin.CloudFirestore.Attributes;
 

@@ -4,7 +4,6 @@ using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.UI.Control.List;
 using TorvoVik.UI.Layout;
-using TorvoVik.UI.Toolbar;
 using TorvoVik.Utils;
 using System.Collections.Generic;
 using Xamarin.Forms;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 
 using TorvoVik.UI;
-using TorvoVik.UI.Button;
 using TorvoVik.UI.Container;
 
 namespace jalraDex 

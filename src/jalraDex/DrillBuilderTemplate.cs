@@ -5,7 +5,6 @@ using Xamarin.Forms;
 
 using TorvoVik.Utils;
 using TorvoVik.UI;
-using TorvoVik.UI.Button;
 using TorvoVik.UI.Container;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Badge;
@@ -84,7 +83,7 @@ namespace jalraDex
 				TextColor = selected ? SelectedColor : DXStyle.Dark4,
 				FontResource = DXLabel.FontType.Roboto,
 				FontSize = 10,
-				LineBreakMode = LineBreakMode.NoWrap,
+				LineBreakMode = Xamarin.Forms.LineBreakMode.NoWrap,
 				Horizontal = LayoutOptions.Start,
 				Vertical = LayoutOptions.Start
 			};
@@ -95,7 +94,7 @@ namespace jalraDex
 				TextColor = selected ? SelectedColor : DXStyle.Dark1,
 				FontResource = DXLabel.FontType.RobotoBold,
 				FontSize = 17,
-				LineBreakMode = LineBreakMode.NoWrap,
+				LineBreakMode = Xamarin.Forms.LineBreakMode.NoWrap,
 				Horizontal = LayoutOptions.Start,
 				Vertical = LayoutOptions.Center
 			};
@@ -106,7 +105,7 @@ namespace jalraDex
 				TextColor = selected ? SelectedColor : DXStyle.Dark4,
 				FontResource = DXLabel.FontType.Roboto,
 				FontSize = 10,
-				LineBreakMode = LineBreakMode.NoWrap,
+				LineBreakMode = Xamarin.Forms.LineBreakMode.NoWrap,
 				Horizontal = LayoutOptions.Start,
 				Vertical = LayoutOptions.Start
 			};

@@ -170,13 +170,13 @@ namespace jalraDex
 
             // Delete from server first
             await drill.Delete(true);
-            Shell.Instance.HideDataForm(modified: true);
+            Shell.Instance.HideDataForm(refresh: true);
         }
 
         protected override void OnCancelConfirmed()
         {
             base.OnCancelConfirmed();
-            Shell.Instance.HideDataForm(modified: true);
+            Shell.Instance.HideDataForm(refresh: true);
         }
 
         protected override async void OnSaveTapped()
@@ -240,7 +240,7 @@ namespace jalraDex
                 await drill.Create();
             }
 
-            Shell.Instance.HideDataForm(modified: true);
+            Shell.Instance.HideDataForm(refresh: true);
         }
 
         protected override void OnControlChanged(DXFormControl control)

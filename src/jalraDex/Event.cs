@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using TorvoVik.Data;
-using TorvoVik.Data.Local;
 using TorvoVik.Data.Model;
 using TorvoVik.Utils;
 using Plugin.CloudFirestore.Attributes;

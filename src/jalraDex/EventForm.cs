@@ -4,7 +4,6 @@ using TorvoVik.UI.Form;
 using Xamarin.Forms;
 using TorvoVik.UI.Form.Control;
 using TorvoVik.Utils;
-using TorvoVik.Data.Local;
 
 namespace jalraDex
 {

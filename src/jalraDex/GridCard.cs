@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using TorvoVik.UI.Card;
 using TorvoVik.UI.Layout;
 using TorvoVik.Utils;
+using TorvoVik.UI;
 
 namespace jalraDex
 {

@@ -10,7 +10,6 @@ using TorvoVik.UI.Control;
 using TorvoVik.UI.Form;
 using TorvoVik.UI.Form.Control;
 using TorvoVik.UI.Layout;
-using TorvoVik.UI.Navigation;
 
 namespace jalraDex 
 {

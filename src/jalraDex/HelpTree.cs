@@ -121,7 +121,7 @@ namespace jalraDex
         {
             if (!DXData.HasConnection())
             {
-                Alert.DXAlert.ShowNetworkError("net.err.help", null);
+                TorvoVik.UI.Alert.DXAlert.ShowNetworkError("net.err.help", null);
                 return;
             }
             if (data.SubData == null)

@@ -1,6 +1,5 @@
 using TorvoVik.UI.Alert;
 using TorvoVik.UI.Card;
-using TorvoVik.UI.Page;
 
 namespace jalraDex
 {
@@ -74,7 +73,7 @@ namespace jalraDex
         private async void OnAnalyzeTapped(DXCard card)
         {
             Metric metric = card.Data as Metric;
-            Season season = data as Season;
+            Season season = this.data as Season;
 
             AnalyzeData data = await metric.BuildData(
                 season,

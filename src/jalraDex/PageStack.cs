@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using Xamarin.Forms;
 
-using TorvoVik.Models;
 using TorvoVik.UI;
 using TorvoVik.UI.Card;
 using TorvoVik.UI.Container;

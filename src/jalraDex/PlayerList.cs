@@ -23,7 +23,8 @@ namespace jalraDex
             Delete,
             Reorder,
             MultiSelect,
-            MultiReorder
+            MultiReorder,
+            SingleSelect
         };
 
         private const double ListWd = 300;
@@ -181,7 +182,7 @@ namespace jalraDex
             ViewHeight = Math.Min(listHt, maxHt) + 2;
 
             // Sorting is by last name only; unsorted keeps the caller's order.
-            var data = IsSorted ? items.OrderBy(pli => pli.LastName) : items;
+            var data = IsSorted ? items.OrderBy(pli => pli.LastName).ToList() : items;
 
             // A new list is built, so the caller's list is never reordered.
             ItemsSource = new List<PlayerListItem>(data);
@@ -253,7 +254,7 @@ namespace jalraDex
             ItemChanged?.Invoke();
         }
 
-        private void OnSwipeEnded(object sender, SwipeEndedEventArgs args) 
+        private void OnSwipeEnded(object sender, Syncfusion.ListView.XForms.SwipeEndedEventArgs args) 
         {
             if (args.SwipeDirection == Syncfusion.ListView.XForms.SwipeDirection.Left) 
             {

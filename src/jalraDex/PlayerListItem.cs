@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 
 using TorvoVik.UI;
-using TorvoVik.UI.Layout.Flex;
 using TorvoVik.UI.Control;
 
 namespace jalraDex

@@ -94,7 +94,7 @@ namespace jalraDex
                 IconAdjust = new Size(2, 1)
 			};
 			// Clears any image first, so the default player icon shows until the bound URL loads.
-			icon.SetImage(null);
+			icon.SetImage((byte[])null);
             icon.SetSize(RowHt, RowHt, 0.8);
 			icon.SetBinding(DXImageArea.ImageUrlProperty, "ImageUrl");
 			icon.SetBinding(DXImageArea.ColorProperty, "Color");
@@ -105,7 +105,7 @@ namespace jalraDex
 				TextColor = DXStyle.Dark1,
 				FontResource = DXLabel.FontType.RobotoBold,
 				FontSize = numberFt,
-				LineBreakMode = LineBreakMode.NoWrap,
+				LineBreakMode = Xamarin.Forms.LineBreakMode.NoWrap,
                 VAlign = TextAlignment.Center,
 				Horizontal = LayoutOptions.Start,
 				Vertical = LayoutOptions.Center

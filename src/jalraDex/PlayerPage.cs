@@ -1,6 +1,5 @@
 using TorvoVik.UI.Alert;
 using TorvoVik.UI.Card;
-using Syncfusion.XForms.ListView;
 using Xamarin.Forms;
 
 namespace jalraDex
@@ -76,7 +75,7 @@ namespace jalraDex
         private async void OnAnalyzeTapped(DXCard card)
         {
             Player player = card.Data as Player;
-            Season season = data as Season;
+            Season season = this.data as Season;
 
             // Analysis data is built asynchronously before the form opens, so the form never shows
             // partial data.

@@ -1,4 +1,3 @@
-using DataSource.Firestore;
 using TorvoVik.UI.Form;
 using TorvoVik.UI.Form.Control;
 using TorvoVik.Utils;

@@ -1,4 +1,3 @@
-using DataSource.Firestore;
 using TorvoVik.Utils;
 using Xamarin.Forms;
 

@@ -1,4 +1,3 @@
-using DataSource.Firestore;
 
 namespace jalraDex
 {

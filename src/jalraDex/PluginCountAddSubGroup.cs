@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using DataSource.Firestore;
 using TorvoVik.UI.Control;
 using TorvoVik.Utils;
 

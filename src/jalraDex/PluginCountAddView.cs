@@ -1,9 +1,9 @@
 using System;
 using Xamarin.Forms;
-using DataSource.Firestore;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.Utils;
+using TorvoVik.UI;
 
 namespace jalraDex
 {

@@ -1,7 +1,6 @@
 using TorvoVik.UI;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Layout;
-using TorvoVik.UI.Popup;
 using TorvoVik.Utils;
 using Newtonsoft.Json;
 using Syncfusion.Data;

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
+using TorvoVik.UI;
 
 namespace jalraDex
 {

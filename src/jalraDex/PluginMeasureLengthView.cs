@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.UI.Control.Picker;
+using TorvoVik.UI;
 
 namespace jalraDex
 {

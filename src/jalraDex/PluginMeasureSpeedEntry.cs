@@ -1,12 +1,9 @@
 using TorvoVik.UI;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Picker;
-using TorvoVik.UI.Control.Range;
 using TorvoVik.UI.Form;
 using TorvoVik.UI.Form.Control;
-using TorvoVik.UI.Form.Field;
 using TorvoVik.Utils;
-using Syncfusion.XForms.EffectsView;
 using Xamarin.Forms;
 
 namespace jalraDex {

@@ -1,9 +1,7 @@
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Grid;
 using TorvoVik.Utils;
-using Slider.Main;
 using System;
-using Tabs.Main;
 using Xamarin.Forms;
 using static TorvoVik.UI.Control.Grid.DXGrid;
 

@@ -3,12 +3,9 @@ using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.UI.Control.Grid;
 using TorvoVik.Utils;
-using TorvoVik.Utils.Scripting.Lua;
-using Svg;
 using System;
 using Xamarin.Forms;
 using static TorvoVik.UI.Control.Grid.DXGrid;
-using Image = TorvoVik.UI.Control.DXImage;
 
 namespace jalraDex {
     /// <summary>

@@ -1,6 +1,4 @@
 using System;
-using DataSource.Firestore;
-using TorvoVik.UI.DB;
 using TorvoVik.UI.Form;
 using TorvoVik.UI.Form.Control;
 using TorvoVik.Utils;

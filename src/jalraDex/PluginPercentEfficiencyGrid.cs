@@ -1,5 +1,4 @@
 using System;
-using DataSource.Firestore;
 
 namespace jalraDex
 {

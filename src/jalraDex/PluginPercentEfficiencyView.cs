@@ -1,9 +1,9 @@
 using System;
-using DataSource.Firestore;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.Utils;
 using Xamarin.Forms;
+using TorvoVik.UI;
 
 namespace jalraDex
 {

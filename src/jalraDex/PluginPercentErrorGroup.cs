@@ -3,7 +3,6 @@ using TorvoVik.UI;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.UI.Form.Control;
-using TorvoVik.UI.Form.Event;
 using TorvoVik.Utils;
 using Xamarin.Forms;
 

@@ -7,7 +7,6 @@ using jalraDex;
 using System;
 using Xamarin.Forms;
 using static TorvoVik.UI.Control.Grid.DXGrid;
-using Image = TorvoVik.UI.Control.DXImage;
 
 namespace jalraDex {
     /// <summary>

@@ -3,7 +3,6 @@ using TorvoVik.UI.Card;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.UI.Container;
-using TorvoVik.UI.Table;
 
 namespace jalraDex
 {

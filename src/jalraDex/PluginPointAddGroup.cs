@@ -3,6 +3,8 @@ using Xamarin.Forms;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.UI.Layout;
+using TorvoVik.UI;
+using TorvoVik.Utils;
 
 namespace jalraDex
 {

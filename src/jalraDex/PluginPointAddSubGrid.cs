@@ -1,4 +1,3 @@
-using TorvoVik.UI.Table;
 
 namespace jalraDex
 {

@@ -4,6 +4,7 @@ using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.UI.Layout;
 using TorvoVik.Utils;
+using TorvoVik.UI;
 
 namespace jalraDex
 {

@@ -8,7 +8,6 @@ using TorvoVik.Data;
 using TorvoVik.UI;
 using TorvoVik.UI.Form;
 using TorvoVik.UI.Form.Control;
-using TorvoVik.UI.Data;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Button;
 using TorvoVik.UI.Alert;

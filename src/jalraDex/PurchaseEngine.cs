@@ -152,5 +152,10 @@ namespace jalraDex
         {
             return User.TrialStarted != null;
         }
+
+        public static bool IsTrialPeriod()
+        {
+            return IsTrialUsed() && (System.DateTimeOffset.Now < User.TrialStarted.Value + TrialDuration);
+        }
     }
 }

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using TorvoVik.UI;
 using TorvoVik.UI.Layout;
-using TorvoVik.UI.Table;
 using TorvoVik.Utils;
 
 namespace jalraDex

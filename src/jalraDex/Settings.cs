@@ -1,6 +1,5 @@
 using Plugin.CloudFirestore.Attributes;
 
-using TorvoVik.Models;
 using TorvoVik.Utils;
 
 namespace jalraDex

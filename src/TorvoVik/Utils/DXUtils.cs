@@ -135,7 +135,7 @@ namespace TorvoVik.Utils
         }
 
         // XX:XX:XX
-        public static string FromDurationShort(TimeSpan duration, bool seconds, bool tenths = false)
+        public static string FromDurationShort(this TimeSpan duration, bool seconds, bool tenths = false)
         {
           string str;
 

@@ -47,7 +47,7 @@ namespace TorvoVik.Utils
     /// <summary>
     /// Null str1 is never equal, even to a null str2.
     /// </summary>
-    public static bool CompareInsensitive(string str1, string str2)
+    public static bool CompareInsensitive(this string str1, string str2)
     { return str1 != null && str1.Equals(str2, StringComparison.OrdinalIgnoreCase); }
 
     public static string ToBase64(string str)
@@ -56,7 +56,7 @@ namespace TorvoVik.Utils
     }
 
     // https://www.bytechief.com/efficient-ways-to-make-first-letter-uppercase-in-c#:~:text=Using%20character%20array%20and%20uppercase%20letter%20conversion%3A%20Both,and%20then%20assign%20it%20back%20to%20the%20string.
-    public static string ToFirstUpper(string str)
+    public static string ToFirstUpper(this string str)
     {
       // Null and empty both give null, not an empty string.
       if (string.IsNullOrEmpty(str))
@@ -72,7 +72,7 @@ namespace TorvoVik.Utils
     { return str?.Replace(" ", string.Empty); }
 
     // https://www.c-sharpcorner.com/blogs/string-extensions-in-c-sharp1
-    public static string ToCanonical(string str, bool numeric = true)
+    public static string ToCanonical(this string str, bool numeric = true)
     {
       if (str == null)
         return null;
@@ -187,6 +187,8 @@ namespace TorvoVik.Utils
     public static string Pluralize(string word)
     { return word.EndsWith("ch") ? word + "es" : word + "s"; }
 
+    public static readonly Thickness NoPadding = new Thickness(0);
+
     public static Thickness Left(double value)
     { return new Thickness(value, 0, 0, 0); }
 
@@ -199,10 +201,10 @@ namespace TorvoVik.Utils
     public static Thickness Bottom(double value)
     { return new Thickness(0, 0, 0, value); }
 
-    public static Thickness AddPadding(Thickness value1, Thickness value2)
+    public static Thickness AddPadding(this Thickness value1, Thickness value2)
     { return new Thickness(value1.Left + value2.Left, value1.Top + value2.Top, value1.Right + value2.Right, value1.Bottom + value2.Bottom); }
 
-    public static uint ColorToUint(Color color)
+    public static uint ColorToUint(this Color color)
     {
         double r = color.R * 255;
         double g = color.G * 255;

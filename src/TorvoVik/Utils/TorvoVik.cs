@@ -37,5 +37,9 @@ namespace TorvoVik.Utils {
 		WidePortrait,
 		MobileLandscape,
 		MobilePortrait,
+		/// <summary>
+		/// Used as a default argument: the receiver reads the layout itself.
+		/// </summary>
+		Local,
 	}
 }

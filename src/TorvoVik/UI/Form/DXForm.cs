@@ -250,7 +250,7 @@ namespace TorvoVik.UI.Form {
         /// <param name="control">Control to place</param>
         /// <param name="primary">Primary or secondary list</param>
         /// <param name="required">Input required or optional</param>
-        public void AddControl(DXFormControl control, bool primary, bool required) {
+        public void AddControl(DXFormControl control, bool primary = true, bool required = false) {
             GetList(primary).Add(control, required, IsReadOnly);
         }
 
@@ -284,7 +284,7 @@ namespace TorvoVik.UI.Form {
         /// <param name="control">Control to place</param>
         /// <param name="primary">Primary or secondary list</param>
         /// <param name="required">Input required or optional</param>
-        public void AddExtended(DXFormControl control, bool primary, bool required) {
+        public void AddExtended(DXFormControl control, bool primary = true, bool required = false) {
             GetList(primary).AddExtended(control, required, IsReadOnly);
         }
         
@@ -301,7 +301,7 @@ namespace TorvoVik.UI.Form {
         /// </summary>
         /// <param name="view">View to add</param>
         /// <param name="primary">Primary or secondary list</param>
-        public void AddCustomView(View view, bool primary) {
+        public void AddCustomView(View view, bool primary = true) {
             GetList(primary).AddCustomView(view);
         }
 
@@ -331,7 +331,7 @@ namespace TorvoVik.UI.Form {
             return DXString.Get("form.new") + " " + DXString.Get(dataType + ".singular");
         }
 
-        protected void SetState(string key, DXFormControl.ControlState state, bool primary) {
+        protected void SetState(string key, DXFormControl.ControlState state, bool primary = true) {
             if (primary) {
                 PrimaryList.SetState(key, state);
             }
@@ -363,32 +363,32 @@ namespace TorvoVik.UI.Form {
 
         #region Model Methods
         
-        public DXFormControl GetControl(string key, bool primary) {
+        public DXFormControl GetControl(string key, bool primary = true) {
             return (primary ? PrimaryList.GetControl(key) : SecondaryList.GetControl(key));
         }
         
-        public string GetString(string key, bool primary) {
+        public string GetString(string key, bool primary = true) {
             return (primary ? PrimaryList.GetString(key) : SecondaryList.GetString(key));
         }
 
-        public int? GetInt(string key, bool primary) {
+        public int? GetInt(string key, bool primary = true) {
             var obj = GetObject(key, primary);
             // A missing key or an empty value gives null. Any other value must convert to a
             // number, or Convert throws.
             return obj != null ? Convert.ToInt32(obj) : (int?) null;
         }
 
-        public float? GetFloat(string key, bool primary) {
+        public float? GetFloat(string key, bool primary = true) {
             var obj = GetObject(key, primary);
             return obj != null ? Convert.ToSingle(obj) : (float?) null;
         }
 
-        public byte? GetByte(string key, bool primary) {
+        public byte? GetByte(string key, bool primary = true) {
             var obj = GetObject(key, primary);
             return obj != null ? Convert.ToByte(obj) : (byte?) null;
         }
 
-        public bool GetBool(string key, bool primary) {
+        public bool GetBool(string key, bool primary = true) {
             return (primary ? PrimaryList.GetBool(key) : SecondaryList.GetBool(key));
         }
         
@@ -396,35 +396,35 @@ namespace TorvoVik.UI.Form {
         /// This cast assumes the control returns a DateTime. A missing key gives null, and unboxing
         /// null throws.
         /// </summary>
-        public DateTimeOffset GetDate(string key, bool primary) {
+        public DateTimeOffset GetDate(string key, bool primary = true) {
             return (DateTimeOffset)(DateTime)GetObject(key, primary);
         }
         
-        public TimeSpan GetTime(string key, bool primary) {
+        public TimeSpan GetTime(string key, bool primary = true) {
             return (TimeSpan)GetObject(key, primary);
         }
         
-        public uint GetColor(string key, bool primary) {
+        public uint GetColor(string key, bool primary = true) {
             return (primary ? PrimaryList.GetColor(key) : SecondaryList.GetColor(key));
         }
         
         /// <summary>
         /// The duration is truncated to whole minutes. For example, 1:30:45 becomes 90.
         /// </summary>
-        public int GetDuration(string key, bool primary) {
+        public int GetDuration(string key, bool primary = true) {
             var duration = (TimeSpan)GetObject(key, primary);
             return (int)duration.TotalMinutes;
         }
 
-        public IList<string> GetKeys(string key, bool primary) {
+        public IList<string> GetKeys(string key, bool primary = true) {
             return GetObject(key, primary) as IList<string>;
         }
         
-        public object GetObject(string key, bool primary) {
+        public object GetObject(string key, bool primary = true) {
             return (primary ? PrimaryList.GetObject(key) : SecondaryList.GetObject(key));
         }
         
-        public List<object> GetObjectList(string key, bool primary) {
+        public List<object> GetObjectList(string key, bool primary = true) {
             return primary ? PrimaryList.GetObjectList(key) : SecondaryList.GetObjectList(key);
         }
 

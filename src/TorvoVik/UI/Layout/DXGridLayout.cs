@@ -53,7 +53,7 @@ namespace TorvoVik.UI.Layout {
       SetColumnSpan(view, value);
     }
 
-    public void Fill(Color color, int col, int row, int colSpan = 0, int rowSpan = 0) {
+    public void Fill(Color color, int col = 0, int row = 0, int colSpan = 0, int rowSpan = 0) {
       DXFill fill = null;
       // The last child at this cell wins. If it is not a DXFill, fill becomes null and a new one
       // is added on top.

@@ -2,7 +2,6 @@ using System;
 
 using TorvoVik.UI.Layout;
 using TorvoVik.Utils;
-using TorvoVik.Utils.DXGraphics;
 
 using Xamarin.Forms;
 

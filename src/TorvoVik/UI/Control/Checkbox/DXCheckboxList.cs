@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TorvoVik.Data;
 using TorvoVik.Data.Model;
-using TorvoVik.UI.Control.Text;
 using TorvoVik.UI.Layout;
 using TorvoVik.Utils;
 using Syncfusion.XForms.Buttons;

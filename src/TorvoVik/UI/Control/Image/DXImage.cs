@@ -7,7 +7,6 @@ using FFImageLoading;
 using FFImageLoading.Cache;
 using FFImageLoading.Forms;
 using FFImageLoading.Helpers;
-using FFImageLoading.Work;
 using SkiaSharp;
 using Xamarin.Forms;
 
@@ -29,7 +28,7 @@ namespace TorvoVik.UI.Control.Image
 
         public DXImage()
         {
-            CacheType = CacheType.All;
+            CacheType = FFImageLoading.Cache.CacheType.All;
             // Cached images are reused for up to 30 days before being loaded again.
             CacheDuration = TimeSpan.FromDays(30);
             BitmapOptimizations = true;
