@@ -111,7 +111,7 @@ namespace Syncfusion.Pdf.Graphics
     internal class FontStore : IFontResolver
     {
         static readonly Dictionary<string, byte[]> fonts = new Dictionary<string, byte[]>();
-        static readonly IFontResolver system = new PdfSharpCore.Utils.FontResolver();
+        static readonly Lazy<IFontResolver> system = new Lazy<IFontResolver>(() => new PdfSharpCore.Utils.FontResolver());
         static string first;
 
         static FontStore()
@@ -135,16 +135,16 @@ namespace Syncfusion.Pdf.Graphics
         /// <summary>A font for text that was given none: the first font file given, else a system font.</summary>
         internal static XFont Default(float size)
         {
-            return new XFont(first ?? system.DefaultFontName, size, XFontStyle.Regular, new XPdfFontOptions(PdfSharpCore.Pdf.PdfFontEncoding.Unicode));
+            return new XFont(first ?? system.Value.DefaultFontName, size, XFontStyle.Regular, new XPdfFontOptions(PdfSharpCore.Pdf.PdfFontEncoding.Unicode));
         }
 
-        public string DefaultFontName => first ?? system.DefaultFontName;
+        public string DefaultFontName => first ?? system.Value.DefaultFontName;
 
         public byte[] GetFont(string faceName)
         {
             lock (fonts)
             {
-                return fonts.TryGetValue(faceName, out var bytes) ? bytes : system.GetFont(faceName);
+                return fonts.TryGetValue(faceName, out var bytes) ? bytes : system.Value.GetFont(faceName);
             }
         }
 
@@ -152,7 +152,7 @@ namespace Syncfusion.Pdf.Graphics
         {
             lock (fonts)
             {
-                return fonts.ContainsKey(familyName) ? new FontResolverInfo(familyName) : system.ResolveTypeface(familyName, isBold, isItalic);
+                return fonts.ContainsKey(familyName) ? new FontResolverInfo(familyName) : system.Value.ResolveTypeface(familyName, isBold, isItalic);
             }
         }
     }
