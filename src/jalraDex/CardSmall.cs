@@ -14,9 +14,9 @@ using TorvoVik.Utils;
 namespace jalraDex
 {
     /// <summary>
-    /// Item card for the season pages: image or default icon on the left; supertitle, title and
-    /// subtitle beside it with an optional badge, count, number and lock; and a row of buttons
-    /// (Analyze, Edit, then any that subclasses add) along the bottom.
+    /// Item card for the season pages: image or default icon at the top left; supertitle, title
+    /// and subtitle beside it with an optional badge, count, number and lock; and a row of
+    /// buttons (Analyze, Edit, then any that subclasses add) along the bottom.
     /// </summary>
     public class CardSmall : DXCard
     {
@@ -108,7 +108,7 @@ namespace jalraDex
             layout.AddFixedRow(ButtonRowHt);
 
             imageArea = new DXImageArea();
-            layout.Add(imageArea, 0, 0, 1, 2);
+            layout.Add(imageArea, 0, 0);
 
             // Titles on the left, the small extras (lock, badge, count, number) on the right
             DXGridLayout header = new DXGridLayout
@@ -207,7 +207,8 @@ namespace jalraDex
             };
             buttons.Add(editBtn);
 
-            layout.Add(buttons, 1, 1);
+            // The row spans the whole card, so a third button still fits on a phone
+            layout.Add(buttons, 0, 1, 2, 1);
 
             HasAnalyze = hasAnalyze;
             IsAnalyzeEnabled = true;
@@ -264,7 +265,7 @@ namespace jalraDex
 
         public override void UpdateLayout(LayoutType type)
         {
-            imageArea.SetSize(ImageWd, CardHt, 0.8);
+            imageArea.SetSize(ImageWd, CardHt - ButtonRowHt, 0.8);
             imageArea.Redraw();
         }
 
