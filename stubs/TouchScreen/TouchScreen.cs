@@ -1,0 +1,575 @@
+// Stand-in for the phone's touch screen: commands, one a line, that show the screen and tap, type and pick
+// in it as a finger would (screen, tap, type, pick, back, wait, photo, offline, quit).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Xamarin.Forms;
+
+namespace Stubs
+{
+    public static class TouchScreen
+    {
+        static readonly BindablePropertyKey IsFocusedKey = (BindablePropertyKey)typeof(VisualElement)
+            .GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+
+        /// <summary>Runs each line of the input as a command, letting the app settle after each; ends on quit or end of input.</summary>
+        public static void Run(TextReader input, TextWriter output)
+        {
+            var echo = input != Console.In || Console.IsInputRedirected;
+            Headless.PumpUntilIdle();
+            string line;
+            while (!Headless.QuitRequested && (line = input.ReadLine()) != null)
+            {
+                if (echo && line.Trim().Length > 0)
+                {
+                    output.WriteLine("> " + line);
+                }
+                if (!Execute(line, output))
+                {
+                    return;
+                }
+                Headless.PumpUntilIdle();
+                output.Flush();
+            }
+        }
+
+        /// <summary>Runs one command; false when it was quit.</summary>
+        public static bool Execute(string line, TextWriter output)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                return true;
+            }
+            var command = NextWord(ref line).ToLowerInvariant();
+            switch (command)
+            {
+                case "screen":
+                    PrintScreen(output);
+                    break;
+                case "tap":
+                    Tap(Unquote(line), output);
+                    break;
+                case "type":
+                    Type(NextWord(ref line), Unquote(line), output);
+                    break;
+                case "pick":
+                    Pick(NextWord(ref line), Unquote(line), output);
+                    break;
+                case "back":
+                    if (Host.Back == null)
+                    {
+                        output.WriteLine("back: nothing to go back from");
+                    }
+                    else
+                    {
+                        Host.Back();
+                    }
+                    break;
+                case "wait":
+                    if (double.TryParse(line, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
+                    {
+                        Headless.Pump(TimeSpan.FromSeconds(seconds));
+                    }
+                    else
+                    {
+                        output.WriteLine("wait: give the seconds to wait, e.g. wait 1.5");
+                    }
+                    break;
+                case "photo":
+                    var path = Unquote(line);
+                    if (File.Exists(path))
+                    {
+                        Host.PhotoPath = Path.GetFullPath(path);
+                    }
+                    else
+                    {
+                        output.WriteLine($"photo: no such file: {path}");
+                    }
+                    break;
+                case "offline":
+                    if (line == "on" || line == "off")
+                    {
+                        Host.Offline = line == "on";
+                        Xamarin.Essentials.Connectivity.OnChanged();
+                    }
+                    else
+                    {
+                        output.WriteLine("offline: say on or off");
+                    }
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    output.WriteLine($"unknown command: {command} (screen, tap, type, pick, back, wait, photo, offline, quit)");
+                    break;
+            }
+            return true;
+        }
+
+        // A word, or a "quoted phrase", taken off the front of the line.
+        static string NextWord(ref string line)
+        {
+            line = line.TrimStart();
+            string word;
+            if (line.StartsWith("\""))
+            {
+                var end = line.IndexOf('"', 1);
+                end = end < 0 ? line.Length : end;
+                word = line.Substring(1, end - 1);
+                line = end + 1 < line.Length ? line.Substring(end + 1) : "";
+            }
+            else
+            {
+                var end = line.IndexOf(' ');
+                end = end < 0 ? line.Length : end;
+                word = line.Substring(0, end);
+                line = line.Substring(end);
+            }
+            line = line.Trim();
+            return word;
+        }
+
+        static string Unquote(string text)
+        {
+            text = text.Trim();
+            return text.Length >= 2 && text.StartsWith("\"") && text.EndsWith("\"") ? text.Substring(1, text.Length - 2) : text;
+        }
+
+        // What the finger can reach, topmost first: the popups (last opened first), then the top page.
+        static List<Element> Roots()
+        {
+            var roots = new List<Element>();
+            for (var i = Host.Popups.Count - 1; i >= 0; i--)
+            {
+                roots.Add(Host.Popups[i]);
+            }
+            var main = Application.Current?.MainPage;
+            if (main != null)
+            {
+                roots.Add(main.Navigation.ModalStack.LastOrDefault() ?? main);
+            }
+            return roots;
+        }
+
+        static bool IsShown(Element element)
+        {
+            return !(element is VisualElement visual) || (visual.IsVisible && visual.Opacity > 0);
+        }
+
+        // The children that are on screen, in drawing order.
+        static IEnumerable<Element> Children(Element element)
+        {
+            if (element is IPageContainer<Page> container)
+            {
+                return container.CurrentPage == null ? Enumerable.Empty<Element>() : new Element[] { container.CurrentPage };
+            }
+            if (element is FlyoutPage flyout)
+            {
+                return flyout.IsPresented ? new Element[] { flyout.Detail, flyout.Flyout } : new Element[] { flyout.Detail };
+            }
+            return element.LogicalChildren.Where(c => c is VisualElement && IsShown(c));
+        }
+
+        // The element and everything shown inside it, depth first.
+        static IEnumerable<Element> Shown(Element root)
+        {
+            if (!IsShown(root))
+            {
+                yield break;
+            }
+            yield return root;
+            foreach (var child in Children(root))
+            {
+                foreach (var element in Shown(child))
+                {
+                    yield return element;
+                }
+            }
+        }
+
+        // The texts an element shows to the eye.
+        static IEnumerable<string> Texts(Element element)
+        {
+            switch (element)
+            {
+                case Label label:
+                    return new[] { label.FormattedText != null ? label.FormattedText.ToString() : label.Text };
+                case Button button:
+                    return new[] { button.Text };
+                case Entry entry:
+                    return new[] { entry.IsPassword ? null : entry.Text, entry.Placeholder };
+                case Editor editor:
+                    return new[] { editor.Text, editor.Placeholder };
+                case SearchBar search:
+                    return new[] { search.Text, search.Placeholder };
+                case Picker picker:
+                    return new[] { picker.SelectedIndex < 0 ? null : picker.Items.ElementAtOrDefault(picker.SelectedIndex), picker.Title };
+                case IPickTarget target:
+                    return new[] { target.Hint };
+                default:
+                    return Enumerable.Empty<string>();
+            }
+        }
+
+        static readonly Func<string, string, bool>[] Matches =
+        {
+            (text, wanted) => text == wanted,
+            (text, wanted) => string.Equals(text, wanted, StringComparison.OrdinalIgnoreCase),
+            (text, wanted) => text.IndexOf(wanted, StringComparison.OrdinalIgnoreCase) >= 0
+        };
+
+        // The first shown element with a text matching: exact, else ignoring case, else containing it.
+        static Element FindText(Element root, string wanted, Func<Element, IEnumerable<string>> texts)
+        {
+            foreach (var match in Matches)
+            {
+                var found = Shown(root).FirstOrDefault(e => texts(e).Any(t => !string.IsNullOrEmpty(t) && match(t, wanted)));
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        // A field hinted with the name, else the first field near a label showing the name.
+        static Element FindField(string name, Func<Element, bool> isField, Func<Element, string> hint)
+        {
+            foreach (var root in Roots())
+            {
+                var hinted = FindText(root, name, e => isField(e) ? new[] { hint(e) } : Enumerable.Empty<string>());
+                if (hinted != null)
+                {
+                    return hinted;
+                }
+                var label = FindText(root, name, e => e is Label ? Texts(e) : Enumerable.Empty<string>());
+                for (var parent = label?.Parent; parent != null && parent != root.Parent; parent = parent.Parent)
+                {
+                    var field = Shown(parent).FirstOrDefault(isField);
+                    if (field != null)
+                    {
+                        return field;
+                    }
+                }
+            }
+            return null;
+        }
+
+        static void PrintScreen(TextWriter output)
+        {
+            var main = Application.Current?.MainPage;
+            if (main == null)
+            {
+                output.WriteLine("(no page is shown)");
+                return;
+            }
+            Print(main.Navigation.ModalStack.LastOrDefault() ?? main, 0, output);
+            for (var i = 0; i < Host.Popups.Count; i++)
+            {
+                output.WriteLine($"popup {i + 1}:");
+                Print(Host.Popups[i], 1, output);
+            }
+        }
+
+        // Prints an element and what is inside it; elements that show nothing and only wrap one child are left out.
+        static void Print(Element element, int depth, TextWriter output)
+        {
+            if (!IsShown(element))
+            {
+                return;
+            }
+            var children = Children(element).ToList();
+            var about = Describe(element);
+            var printed = depth == 0 || about.Length > 0 || children.Count > 1;
+            if (printed)
+            {
+                output.WriteLine(new string(' ', depth * 2) + element.GetType().Name + about);
+            }
+            foreach (var child in children)
+            {
+                Print(child, printed ? depth + 1 : depth, output);
+            }
+        }
+
+        static string Quote(string text)
+        {
+            return "\"" + (text ?? "").Replace("\n", "\\n") + "\"";
+        }
+
+        static string Describe(Element element)
+        {
+            var parts = new List<string>();
+            switch (element)
+            {
+                case Page page when !string.IsNullOrEmpty(page.Title):
+                    parts.Add(Quote(page.Title));
+                    break;
+                case Label _:
+                case Button _:
+                    var text = Texts(element).FirstOrDefault();
+                    if (!string.IsNullOrEmpty(text))
+                    {
+                        parts.Add(Quote(text));
+                    }
+                    break;
+                case Entry entry:
+                    parts.Add("text=" + Quote(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text));
+                    parts.Add("placeholder=" + Quote(entry.Placeholder));
+                    break;
+                case Editor editor:
+                    parts.Add("text=" + Quote(editor.Text));
+                    parts.Add("placeholder=" + Quote(editor.Placeholder));
+                    break;
+                case SearchBar search:
+                    parts.Add("text=" + Quote(search.Text));
+                    parts.Add("placeholder=" + Quote(search.Placeholder));
+                    break;
+                case Picker picker:
+                    parts.Add("title=" + Quote(picker.Title));
+                    parts.Add("selected=" + Quote(Texts(picker).First()));
+                    parts.Add($"items={picker.Items.Count}");
+                    break;
+                case DatePicker date:
+                    parts.Add("date=" + date.Date.ToString(date.Format));
+                    break;
+                case TimePicker time:
+                    parts.Add("time=" + DateTime.Today.Add(time.Time).ToString(time.Format));
+                    break;
+                case Switch toggle:
+                    parts.Add(toggle.IsToggled ? "[on]" : "[off]");
+                    break;
+                case CheckBox check:
+                    parts.Add(check.IsChecked ? "[checked]" : "[unchecked]");
+                    break;
+                case RadioButton radio:
+                    parts.Add(Quote(radio.Content?.ToString()));
+                    parts.Add(radio.IsChecked ? "[checked]" : "[unchecked]");
+                    break;
+                case Slider slider:
+                    parts.Add("value=" + slider.Value.ToString(CultureInfo.InvariantCulture));
+                    break;
+                case Stepper stepper:
+                    parts.Add("value=" + stepper.Value.ToString(CultureInfo.InvariantCulture));
+                    break;
+                case Image image when image.Source is FileImageSource file:
+                    parts.Add("image=" + file.File);
+                    break;
+                case Image image when image.Source is UriImageSource uri:
+                    parts.Add("image=" + uri.Uri);
+                    break;
+            }
+            if (element is IPickTarget target)
+            {
+                parts.Add("hint=" + Quote(target.Hint));
+                parts.Add($"items={target.Items?.Count ?? 0}");
+            }
+            if (!string.IsNullOrEmpty(element.AutomationId))
+            {
+                parts.Add("id=" + element.AutomationId);
+            }
+            if (element is VisualElement visual && !visual.IsEnabled)
+            {
+                parts.Add("[disabled]");
+            }
+            if (!(element is Button) && Tappable(element))
+            {
+                parts.Add("[tap]");
+            }
+            return parts.Count == 0 ? "" : " " + string.Join(" ", parts);
+        }
+
+        static bool Tappable(Element element)
+        {
+            return element is Button || element is CheckBox || element is Switch || element is RadioButton
+                || (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any(g => g.NumberOfTapsRequired <= 1))
+                || (element is IGestureElement gestures && gestures.Gestures.Listens(element));
+        }
+
+        static void Tap(string wanted, TextWriter output)
+        {
+            Element target = null;
+            foreach (var root in Roots())
+            {
+                target = FindText(root, wanted, Texts)
+                    ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
+                if (target != null)
+                {
+                    break;
+                }
+            }
+            if (target == null)
+            {
+                output.WriteLine($"tap: nothing on the screen shows \"{wanted}\"");
+                return;
+            }
+            // The finger lands on the middle of the element; the point is kept in each ancestor's coordinates.
+            var visual = target as VisualElement;
+            var point = visual == null ? Point.Zero : new Point(visual.Width / 2, visual.Height / 2);
+            for (var element = target; element != null; element = element.Parent)
+            {
+                if (Tappable(element))
+                {
+                    if (element is VisualElement tapped && !tapped.IsEnabled)
+                    {
+                        output.WriteLine($"tap: \"{wanted}\" is disabled");
+                        return;
+                    }
+                    TapOn(element, point);
+                    return;
+                }
+                if (element is VisualElement inner)
+                {
+                    point = new Point(point.X + inner.X, point.Y + inner.Y);
+                }
+            }
+            output.WriteLine($"tap: \"{wanted}\" does not react to a tap");
+        }
+
+        static void TapOn(Element element, Point point)
+        {
+            switch (element)
+            {
+                case Button button:
+                    button.SendPressed();
+                    button.SendReleased();
+                    button.SendClicked();
+                    return;
+                case CheckBox check:
+                    check.IsChecked = !check.IsChecked;
+                    return;
+                case Switch toggle:
+                    toggle.IsToggled = !toggle.IsToggled;
+                    return;
+                case RadioButton radio:
+                    radio.IsChecked = true;
+                    return;
+            }
+            if (element is IGestureElement gestures && gestures.Gestures.Listens(element))
+            {
+                gestures.Gestures.Tap(element, point);
+            }
+            if (element is View view)
+            {
+                foreach (var recognizer in view.GestureRecognizers.OfType<TapGestureRecognizer>().Where(g => g.NumberOfTapsRequired <= 1).ToList())
+                {
+                    recognizer.SendTapped(view);
+                }
+            }
+        }
+
+        static void SetFocus(VisualElement element, bool focused)
+        {
+            element.SetValueFromRenderer(IsFocusedKey, focused);
+        }
+
+        static void Type(string field, string text, TextWriter output)
+        {
+            var found = FindField(field, e => e is Entry || e is Editor || e is SearchBar, e =>
+                e is Entry entry ? entry.Placeholder : e is Editor editor ? editor.Placeholder : ((SearchBar)e).Placeholder);
+            if (found == null)
+            {
+                output.WriteLine($"type: no field hinted or labelled \"{field}\"");
+                return;
+            }
+            var input = (InputView)found;
+            if (!input.IsEnabled || input.IsReadOnly)
+            {
+                output.WriteLine($"type: \"{field}\" can't be typed in");
+                return;
+            }
+            SetFocus(input, true);
+            input.Text = text;
+            switch (input)
+            {
+                case Entry entry:
+                    entry.SendCompleted();
+                    break;
+                case Editor editor:
+                    editor.SendCompleted();
+                    break;
+                case SearchBar search:
+                    search.OnSearchButtonPressed();
+                    break;
+            }
+            SetFocus(input, false);
+        }
+
+        static void Pick(string field, string item, TextWriter output)
+        {
+            var found = FindField(field, e => e is IPickTarget || e is Picker || e is DatePicker || e is TimePicker, e =>
+                e is IPickTarget target ? target.Hint : e is Picker picker ? picker.Title : null);
+            if (found == null)
+            {
+                output.WriteLine($"pick: no selector hinted or labelled \"{field}\"");
+                return;
+            }
+            if (found is VisualElement visual && !visual.IsEnabled)
+            {
+                output.WriteLine($"pick: \"{field}\" is disabled");
+                return;
+            }
+            switch (found)
+            {
+                case IPickTarget target:
+                    var index = IndexOf(target.Items, item);
+                    if (index < 0)
+                    {
+                        output.WriteLine($"pick: \"{field}\" has no item \"{item}\" ({string.Join(", ", target.Items)})");
+                        return;
+                    }
+                    target.Pick(index);
+                    break;
+                case Picker picker:
+                    var position = IndexOf(picker.Items, item);
+                    if (position < 0)
+                    {
+                        output.WriteLine($"pick: \"{field}\" has no item \"{item}\" ({string.Join(", ", picker.Items)})");
+                        return;
+                    }
+                    SetFocus(picker, true);
+                    picker.SelectedIndex = position;
+                    SetFocus(picker, false);
+                    break;
+                case DatePicker date:
+                    if (!DateTime.TryParse(item, CultureInfo.InvariantCulture, DateTimeStyles.None, out var day))
+                    {
+                        output.WriteLine($"pick: \"{item}\" is not a date (e.g. 2026-03-31)");
+                        return;
+                    }
+                    SetFocus(date, true);
+                    date.Date = day.Date;
+                    SetFocus(date, false);
+                    break;
+                case TimePicker time:
+                    if (!TimeSpan.TryParse(item, CultureInfo.InvariantCulture, out var clock))
+                    {
+                        output.WriteLine($"pick: \"{item}\" is not a time (e.g. 18:30)");
+                        return;
+                    }
+                    SetFocus(time, true);
+                    time.Time = clock;
+                    SetFocus(time, false);
+                    break;
+            }
+        }
+
+        static int IndexOf(IList<string> items, string wanted)
+        {
+            foreach (var match in Matches)
+            {
+                for (var i = 0; i < (items?.Count ?? 0); i++)
+                {
+                    if (items[i] != null && match(items[i], wanted))
+                    {
+                        return i;
+                    }
+                }
+            }
+            return -1;
+        }
+    }
+}
