@@ -51,6 +51,10 @@ namespace Xamarin.Essentials
             Headless.DisplayScale, DisplayOrientation.Portrait);
 
         // The headless display never rotates or changes, so this is never raised.
-        public static event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged;
+        public static event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged
+        {
+            add { }
+            remove { }
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace Stubs
     public static class TouchScreen
     {
         static readonly BindablePropertyKey IsFocusedKey = (BindablePropertyKey)typeof(VisualElement)
-            .GetField("IsFocusedPropertyKey", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            .GetField("IsFocusedPropertyKey", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
         /// <summary>Runs each line of the input as a command, letting the app settle after each; ends on quit or end of input.</summary>
         public static void Run(TextReader input, TextWriter output)
@@ -267,16 +267,16 @@ namespace Stubs
                 output.WriteLine("(no page is shown)");
                 return;
             }
-            Print(main.Navigation.ModalStack.LastOrDefault() ?? main, 0, output);
+            Print(main.Navigation.ModalStack.LastOrDefault() ?? main, 0, true, output);
             for (var i = 0; i < Host.Popups.Count; i++)
             {
                 output.WriteLine($"popup {i + 1}:");
-                Print(Host.Popups[i], 1, output);
+                Print(Host.Popups[i], 1, true, output);
             }
         }
 
         // Prints an element and what is inside it; elements that show nothing and only wrap one child are left out.
-        static void Print(Element element, int depth, TextWriter output)
+        static void Print(Element element, int depth, bool root, TextWriter output)
         {
             if (!IsShown(element))
             {
@@ -284,14 +284,14 @@ namespace Stubs
             }
             var children = Children(element).ToList();
             var about = Describe(element);
-            var printed = depth == 0 || about.Length > 0 || children.Count > 1;
+            var printed = root || about.Length > 0 || children.Count > 1;
             if (printed)
             {
                 output.WriteLine(new string(' ', depth * 2) + element.GetType().Name + about);
             }
             foreach (var child in children)
             {
-                Print(child, printed ? depth + 1 : depth, output);
+                Print(child, printed ? depth + 1 : depth, false, output);
             }
         }
 
@@ -318,15 +318,24 @@ namespace Stubs
                     break;
                 case Entry entry:
                     parts.Add("text=" + Quote(entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : entry.Text));
-                    parts.Add("placeholder=" + Quote(entry.Placeholder));
+                    if (!string.IsNullOrEmpty(entry.Placeholder))
+                    {
+                        parts.Add("placeholder=" + Quote(entry.Placeholder));
+                    }
                     break;
                 case Editor editor:
                     parts.Add("text=" + Quote(editor.Text));
-                    parts.Add("placeholder=" + Quote(editor.Placeholder));
+                    if (!string.IsNullOrEmpty(editor.Placeholder))
+                    {
+                        parts.Add("placeholder=" + Quote(editor.Placeholder));
+                    }
                     break;
                 case SearchBar search:
                     parts.Add("text=" + Quote(search.Text));
-                    parts.Add("placeholder=" + Quote(search.Placeholder));
+                    if (!string.IsNullOrEmpty(search.Placeholder))
+                    {
+                        parts.Add("placeholder=" + Quote(search.Placeholder));
+                    }
                     break;
                 case Picker picker:
                     parts.Add("title=" + Quote(picker.Title));
