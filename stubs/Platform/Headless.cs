@@ -22,7 +22,7 @@ namespace Stubs
         public const double DisplayScale = 2.625;
 
         static readonly object gate = new object();
-        static readonly Queue<Action> work = new Queue<Action>();
+        static readonly Queue<(Action Action, bool Background)> work = new Queue<(Action, bool)>();
         static readonly List<HeadlessTimer> timers = new List<HeadlessTimer>();
         static readonly AutoResetEvent wake = new AutoResetEvent(false);
         static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -31,6 +31,8 @@ namespace Stubs
         static readonly List<View> shownPopups = new List<View>();
         static Thread mainThread;
         static bool initialized;
+        // True while running a repeating timer or work that one posted: such work does not keep PumpUntilIdle going.
+        static bool background;
 
         /// <summary>Set when the app asked to quit.</summary>
         public static bool QuitRequested;
@@ -59,16 +61,16 @@ namespace Stubs
         {
             lock (gate)
             {
-                work.Enqueue(action);
+                work.Enqueue((action, background && OnMainThread));
             }
             wake.Set();
         }
 
-        internal static void AddTimer(TimeSpan interval, Func<bool> callback)
+        internal static void AddTimer(TimeSpan interval, Func<bool> callback, bool animation = false)
         {
             lock (gate)
             {
-                timers.Add(new HeadlessTimer { Interval = interval, Due = clock.Elapsed + interval, Callback = callback });
+                timers.Add(new HeadlessTimer { Interval = interval, Due = clock.Elapsed + interval, Callback = callback, Animation = animation });
             }
             wake.Set();
         }
@@ -98,11 +100,14 @@ namespace Stubs
             }
         }
 
-        /// <summary>Runs until nothing has been ready for a short quiet time (at most ten seconds).</summary>
+        /// <summary>
+        /// Runs until nothing has been ready for a short quiet time (at most five seconds): posted work, first firings
+        /// of timers and running animations keep it going; a timer that already repeats does not.
+        /// </summary>
         public static void PumpUntilIdle()
         {
             var quiet = TimeSpan.FromMilliseconds(200);
-            var end = clock.Elapsed + TimeSpan.FromSeconds(10);
+            var end = clock.Elapsed + TimeSpan.FromSeconds(5);
             var lastBusy = clock.Elapsed;
             while (clock.Elapsed < end)
             {
@@ -112,13 +117,18 @@ namespace Stubs
                     continue;
                 }
                 var now = clock.Elapsed;
-                if (now - lastBusy >= quiet)
+                bool pending;
+                lock (gate)
+                {
+                    pending = timers.Any(t => (!t.Repeated || t.Animation) && t.Due <= now + quiet);
+                }
+                if (now - lastBusy >= quiet && !pending)
                 {
                     return;
                 }
-                var wait = quiet - (now - lastBusy);
+                var wait = lastBusy + quiet - now;
                 var next = NextDue();
-                if (next.HasValue && next.Value - now < wait)
+                if (next.HasValue && (next.Value - now < wait || wait <= TimeSpan.Zero))
                 {
                     wait = next.Value - now;
                 }
@@ -141,16 +151,17 @@ namespace Stubs
         static bool RunReady()
         {
             var ran = false;
-            List<Action> batch;
+            List<(Action Action, bool Background)> batch;
             lock (gate)
             {
                 batch = work.ToList();
                 work.Clear();
             }
-            foreach (var action in batch)
+            foreach (var item in batch)
             {
-                Run(action);
-                ran = true;
+                background = item.Background;
+                Run(item.Action);
+                ran |= !item.Background;
             }
             List<HeadlessTimer> due;
             lock (gate)
@@ -165,17 +176,20 @@ namespace Stubs
             foreach (var timer in due)
             {
                 var again = false;
+                background = timer.Repeated && !timer.Animation;
                 Run(() => again = timer.Callback());
+                ran |= !timer.Repeated || timer.Animation;
                 if (again)
                 {
                     lock (gate)
                     {
                         timer.Due = clock.Elapsed + timer.Interval;
+                        timer.Repeated = true;
                         timers.Add(timer);
                     }
                 }
-                ran = true;
             }
+            background = false;
             return UpdateShown() | ran;
         }
 
@@ -401,6 +415,8 @@ namespace Stubs
             public TimeSpan Interval;
             public TimeSpan Due;
             public Func<bool> Callback;
+            public bool Repeated;
+            public bool Animation;
         }
 
         class MainLoopContext : SynchronizationContext
@@ -442,6 +458,8 @@ namespace Stubs
 
         class HeadlessTicker : Ticker
         {
+            // Each enabling starts its own 16 ms timer; disabling ends it.
+            int generation;
             bool running;
 
             protected override void EnableTimer()
@@ -451,15 +469,16 @@ namespace Stubs
                     return;
                 }
                 running = true;
+                var mine = ++generation;
                 AddTimer(TimeSpan.FromMilliseconds(16), () =>
                 {
-                    if (!running)
+                    if (!running || mine != generation)
                     {
                         return false;
                     }
                     SendSignals();
-                    return running;
-                });
+                    return running && mine == generation;
+                }, true);
             }
 
             protected override void DisableTimer()
