@@ -36,6 +36,10 @@ namespace FFImageLoading.Helpers
 
 namespace FFImageLoading.Work
 {
+    // Nothing from here is called; a type makes the namespace exist for the `using` in DXImage.cs.
+    internal static class NamespaceMarker
+    {
+    }
 }
 
 namespace FFImageLoading
