@@ -489,6 +489,11 @@ namespace Stubs
 
         class HeadlessDeviceInfo : DeviceInfo
         {
+            public HeadlessDeviceInfo()
+            {
+                CurrentOrientation = DeviceOrientation.Portrait;
+            }
+
             public override Size PixelScreenSize => new Size(DisplayWidth * DisplayScale, DisplayHeight * DisplayScale);
 
             public override Size ScaledScreenSize => new Size(DisplayWidth, DisplayHeight);
