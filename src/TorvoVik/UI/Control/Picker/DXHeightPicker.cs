@@ -11,7 +11,7 @@ namespace TorvoVik.UI.Control.Picker {
 	/// <summary>
 	/// Feet and inches picker; heights are whole inches, feet times 12 plus inches.
 	/// </summary>
-	internal class DXHeightPicker {
+	public class DXHeightPicker {
 
 		//============================================================================
 		// member data
