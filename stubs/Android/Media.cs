@@ -189,7 +189,6 @@ namespace Android.Media
             return (ulong)ReadUInt32(reader) << 32 | ReadUInt32(reader);
         }
     }
-
 }
 
 namespace Android.Widget
