@@ -45,7 +45,7 @@ namespace jalraDex.Droid
             // The flags must be set before Forms.Init to take effect.
             Forms.SetFlags("FastRenderers_Experimental");
             Forms.Init(this, savedInstanceState);
-            Settings.LicenseKey = "YOUR-MR-GESTURES-LICENSE-KEY";
+            MR.Gestures.Android.Settings.LicenseKey = "YOUR-MR-GESTURES-LICENSE-KEY";
             SfPopupLayoutRenderer.Init();
             FFImageLoading.Forms.Platform.CachedImageRenderer.Init(true);
             FFImageLoading.Forms.Platform.CachedImageRenderer.InitImageViewHandler();
