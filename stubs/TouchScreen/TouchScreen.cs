@@ -210,9 +210,18 @@ namespace Stubs
                     return new[] { picker.SelectedIndex < 0 ? null : picker.Items.ElementAtOrDefault(picker.SelectedIndex), picker.Title };
                 case IPickTarget target:
                     return new[] { target.Hint };
+                case SkiaSharp.Views.Forms.SKCanvasView canvas:
+                    return new[] { Painted(canvas, "Text"), Painted(canvas, "Resource") };
                 default:
                     return Enumerable.Empty<string>();
             }
+        }
+
+        // What a canvas paints, read from the app's own drawing views: a text or an icon's name.
+        static string Painted(Element canvas, string property)
+        {
+            var info = canvas.GetType().GetProperty(property);
+            return info?.PropertyType == typeof(string) && info.CanRead ? info.GetValue(canvas) as string : null;
         }
 
         static readonly Func<string, string, bool>[] Matches =
@@ -314,6 +323,18 @@ namespace Stubs
                     if (!string.IsNullOrEmpty(text))
                     {
                         parts.Add(Quote(text));
+                    }
+                    break;
+                case SkiaSharp.Views.Forms.SKCanvasView canvas:
+                    var painted = Painted(canvas, "Text");
+                    var icon = Painted(canvas, "Resource");
+                    if (!string.IsNullOrEmpty(painted))
+                    {
+                        parts.Add(Quote(painted));
+                    }
+                    if (!string.IsNullOrEmpty(icon))
+                    {
+                        parts.Add("icon=" + icon);
                     }
                     break;
                 case Entry entry:
