@@ -37,12 +37,8 @@ namespace Android.App
                 {
                     Stubs.Headless.PumpUntilIdle();
                 }
-                var mail = Type.GetType("Stubs.MailService, Stubs");
-                if (mail != null)
-                {
-                    var prefix = Environment.GetEnvironmentVariable("JALRADEX_MAIL_HOST");
-                    mail.GetMethod("Start", new[] { typeof(string) }).Invoke(null, new object[] { string.IsNullOrEmpty(prefix) ? "http://127.0.0.1:8025/" : prefix });
-                }
+                var prefix = Environment.GetEnvironmentVariable("JALRADEX_MAIL_HOST");
+                Stubs.MailService.Start(string.IsNullOrEmpty(prefix) ? "http://127.0.0.1:8025/" : prefix);
                 Stubs.TouchScreen.Run(Console.In, Console.Out);
                 return 0;
             }
