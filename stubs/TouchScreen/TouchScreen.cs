@@ -512,7 +512,15 @@ namespace Stubs
                 return;
             }
             SetFocus(input, true);
-            input.Text = text;
+            // As on a keyboard: the old text is cleared, then each key adds its character.
+            if (!string.IsNullOrEmpty(input.Text))
+            {
+                input.Text = "";
+            }
+            foreach (var key in text)
+            {
+                input.Text += key;
+            }
             switch (input)
             {
                 case Entry entry:
