@@ -17,6 +17,23 @@ namespace jalraDex.Tests
         public string Data => Path.Combine(Root, "data");
         public string Outbox => Path.Combine(Root, "outbox");
 
+        /// <summary>A new user creates an account and signs in: the organizations page shows.</summary>
+        public static readonly string[] SignUp =
+        {
+            "tap CREATE NEW ACCOUNT", "type Email coach@example.com", "type Password Secret123!", "type \"Password again\" Secret123!",
+            "type \"First name\" Pat", "type \"Last name\" Lee", "tap CREATE ACCOUNT", "tap OK",
+            "type Password Secret123!", "tap SIGN IN", "wait 1"
+        };
+
+        /// <summary>After SignUp: an organization, a team and a season (the free trial starts); Season Home shows.</summary>
+        public static readonly string[] NewSeason = SignUp.Concat(new[]
+        {
+            "tap Add New Organization", "pick Type Club", "type Name Riverside Club", "type Abbreviation RSC", "tap SAVE", "wait 1",
+            "tap Riverside Club", "wait 1", "tap Add New Team", "pick Gender Girl's", "pick Level 16U", "pick Sport Volleyball",
+            "type Name Riverside 16s", "tap SAVE", "wait 1", "tap Riverside 16s", "wait 1",
+            "tap Add New Season", "tap OK", "type Name Fall 2026", "tap SAVE", "wait 1", "tap Fall 2026", "wait 1"
+        }).ToArray();
+
         static string Program()
         {
             var dir = new DirectoryInfo(Path.TrimEndingDirectorySeparator(AppContext.BaseDirectory));
