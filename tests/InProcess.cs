@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+using Stubs;
+
+namespace jalraDex.Tests
+{
+    /// <summary>
+    /// The program inside the test process, started once through its launcher activity as the host
+    /// starts it, on a data folder of its own and a thread of its own (its main thread), to which
+    /// tests hand their work. Tests that use it share one collection, so they run one at a time.
+    /// </summary>
+    public static class InProcess
+    {
+        public const string Collection = "in process";
+
+        static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        static readonly Lazy<string> root = new Lazy<string>(Start);
+
+        /// <summary>The folder holding the program's data and outbox folders.</summary>
+        public static string Root => root.Value;
+
+        static string Start()
+        {
+            string folder = Directory.CreateTempSubdirectory("jalradex-").FullName;
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Environment.SetEnvironmentVariable("JALRADEX_DATA", Path.Combine(folder, "data"));
+            Environment.SetEnvironmentVariable("JALRADEX_OUTBOX", Path.Combine(folder, "outbox"));
+            Environment.SetEnvironmentVariable("JALRADEX_MAIL_HOST", $"http://127.0.0.1:{port}/");
+
+            var ready = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                Console.SetIn(new StringReader(""));
+                // The host finds the launcher among the loaded assemblies
+                _ = typeof(SplashActivity).Assembly;
+                Android.App.AndroidHost.Run(new string[0]);
+                ready.Set();
+                foreach (var action in work.GetConsumingEnumerable())
+                    action();
+            }) { IsBackground = true };
+            thread.Start();
+            ready.Wait();
+            return folder;
+        }
+
+        /// <summary>Runs the work on the program's main thread and lets the program settle.</summary>
+        public static T Run<T>(Func<T> func)
+        {
+            _ = Root;
+            T result = default;
+            Exception error = null;
+            using var done = new ManualResetEventSlim();
+            work.Add(() =>
+            {
+                try
+                {
+                    result = func();
+                    Headless.PumpUntilIdle();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                done.Set();
+            });
+            done.Wait();
+            if (error != null)
+                throw new Exception("on the program's main thread", error);
+            return result;
+        }
+
+        /// <summary>Touch-screen commands; returns what they printed.</summary>
+        public static string Touch(params string[] commands) => Run(() =>
+        {
+            var output = new StringWriter();
+            foreach (var command in commands)
+            {
+                TouchScreen.Execute(command, output);
+                Headless.PumpUntilIdle();
+            }
+            return output.ToString();
+        });
+    }
+}
