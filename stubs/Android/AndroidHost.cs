@@ -31,6 +31,8 @@ namespace Android.App
                 var path = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
                 manifest = File.Exists(path) ? XDocument.Load(path).Root : null;
                 Stubs.Host.Back = () => Current?.OnBackPressed();
+                // The app's image URLs (DXImageModel) are built on this setting
+                Environment.SetEnvironmentVariable("JALRADEX_STORAGE_URL", Stubs.Host.StorageUrl);
                 Launch(new Intent { Component = FindLauncher() }, null, -1);
                 RunPending();
                 if (Xamarin.Forms.Platform.Android.Forms.IsInitialized)

@@ -126,7 +126,9 @@ namespace FFImageLoading
                 case UriImageSource uri:
                     return await http.GetByteArrayAsync(uri.Uri);
                 case FileImageSource file:
-                    return File.Exists(file.File) ? File.ReadAllBytes(file.File) : null;
+                    // A file:// URL (the storage stand-in's) names the file it points at
+                    var path = Uri.TryCreate(file.File, UriKind.Absolute, out var url) && url.IsFile ? url.LocalPath : file.File;
+                    return File.Exists(path) ? File.ReadAllBytes(path) : null;
                 case IStreamImageSource stream:
                     using (var input = await stream.GetStreamAsync(CancellationToken.None))
                     using (var copy = new MemoryStream())

@@ -1,5 +1,5 @@
-// Stand-in for the phone this app runs on: the settings that say where the app's data folder and the
-// mail outbox are, and the state that the touch-screen commands set (a photo to hand back, offline).
+// Stand-in for the phone this app runs on: the settings that say where the app's data folder, the mail outbox and the
+// stored files' URL are, and the state that the touch-screen commands set (a photo to hand back, offline).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +21,9 @@ namespace Stubs
 
         /// <summary>The mail outbox (JALRADEX_OUTBOX, default ~/.jalradex/outbox).</summary>
         public static string Outbox => Directory.CreateDirectory(Setting("JALRADEX_OUTBOX", Path.Combine(Home, ".jalradex", "outbox"))).FullName;
+
+        /// <summary>Where the app fetches stored files from (JALRADEX_STORAGE_URL, default the storage folder in the data folder as a file:// URL).</summary>
+        public static string StorageUrl => Setting("JALRADEX_STORAGE_URL", new Uri(Path.Combine(DataFolder, "storage") + "/").AbsoluteUri);
 
         /// <summary>The image file that `photo PATH` gave the host; null when none.</summary>
         public static string PhotoPath;

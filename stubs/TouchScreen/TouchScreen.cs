@@ -424,7 +424,8 @@ namespace Stubs
             Element target = null;
             foreach (var root in Roots())
             {
-                target = FindText(root, wanted, Texts)
+                // A field's typed text is not aimed at: "tap DELETE" after typing DELETE means the button.
+                target = FindText(root, wanted, e => e is InputView ? Texts(e).Skip(1) : Texts(e))
                     ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
                 if (target != null)
                 {

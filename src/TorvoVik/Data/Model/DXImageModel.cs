@@ -13,7 +13,7 @@ public class DXImageModel : DXModel
     
     private const string Slash = "/";
     private const string EscapedSlash = "%2F";
-    private const string StoragePath = "https://firebasestorage.googleapis.com/v0/b/YOUR_PROJECT_ID.appspot.com/o/";
+    private static string StoragePath => Environment.GetEnvironmentVariable("JALRADEX_STORAGE_URL") ?? "https://firebasestorage.googleapis.com/v0/b/YOUR_PROJECT_ID.appspot.com/o/";
     private const string StorageParams = "?alt=media";
 
     // Properties
