@@ -1,0 +1,75 @@
+using SkiaSharp;
+using TorvoVik.Data;
+using TorvoVik.UI.Alert;
+using TorvoVik.UI.Control;
+using Xamarin.Forms;
+using Xunit;
+
+namespace jalraDex.Tests
+{
+    /// <summary>TorvoVik's controls on the headless platform, in the running program.</summary>
+    [Collection(InProcess.Collection)]
+    public class ControlTests
+    {
+        [Fact]
+        public void DeleteAlertConfirmsOnlyOnceDeleteIsTypedExactly()
+        {
+            int deleted = 0, cancelled = 0;
+            void Show() => InProcess.Run(() => { DXDeleteAlert.Show("Player", () => deleted++, () => cancelled++); return 0; });
+
+            Show();
+            string wrong = InProcess.Touch("type \"Type DELETE\" delete", "tap DELETE", "wait 1", "screen");
+            Assert.Contains("this Player", wrong);
+            Assert.Equal(0, deleted);
+
+            string right = InProcess.Touch("type \"Type DELETE\" DELETE", "tap DELETE", "wait 1", "screen");
+            Assert.DoesNotContain("popup", right);
+            Assert.Equal(1, deleted);
+
+            // Shown again, the word typed before is gone and Delete waits for it anew
+            Show();
+            string again = InProcess.Touch("tap DELETE", "wait 1", "tap CANCEL", "wait 1", "screen");
+            Assert.DoesNotContain("popup", again);
+            Assert.Equal((1, 1), (deleted, cancelled));
+        }
+
+        [Fact]
+        public void SelectorReportsTheLookupItemPicked()
+        {
+            DXSelector selector = null;
+            DXListItem picked = null;
+            InProcess.Run(() =>
+            {
+                selector = new DXSelector { Selected = item => picked = (DXListItem)item };
+                selector.LoadItems("team.gender");
+                ((Stubs.IPickTarget)selector).Pick(3);
+                return 0;
+            });
+            InProcess.Touch("wait 0.5");
+
+            Assert.Equal(("girls", "Girl's"), (picked?.Key, picked?.Value));
+
+            // Chosen in code, which the selector does not report
+            InProcess.Run(() => selector.SelectedKey = "boys");
+            InProcess.Touch("wait 0.5");
+            Assert.Equal(("boys", "girls"), (selector.SelectedKey, picked.Key));
+        }
+
+        [Fact]
+        public void IconPaintsItsShapeAndEmbeddedSvgIntoASkiaSurface()
+        {
+            SKBitmap painted = null;
+            InProcess.Run(() =>
+            {
+                var icon = new DXIcon { Resource = "add", Shape = DXIcon.ShapeType.Circle, Color = Color.Red, IconColor = Color.White, Size = 40 };
+                icon.PaintSurface += (sender, args) => painted = SKBitmap.FromImage(args.Surface.Snapshot());
+                icon.Layout(new Rectangle(0, 0, 40, 40));
+                return 0;
+            });
+
+            Assert.NotNull(painted);
+            Assert.Equal(SKColors.Red, painted.GetPixel(painted.Width * 17 / 40, painted.Height * 17 / 40));
+            Assert.Equal(0, painted.GetPixel(0, 0).Alpha);
+        }
+    }
+}
