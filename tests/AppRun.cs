@@ -63,6 +63,7 @@ namespace jalraDex.Tests
             start.Environment["JALRADEX_DATA"] = Data;
             start.Environment["JALRADEX_OUTBOX"] = Outbox;
             start.Environment["JALRADEX_MAIL_HOST"] = $"http://127.0.0.1:{FreePort()}/";
+            start.Environment.Remove("JALRADEX_STORAGE_URL");
 
             using var process = Process.Start(start);
             var error = process.StandardError.ReadToEndAsync();
