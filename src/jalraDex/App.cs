@@ -156,6 +156,8 @@ namespace jalraDex
             contents.Add("net.err.season", "create a new season");
             contents.Add("net.err.export", "export stats data");
             contents.Add("net.err.sync", "sync data");
+            contents.Add("net.err.help", "watch help videos");
+            contents.Add("net.err.image", "change images");
 
             // This address also appears inside the text of "billing.err.unknown". Change both
             // together so they stay the same.

@@ -1,5 +1,7 @@
 // Stand-in for Android's VideoView, MediaController and MediaPlayer: a source is opened and prepared (its length read
 // from the MP4 header), then playing moves the position on with the clock until it reaches the end. Nothing is decoded.
+// The web is out of reach here: a video at a web address plays from the file of the same name in the host's video
+// folder (Stubs.Host.VideoFolder), else it can't be played, as a phone without a connection finds.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -108,11 +110,17 @@ namespace Android.Media
             return false;
         }
 
-        // Opens a file path, file: URI or android.resource: URI and reads its length; null when it can't be played.
+        // Opens a file path, file: URI, android.resource: URI or web address and reads its length; null when it can't be
+        // played.
         internal static MediaPlayer Open(string source)
         {
             string file = null;
-            if (source.StartsWith("file://"))
+            if (source.StartsWith("http://") || source.StartsWith("https://"))
+            {
+                var name = Path.GetFileName(new System.Uri(source).AbsolutePath);
+                file = name.Length == 0 ? null : Path.Combine(Stubs.Host.VideoFolder, name);
+            }
+            else if (source.StartsWith("file://"))
             {
                 file = new System.Uri(source).LocalPath;
             }
@@ -308,7 +316,12 @@ namespace Android.Widget
                     return;
                 }
                 player = opened;
-                player.Completed += (sender, args) => Completion?.Invoke(sender, args);
+                Console.WriteLine($"VideoView: prepared {source} ({TimeSpan.FromMilliseconds(player.Duration):m\\:ss\\.f})");
+                player.Completed += (sender, args) =>
+                {
+                    Console.WriteLine("VideoView: played to the end");
+                    Completion?.Invoke(sender, args);
+                };
                 Prepared?.Invoke(player, EventArgs.Empty);
                 if (seekWhenPrepared != 0)
                 {

@@ -1,5 +1,5 @@
-// Stand-in for the phone this app runs on: the settings that say where the app's data folder and the
-// mail outbox are, and the state that the touch-screen commands set (a photo to hand back, offline).
+// Stand-in for the phone this app runs on: the settings that say where the app's data folder, the
+// mail outbox and the local copies of web videos are, and the state that the touch-screen commands set (a photo to hand back, offline).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,6 +21,12 @@ namespace Stubs
 
         /// <summary>The mail outbox (JALRADEX_OUTBOX, default ~/.jalradex/outbox).</summary>
         public static string Outbox => Directory.CreateDirectory(Setting("JALRADEX_OUTBOX", Path.Combine(Home, ".jalradex", "outbox"))).FullName;
+
+        /// <summary>
+        /// Where web videos are played from, as the web is out of reach here: a video at a web address plays from the
+        /// file of the same name in this folder (JALRADEX_VIDEOS, default the data folder's videos/).
+        /// </summary>
+        public static string VideoFolder => Setting("JALRADEX_VIDEOS", Path.Combine(DataFolder, "videos"));
 
         /// <summary>The image file that `photo PATH` gave the host; null when none.</summary>
         public static string PhotoPath;
