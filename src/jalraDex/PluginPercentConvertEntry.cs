@@ -24,7 +24,7 @@ namespace jalraDex {
                 MaxLength = 4,
                 Type = FieldType.AllCaps,
                 Hint = HintType.RequiredRange,
-                Help = "plugin.plugin.convert.label"
+                Help = "plugin.percent.convert.label"
             }, false, true);
         }
 
