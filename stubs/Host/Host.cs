@@ -1,5 +1,6 @@
-// Stand-in for the phone this app runs on: the settings that say where the app's data folder, the mail outbox and the
-// stored files' URL are, and the state that the touch-screen commands set (a photo to hand back, offline).
+// Stand-in for the phone this app runs on: the settings that say where the app's data folder, the mail outbox, the
+// stored files' URL and the local copies of web videos are, and the state that the touch-screen commands set (a photo
+// to hand back, offline).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,12 @@ namespace Stubs
 
         /// <summary>Where the app fetches stored files from (JALRADEX_STORAGE_URL, default the storage folder in the data folder as a file:// URL).</summary>
         public static string StorageUrl => Setting("JALRADEX_STORAGE_URL", new Uri(Path.Combine(DataFolder, "storage") + "/").AbsoluteUri);
+
+        /// <summary>
+        /// Where web videos are played from, as the web is out of reach here: a video at a web address plays from the
+        /// file of the same name in this folder (JALRADEX_VIDEOS, default the data folder's videos/).
+        /// </summary>
+        public static string VideoFolder => Setting("JALRADEX_VIDEOS", Path.Combine(DataFolder, "videos"));
 
         /// <summary>The image file that `photo PATH` gave the host; null when none.</summary>
         public static string PhotoPath;
