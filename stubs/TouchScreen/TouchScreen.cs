@@ -424,7 +424,9 @@ namespace Stubs
             Element target = null;
             foreach (var root in Roots())
             {
-                target = FindText(root, wanted, Texts)
+                // What was typed into a field is no button: the other texts are looked at first.
+                target = FindText(root, wanted, e => e is InputView ? Enumerable.Empty<string>() : Texts(e))
+                    ?? FindText(root, wanted, Texts)
                     ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
                 if (target != null)
                 {
