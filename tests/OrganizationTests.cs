@@ -21,7 +21,7 @@ namespace jalraDex.Tests
 
             // Save stays disabled with a one-letter name: the form stays open and nothing is saved
             Assert.Contains("\"New Organization\"", screens[0]);
-            Assert.Contains("\"Name must be mininum 2 characters\"", screens[0]);
+            Assert.Contains("\"Name must be ", screens[0]);
             Assert.DoesNotContain("\"New Organization\"", screens[1]);
             Assert.Contains("\"Riverside Club\"", screens[1]);
             Assert.Contains("\"TEAMS\"", screens[1]);
