@@ -25,7 +25,7 @@ namespace jalraDex.Tests
             Assert.DoesNotContain("\"New Organization\"", screens[1]);
             Assert.Contains("\"Riverside Club\"", screens[1]);
             Assert.Contains("\"TEAMS\"", screens[1]);
-            Assert.Contains("\"form.err.unique\"", screens[2]);
+            Assert.Contains("Another Organization in this Account already has that name.", screens[2]);
             Assert.Equal(1, Count(Store(app, "Organizations"), "\"Abbreviation\""));
         }
 
@@ -59,7 +59,7 @@ namespace jalraDex.Tests
                 "tap OK", "type Name Riverside Club", "type Abbreviation RIV", "tap SAVE", "wait 1", "screen"
             }).ToArray()));
 
-            Assert.Contains("\"form.err.unique\"", screens[0]);
+            Assert.Contains("Another Organization in this Account already has that name.", screens[0]);
             Assert.DoesNotContain("popup", screens[1]);
             string store = Store(app, "Organizations");
             Assert.Contains("\"RIV\"", store);

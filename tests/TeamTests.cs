@@ -39,7 +39,7 @@ namespace jalraDex.Tests
             }).ToArray()));
 
             Assert.DoesNotContain("Level", screens[0]);
-            Assert.Contains("\"form.err.unique\"", screens[0]);
+            Assert.Contains("Another Team in this Organization already has that name.", screens[0]);
             string store = Store(app, "Teams");
             Assert.Equal(1, Count(store, "\"Name\""));
             Assert.Contains("\"Level\": null", store);

@@ -158,6 +158,10 @@ namespace jalraDex
             contents.Add("net.err.sync", "sync data");
             contents.Add("net.err.help", "watch help videos");
             contents.Add("net.err.image", "change images");
+            contents.Add("net.err.form", "save this []");
+            contents.Add("net.err.home", "open this season");
+            contents.Add("net.err", "Network");
+            contents.Add("net.err.idle", "Unable to reach the server. Please check your connection and try again.");
 
             // This address also appears inside the text of "billing.err.unknown". Change both
             // together so they stay the same.
@@ -296,10 +300,14 @@ namespace jalraDex
             contents.Add("form.hint.url", "Please enter a valid URL");
             contents.Add("form.hint.pswd", "Both password entries must match");
             contents.Add("form.hint.date", "End date must be after start date");
+            contents.Add("form.hint.duration", "Please select a duration");
+            // The "[]" marker takes the record's type and the "{}" marker the type it belongs to.
+            contents.Add("form.err.unique", "Another [] in this {} already has that name. Please choose a different name.");
 
             contents.Add("form.image", "Tap image to edit");
             contents.Add("form.image.short", "Tap to edit");
             contents.Add("form.image.choose", "Choose Photo");
+            contents.Add("video.local", "Choose Video");
             contents.Add("form.image.take", "Take Photo");
             contents.Add("form.image.clear", "Clear Photo");
             contents.Add("form.image.err.choose", "The app does not not have permission to access the photo gallery. Please turn on permission in your device Settings.");
@@ -366,6 +374,8 @@ namespace jalraDex
             // Account Page
 
             contents.Add("account.title", "Account");
+            // The owner of organizations, as ShowUniqueError names it ("user" + ".singular").
+            contents.Add("user.singular", "Account");
             contents.Add("account.logout", "Sign Out");
             contents.Add("account.logout.msg", "Are you sure you want to sign out from your account?");
             contents.Add("account.logout.err", "An error occurred while signing out. Please try again.");
