@@ -36,3 +36,98 @@ namespace jalraDex.Tests
         }
     }
 }
+
+namespace jalraDex.Tests
+{
+    /// <summary>
+    /// The trial and purchase gates, inside the test process so that a test can have the store sell
+    /// (CrossInAppBilling.RecordPurchase); the purchase itself goes through PurchaseView as a user's.
+    /// </summary>
+    [Collection(InProcess.Collection)]
+    public class PurchaseGateTests
+    {
+        static int accounts;
+
+        static Team Team => Shell.CurrentUser.Organizations[0].Teams[0];
+
+        static Season Season(string name) => Team.Seasons.Single(s => s.Name == name);
+
+        /// <summary>Signs out whoever the shared program has signed in; a new account with an organization and a team; its Seasons page shows.</summary>
+        static void NewTeam()
+        {
+            InProcess.Run(() =>
+            {
+                if (Shell.CurrentUser != null)
+                {
+                    Shell.Instance.HideDrawer();
+                    LaunchStack.TransitionFromMain();
+                }
+                return 0;
+            });
+            string email = $"gates{++accounts}@example.com";
+            InProcess.Touch(AppRun.NewSeason.TakeWhile(c => c != "tap Add New Season").Select(c => c.Replace("coach@example.com", email)).ToArray());
+        }
+
+        static string[] NewSeason(string name) => new[] { "tap Add New Season", $"type Name {name}", "tap SAVE", "wait 1" };
+
+        static void EndTrial() => InProcess.Run(() => Shell.CurrentUser.TrialStarted = DateTimeOffset.Now.AddDays(-15));
+
+        static void Await(Func<Task> work) => InProcess.Run(work).GetAwaiter().GetResult();
+
+        [Fact]
+        public void AfterTheTrialASeasonTakesABoughtUnitThenNoneAreLeft()
+        {
+            NewTeam();
+            InProcess.Touch(new[] { "tap Add New Season", "tap OK" }.Concat(NewSeason("Fall 2026").Skip(1)).ToArray());
+            EndTrial();
+            string ended = InProcess.Touch("tap Add New Season", "screen", "tap OK", "wait 1");
+            CrossInAppBilling.RecordPurchase(Purchase.TeamSeasons1Id);
+            string bought = InProcess.Touch("tap PURCHASE", "wait 1", "screen", "tap OK", "type Name Spring 2027", "tap SAVE", "wait 1",
+                "tap more", "tap Account", "wait 1", "screen", "tap close");
+            string noneLeft = InProcess.Touch("tap Add New Season", "screen", "tap CANCEL");
+
+            Assert.Contains("Your Free Trial has ended", ended);
+            Assert.Contains("1 Team-Season has been added to your account.", bought);
+            Assert.Contains("\"Purchased:  1\"", bought);
+            Assert.Contains("\"Remaining:  0\"", bought);
+            Purchase purchase = Shell.CurrentUser.Purchases.Single();
+            Assert.Equal(purchase.UniqueId, Season("Spring 2027").PurchaseId);
+            Assert.Contains("You have used all of your purchased Team-Seasons", noneLeft);
+
+            // The form itself allocates: with no unit left nothing is created
+            InProcess.Run(() => { Shell.Instance.ShowDataForm(new SeasonForm(null, Team)); return 0; });
+            string refused = InProcess.Touch("type Name Winter 2027", "tap SAVE", "wait 1", "screen", "tap OK");
+            Assert.Contains("No Free Trial or valid purchase found for this season", refused);
+            Assert.Equal(2, Team.Seasons.Count);
+        }
+
+        [Fact]
+        public void ActivitiesNeedTheTrialOrAPurchaseAndASeasonUnderAYearOld()
+        {
+            NewTeam();
+            InProcess.Touch(new[] { "tap Add New Season", "tap OK" }.Concat(NewSeason("Fall 2026").Skip(1)).ToArray());
+            Season season = Season("Fall 2026");
+            var evt = new Event { Type = Event.PracticeKey, StartTime = DateTimeOffset.Now, Duration = 90, SeasonId = season.UniqueId, Season = season };
+            Await(async () => { season.Events.Add(evt); await evt.Create(); });
+            string trial = InProcess.Touch("tap Fall 2026", "wait 1", "tap Events", "wait 1", "tap event", "wait 1", "tap Add New Activity", "wait 1", "screen", "tap CANCEL");
+
+            EndTrial();
+            string ended = InProcess.Touch("tap Add New Activity", "screen", "tap OK", "wait 1");
+            CrossInAppBilling.RecordPurchase(Purchase.TeamSeasons1Id);
+            string bought = InProcess.Touch("tap PURCHASE", "wait 1", "tap OK", "wait 1", "screen", "tap CANCEL");
+
+            string paid = season.PurchaseId;
+            InProcess.Run(() => season.Created = DateTimeOffset.Now.AddDays(-400));
+            string old = InProcess.Touch("tap Add New Activity", "screen", "tap OK");
+            InProcess.Run(() => season.PurchaseId = null);
+            string none = InProcess.Touch("tap Add New Activity", "screen", "tap OK");
+
+            Assert.Contains("\"New Activity\"", trial);
+            Assert.Contains("to continue creating activities", ended);
+            Assert.Equal(Shell.CurrentUser.Purchases.Single().UniqueId, paid);
+            Assert.Contains("\"New Activity\"", bought);
+            Assert.Contains("cannot last for longer that one full year", old);
+            Assert.Contains("No Free Trial or valid purchase found for this season", none);
+        }
+    }
+}
