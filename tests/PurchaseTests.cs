@@ -129,5 +129,49 @@ namespace jalraDex.Tests
             Assert.Contains("cannot last for longer that one full year", old);
             Assert.Contains("No Free Trial or valid purchase found for this season", none);
         }
+
+        [Fact]
+        public void DeletingASeasonGivesItsUnitBackUnlessAnEventEnded()
+        {
+            NewTeam();
+            CrossInAppBilling.RecordPurchase(Purchase.TeamSeasons1Id);
+            string bought = InProcess.Touch("tap more", "tap Account", "wait 1", "tap PURCHASE", "wait 1", "tap PURCHASE", "wait 1", "tap OK", "wait 1", "screen", "tap close");
+            InProcess.Touch(new[] { "tap Add New Season", "tap OK" }.Concat(NewSeason("Fall 2026").Skip(1)).Concat(NewSeason("Spring 2027")).ToArray());
+            Purchase purchase = Shell.CurrentUser.Purchases.Single();
+            Assert.Contains("\"Remaining:  1\"", bought);
+            Assert.Equal(Purchase.FreeTrialId, Season("Fall 2026").PurchaseId);
+            Assert.Equal(purchase.UniqueId, Season("Spring 2027").PurchaseId);
+            Assert.Equal(1, purchase.Used);
+
+            Await(() => Season("Spring 2027").Delete(true));
+            Assert.Equal(0, purchase.Used);
+
+            InProcess.Touch(NewSeason("Summer 2027"));
+            Season season = Season("Summer 2027");
+            var evt = new Event { Type = Event.PracticeKey, StartTime = DateTimeOffset.Now, Duration = 90, SeasonId = season.UniqueId, Season = season };
+            Await(async () => { season.Events.Add(evt); await evt.Create(); await evt.Start(); await evt.End(); });
+            Assert.True(season.IsConsumed);
+            Await(() => season.Delete(true));
+            Assert.Equal(1, purchase.Used);
+        }
+
+        [Fact]
+        public void APendingPaymentIsRecordedAtTheNextSignInOnceItClears()
+        {
+            NewTeam();
+            string email = Shell.CurrentUser.Username;
+            CrossInAppBilling.RecordPurchase(Purchase.TeamSeasons1Id, PurchaseState.PaymentPending);
+            string pending = InProcess.Touch("tap more", "tap Account", "wait 1", "tap PURCHASE", "wait 1", "tap PURCHASE", "wait 1", "screen", "tap OK", "tap CANCEL", "tap close");
+            Assert.Contains("Your payment is currently pending", pending);
+            Assert.Empty(Shell.CurrentUser.Purchases);
+
+            var cleared = CrossInAppBilling.RecordPurchase(Purchase.TeamSeasons1Id, PurchaseState.Purchased);
+            string signIn = InProcess.Touch("tap more", "tap Account", "wait 1", "tap SIGN OUT", "tap SIGN OUT", "wait 1", "tap USE EXISTING ACCOUNT", $"type Email {email}",
+                "type Password Secret123!", "tap SIGN IN", "wait 3", "screen");
+            // The completed purchase is acknowledged, not consumed: the store would go on selling it to later tests
+            CrossInAppBilling.Current.ConsumePurchaseAsync(cleared.ProductId, cleared.PurchaseToken).Wait();
+            Assert.Contains("\"Add New Organization\"", signIn);
+            Assert.Equal(1, Shell.CurrentUser.Purchases.Single().Count);
+        }
     }
 }

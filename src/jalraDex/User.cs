@@ -179,6 +179,8 @@ namespace jalraDex
             // loaded.
             if (DXDevice.IsAndroid)
             {
+                // The engine records to the current user, which the launch sets only after Login.
+                Shell.CurrentUser = this;
                 await PurchaseEngine.HandlePending();
             }
         }
