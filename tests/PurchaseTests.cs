@@ -131,7 +131,7 @@ namespace jalraDex.Tests
         }
 
         [Fact]
-        public void DeletingASeasonGivesItsUnitBackUnlessAnEventEnded()
+        public void DeletingASeasonGivesItsBoughtUnitBackUnlessAnEventEnded()
         {
             NewTeam();
             CrossInAppBilling.RecordPurchase(Purchase.TeamSeasons1Id);
@@ -143,6 +143,8 @@ namespace jalraDex.Tests
             Assert.Equal(purchase.UniqueId, Season("Spring 2027").PurchaseId);
             Assert.Equal(1, purchase.Used);
 
+            Await(() => Season("Fall 2026").Delete(true));
+            Assert.Equal(1, purchase.Used);
             Await(() => Season("Spring 2027").Delete(true));
             Assert.Equal(0, purchase.Used);
 

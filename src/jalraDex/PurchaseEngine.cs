@@ -68,12 +68,12 @@ namespace jalraDex
 
         public static async Task Deallocate(Season season)
         {
-            // If it hasn't been consumed (run) it's OK to give back.
+            // If it hasn't been consumed (run) it's OK to give back, to the purchase it was allocated from.
             if (!season.IsConsumed)
             {
                 foreach (Purchase purchase in Purchases)
                 {
-                    if (purchase.Used > 0)
+                    if (purchase.UniqueId == season.PurchaseId && purchase.Used > 0)
                     {
                         purchase.Used--;
                         await User.UpdatePurchase(purchase);
