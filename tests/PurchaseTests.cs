@@ -23,22 +23,19 @@ namespace jalraDex.Tests
             string output = app.Run(AppRun.SignUp.Concat(Drawer).Concat(season).Concat(Drawer)
                 .Concat(new[] { "tap back", "wait 1", "tap Add New Season", "screen", "tap OK", "wait 1", "tap PURCHASE", "wait 2", "screen" }).ToArray());
 
-            string[] steps = output.Split("> tap Account");
-            Assert.Contains("\"Free Trial\"", steps[1]);
-            Assert.Contains("Your 14 day Free Trial will start", steps[1]);
-            Assert.Contains("\"Free Trial\"", steps[2]);
-            Assert.Contains("\"Trial Limit\"", steps[2]);
-            Assert.Contains("PurchaseView", steps[2]);
-            Assert.Contains("An error occurred processing payment", steps[2]);
+            string[] screens = output.Split("> screen");
+            Assert.Contains("\"Free Trial\"", screens[1]);
+            Assert.Contains("Your 14 day Free Trial will start", screens[2]);
+            Assert.Contains("\"Free Trial\"", screens[3]);
+            Assert.Contains("\"Trial Limit\"", screens[4]);
+            Assert.Contains("PurchaseView", screens[5]);
+            Assert.Contains("An error occurred processing payment", screens[5]);
             Assert.DoesNotContain("Exception", output);
             Assert.Equal(1, app.Mails().Count(m => m.Contains("\"Billing Exception\"") && m.Contains("coach@example.com")));
             Assert.Single(Regex.Matches(File.ReadAllText(Path.Combine(app.Data, "firestore", "Seasons.json")), "\"PurchaseId\": \"jalradex_freetrial\""));
         }
     }
-}
 
-namespace jalraDex.Tests
-{
     /// <summary>
     /// The trial and purchase gates, inside the test process so that a test can have the store sell
     /// (CrossInAppBilling.RecordPurchase); the purchase itself goes through PurchaseView as a user's.
