@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xamarin.Forms;
 using TorvoVik.UI;
 using TorvoVik.UI.Alert;
@@ -36,8 +37,7 @@ namespace jalraDex
 			AddFixedRow(40);
 			Add(header, 0, 0);
 
-			// With no stats, grids stays null; UpdateLayout tolerates that, but OnExport reads
-			// grids.Cards.
+			// With no stats, grids stays null, and an export has no cards.
 			if (data.Stats.Count == 0)
 			{
 				emptyLbl = new DXLabel()
@@ -91,7 +91,7 @@ namespace jalraDex
 				Email = email,
 				Title = scopeTitle,
 				Data = data,
-				Cards = grids.Cards,
+				Cards = grids?.Cards ?? new List<GridCard>(),
 			}))
 			{
 				DXAlert.ShowOk("export.title", "export.success", scopeTitle, OnDone);
