@@ -86,10 +86,10 @@ namespace jalraDex.Tests
             return screen;
         }
 
-        /// <summary>Analyze on the card with this title among the page's cards, as its button does.</summary>
-        public static string AnalyzeCard(string page, string title, int index = 0)
+        /// <summary>After the commands, Analyze on a card with this title (the index-th), as its button does; returns the screen.</summary>
+        public static string AnalyzeCard(string title, int index, params string[] commands)
         {
-            InProcess.Touch("tap " + page, "wait 1");
+            InProcess.Touch(commands);
             InProcess.Run(() =>
             {
                 var card = Tree(Shell.Instance).OfType<CardSmall>().Where(c => c.Title == title).ElementAt(index);
@@ -98,6 +98,8 @@ namespace jalraDex.Tests
             });
             return InProcess.Touch("wait 1", "screen");
         }
+
+        public static List<Label> Labels(Element element) => Tree(element).OfType<Label>().ToList();
 
         static IEnumerable<Element> Tree(Element element) =>
             new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Tree));
@@ -143,6 +145,115 @@ namespace jalraDex.Tests
             // Sorting by a column orders the players; the totals row stays at the bottom
             Assert.Equal("Cat Cole | Bea Brown | Ann Adams | TOTAL", Column(sorted, "Touches", "PLAYER"));
             Assert.Equal("0 | 1 | 2 | 3", Column(sorted, "Touches", "COUNT"));
+        }
+
+        [Fact]
+        public void ActivityWithoutStatsShowsNoStatsFoundAndExportsWithoutTables()
+        {
+            string screen = AnalyzeSeason.AnalyzeCard("Serve", 1, "tap Events", "wait 1", "tap event", "wait 1");
+            string export = InProcess.Touch("tap more", "wait 1", "tap Export", "wait 1", "type \"Please enter\" empty@example.com",
+                "tap OK", "wait 3", "screen");
+            InProcess.Touch("tap OK", "wait 1", "tap back", "wait 1", "tap Season Home", "wait 1");
+
+            Assert.Contains("DXLabel \"No Stats Found\"", screen);
+            Assert.DoesNotContain("GridHeader", screen);
+            Assert.Contains("Your Activity report has been successfully emailed.", export);
+            Assert.Contains(ExportTests.Mails(), m => m.Contains("empty@example.com") && m.Contains("jalradex_activity_"));
+        }
+
+        [Fact]
+        public void SeasonTeamAndOrganizationAddUpTheirSeasons()
+        {
+            var screens = new Dictionary<string, string>
+            {
+                ["Season"] = AnalyzeSeason.Analyze("tap Fall 2026", "wait 1"),
+                ["Team"] = AnalyzeSeason.Analyze("tap Riverside 16s", "wait 1"),
+                ["Organization"] = AnalyzeSeason.Analyze("tap Riverside Club", "wait 1"),
+            };
+            InProcess.Touch("tap Riverside Club", "wait 1", "tap Riverside 16s", "wait 1", "tap Fall 2026", "wait 1");
+
+            foreach (var (scope, screen) in screens)
+            {
+                Assert.Contains($"DXLabel \"{scope}\"", screen);
+                Assert.Equal("2 | 1 | 0 | 3", Column(screen, "Touches", "COUNT"));
+                Assert.Equal("2.5 | 1.0 | 0.0 | 2.0", Column(screen, "Pass Rating", "AVERAGE"));
+            }
+        }
+
+        [Fact]
+        public void EventCoachStatisticianAndVenueAddUpTheirEvents()
+        {
+            var screens = new Dictionary<string, string>();
+            foreach (var (scope, page) in new[] { ("Event", "Events"), ("Coach", "Coaches"), ("Statistician", "Statisticians"), ("Venue", "Venues") })
+            {
+                screens[scope] = AnalyzeSeason.Analyze("tap Season Home", "wait 1", "tap " + page, "wait 1");
+            }
+            InProcess.Touch("tap Season Home", "wait 1");
+
+            foreach (var (scope, screen) in screens)
+            {
+                Assert.Contains($"DXLabel \"{scope}\"", screen);
+                Assert.Equal("Ann Adams | Bea Brown | Cat Cole | TOTAL", Column(screen, "Touches", "PLAYER"));
+                Assert.Equal("66.7% | 100.0% | 0.0% | 75.0%", Column(screen, "Serve Percent", "SUCCESS %"));
+            }
+        }
+
+        [Fact]
+        public void DrillPlayerAndMetricGatherTheirStatsFromTheSeason()
+        {
+            string drill = AnalyzeSeason.Analyze("tap Season Home", "wait 1", "tap Drills", "wait 1");
+            string player = AnalyzeSeason.Analyze("tap Season Home", "wait 1", "tap Roster", "wait 1");
+            string metric = AnalyzeSeason.AnalyzeCard("Touches", 0, "tap Season Home", "wait 1", "tap Metrics", "wait 1");
+            InProcess.Touch("tap back", "wait 1", "tap Season Home", "wait 1");
+
+            Assert.Contains("DXLabel \"Drill\"", drill);
+            Assert.Equal("2 | 1 | 0 | 3", Column(drill, "Touches", "COUNT"));
+            // The first player on the roster, alone with the totals row
+            Assert.Contains("DXLabel \"Player\"", player);
+            Assert.Equal("Ann Adams | TOTAL", Column(player, "Pass Rating", "PLAYER"));
+            Assert.Equal("2.5 | 2.5", Column(player, "Pass Rating", "AVERAGE"));
+            // One table, of the players with stats of the metric
+            Assert.Contains("DXLabel \"Metric\"", metric);
+            Assert.Equal("Ann Adams | Bea Brown | TOTAL", Column(metric, "Touches", "PLAYER"));
+            Assert.DoesNotContain("Serve Percent", metric.Substring(metric.IndexOf("AnalyzeForm")));
+        }
+
+        [Fact]
+        public void AveragesShowTheDecimalDigitsOfTheSettings()
+        {
+            InProcess.Touch("tap more", "wait 1", "tap Settings", "wait 1", "tap +", "tap close", "wait 1");
+            string screen = AnalyzeSeason.Analyze("tap Events", "wait 1", "tap event", "wait 1");
+            InProcess.Touch("tap Season Home", "wait 1", "tap more", "wait 1", "tap Settings", "wait 1", "tap -", "tap close", "wait 1");
+
+            Assert.Equal("2.50 | 1.00 | 0.00 | 2.00", Column(screen, "Pass Rating", "AVERAGE"));
+        }
+
+        [Fact]
+        public void TotalsRowAddsTheListedPlayersStatsOfTheMetricLeavingOutResets()
+        {
+            string cells = InProcess.Run(() =>
+            {
+                Season season = Shell.CurrentUser.Organizations[0].Teams[0].Seasons[0];
+                Metric touches = season.Drills[0].Metrics.Single(m => m.Name == "Touches");
+                Metric serve = season.Drills[0].Metrics.Single(m => m.Name == "Serve Percent");
+                Player ann = season.GetPlayerByName("Ann Adams"), bea = season.GetPlayerByName("Bea Brown"), cat = season.GetPlayerByName("Cat Cole");
+                var data = new AnalyzeData { Metric = touches, Players = { bea, ann } };
+                data.Stats.AddRange(new[]
+                {
+                    new Stat { Player = ann, Metric = touches, Value = 1 },
+                    new Stat { Player = ann, Metric = touches, Value = 2 },
+                    new Stat { Player = bea, Metric = touches, Value = Stat.ResetValue, IsReset = true },
+                    new Stat { Player = cat, Metric = touches, Value = 4 },
+                    new Stat { Player = ann, Metric = serve, Value = 0 },
+                });
+                var grid = new PluginCountAddGrid();
+                grid.Init(data);
+                var labels = AnalyzeSeason.Labels(grid);
+                return string.Join(" | ", labels.Select(l => l.Text + (l.FontAttributes == FontAttributes.Bold ? "*" : "")));
+            });
+
+            // Player column, then COUNT and TOTAL; the totals row (and the total column) bold
+            Assert.Equal("PLAYER* | Ann Adams | Bea Brown | TOTAL* | COUNT* | 2 | 0 | 2* | TOTAL* | 3* | 0* | 3*", cells);
         }
     }
 }
