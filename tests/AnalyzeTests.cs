@@ -17,7 +17,7 @@ namespace jalraDex.Tests
     /// </summary>
     public static class AnalyzeSeason
     {
-        static readonly string[] Setup = AppRun.NewSeason.Concat(new[]
+        static readonly string[] Setup = AppRun.NewSeason.Skip(AppRun.SignUp.Length).Concat(new[]
         {
             "tap Roster", "wait 1",
             "tap Add New Player", "type \"First name\" Ann", "type \"Last name\" Adams", "type \"Jersey number\" 3", "tap SAVE", "wait 1",
@@ -40,6 +40,7 @@ namespace jalraDex.Tests
 
         static readonly Lazy<bool> ready = new Lazy<bool>(() =>
         {
+            InProcess.NewUser("analyze@example.com");
             InProcess.Touch(Setup);
             Task recorded = InProcess.Run(Record);
             Assert.True(recorded.IsCompletedSuccessfully, recorded.Exception?.ToString());

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -75,6 +76,24 @@ namespace jalraDex.Tests
             if (error != null)
                 throw new Exception("on the program's main thread", error);
             return result;
+        }
+
+        /// <summary>Signs out whoever the shared program has signed in, so the launch page shows.</summary>
+        public static void SignOut() => Run(() =>
+        {
+            if (Shell.CurrentUser != null)
+            {
+                Shell.Instance.HideDrawer();
+                LaunchStack.TransitionFromMain();
+            }
+            return 0;
+        });
+
+        /// <summary>Signs out, then a new account signs up and in under this email.</summary>
+        public static void NewUser(string email)
+        {
+            SignOut();
+            Touch(AppRun.SignUp.Select(command => command.Replace("coach@example.com", email)).ToArray());
         }
 
         /// <summary>Touch-screen commands; returns what they printed.</summary>

@@ -52,17 +52,8 @@ namespace jalraDex.Tests
         /// <summary>Signs out whoever the shared program has signed in; a new account with an organization and a team; its Seasons page shows.</summary>
         static void NewTeam()
         {
-            InProcess.Run(() =>
-            {
-                if (Shell.CurrentUser != null)
-                {
-                    Shell.Instance.HideDrawer();
-                    LaunchStack.TransitionFromMain();
-                }
-                return 0;
-            });
-            string email = $"gates{++accounts}@example.com";
-            InProcess.Touch(AppRun.NewSeason.TakeWhile(c => c != "tap Add New Season").Select(c => c.Replace("coach@example.com", email)).ToArray());
+            InProcess.NewUser($"gates{++accounts}@example.com");
+            InProcess.Touch(AppRun.NewSeason.Skip(AppRun.SignUp.Length).TakeWhile(c => c != "tap Add New Season").ToArray());
         }
 
         static string[] NewSeason(string name) => new[] { "tap Add New Season", $"type Name {name}", "tap SAVE", "wait 1" };

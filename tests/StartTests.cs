@@ -49,6 +49,7 @@ namespace jalraDex.Tests
         [Fact]
         public void DeviceAndRenderersRunOnTheAndroidPart()
         {
+            InProcess.SignOut();
             InProcess.Run(() =>
             {
                 Assert.IsType<DXDeviceInterface_Droid>(DependencyService.Get<DXDeviceInterface>());
