@@ -101,9 +101,9 @@ namespace jalraDex
             string name = GetString("name", true);
             string shrt = GetString("short", true);
             string descr = GetString("desc", true);
-            string type = GetString("type", false);
-            string template = GetString("template", false);
-            uint color = GetColor("color", false);
+            string type = GetString("type");
+            string template = GetString("template");
+            uint color = GetColor("color");
 
             // Type and template choose the plugin whose fields are validated and saved along with
             // the metric.

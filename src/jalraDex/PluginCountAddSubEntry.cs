@@ -47,8 +47,8 @@ namespace jalraDex
         public override void Save(DXForm form, Metric metric)
         {
             // Start is read as an int but stored as a float, matching the float step.
-            float? start = form.GetInt("start", false);
-            float? step = form.GetFloat("step", false);
+            float? start = form.GetInt("start");
+            float? step = form.GetFloat("step");
 
             metric.StartValue = start;
             metric.Step = step;
