@@ -1,5 +1,6 @@
 // Stand-in for the phone's touch screen: commands, one a line, that show the screen and tap, type and pick
-// in it as a finger would (screen, tap, type, pick, back, wait, photo, offline, quit).
+// in it as a finger would (screen, tap, type, pick, back, wait, photo, offline, quit); "tap TEXT in PLACE" picks
+// among repeated texts the one nearest around the element showing PLACE.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -419,13 +420,25 @@ namespace Stubs
                 || (element is IGestureElement gestures && gestures.Gestures.Listens(element));
         }
 
+        // The element showing the text, or with that id or type name, within the root.
+        static Element Find(Element root, string wanted)
+        {
+            return FindText(root, wanted, Texts)
+                ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
+        }
+
         static void Tap(string wanted, TextWriter output)
         {
             Element target = null;
             foreach (var root in Roots())
             {
-                target = FindText(root, wanted, Texts)
-                    ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
+                target = Find(root, wanted);
+                // "TEXT in PLACE": a text shown more than once, taken nearest around the element showing PLACE
+                var split = wanted.LastIndexOf(" in ", StringComparison.Ordinal);
+                for (var around = target == null && split > 0 ? Find(root, wanted.Substring(split + 4)) : null; target == null && around != null; around = around.Parent)
+                {
+                    target = Find(around, wanted.Substring(0, split));
+                }
                 if (target != null)
                 {
                     break;
