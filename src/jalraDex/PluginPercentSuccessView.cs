@@ -46,7 +46,7 @@ namespace jalraDex {
                     action = attemptStr;
                     break;
                 case ValueIndex.Error:
-                    action = successStr;
+                    action = DXString.Get("record.metric.err");
                     break;
             }
 

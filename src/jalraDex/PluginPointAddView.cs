@@ -88,6 +88,7 @@ namespace jalraDex
 
 			if (!fromGroup)
 			{
+				if (stat == null)
 				stat = await CreateStat(new Stat()
 				{
 					IsReset = isReset,

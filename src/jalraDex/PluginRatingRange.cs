@@ -110,7 +110,7 @@ namespace jalraDex
 
                 var button = new DXButton
                 {
-                    Data          = (float)(metric.MinValue + i),
+                    Data          = (float)value,
                     Text          = value.ToString(),
                     CustomColor   = color,
                     Type          = DXButton.ButtonType.Custom,

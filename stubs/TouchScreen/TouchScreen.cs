@@ -420,11 +420,24 @@ namespace Stubs
                 || (element is IGestureElement gestures && gestures.Gestures.Listens(element));
         }
 
-        // The element showing the text, or with that id or type name, within the root.
+        // The element showing the text, or with that id or type name, within the root; one that reacts to a tap first.
         static Element Find(Element root, string wanted)
         {
-            return FindText(root, wanted, Texts)
+            Func<Element, IEnumerable<string>> reacting = e => Reacts(e) ? Texts(e) : Enumerable.Empty<string>();
+            return FindText(root, wanted, reacting) ?? FindText(root, wanted, Texts)
                 ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
+        }
+
+        static bool Reacts(Element element)
+        {
+            for (; element != null; element = element.Parent)
+            {
+                if (Tappable(element))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         static void Tap(string wanted, TextWriter output)

@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace jalraDex.Tests
+{
+    /// <summary>
+    /// Live recording from an activity card's Start: each plugin family, undo, resume, the group's
+    /// players, Card/Popup display, pause and End.
+    /// </summary>
+    public class RecordingTests
+    {
+        // A custom metric from the Metrics page: name, short name, type, template and its own fields
+        static IEnumerable<string> Metric(string name, string shortName, string type, string template, params string[] fields) =>
+            new[] { "tap Add New Metric", "pick Category General", $"type Name {name}", $"type \"Short name\" {shortName}",
+                $"pick Type {type}", $"pick Template {template}" }.Concat(fields).Append("tap SAVE");
+
+        /// <summary>
+        /// After NewSeason: players Ann and Bea, custom metrics, a drill "Everything" holding the given metrics,
+        /// an event and a full-roster activity; the activity's card shows START.
+        /// </summary>
+        static string[] Setup(string[] custom, params string[] drillMetrics)
+        {
+            var commands = new List<string>(AppRun.NewSeason) { "tap Roster" };
+            foreach (var (first, last, number) in new[] { ("Ann", "Adams", 1), ("Bea", "Brown", 2) })
+                commands.AddRange(new[] { "tap Add New Player", $"type \"First name\" {first}", $"type \"Last name\" {last}",
+                    $"type \"Jersey number\" {number}", "tap SAVE" });
+            commands.AddRange(new[] { "tap back", "tap Metrics" });
+            commands.AddRange(custom);
+            commands.AddRange(new[] { "tap back", "tap Drills", "tap Add New Drill", "pick Category General", "type Name Everything" });
+            foreach (var metric in drillMetrics)
+                commands.AddRange(new[] { "tap add", $"tap {metric}" });
+            commands.AddRange(new[] { "tap SAVE", "tap back", "tap Events", "tap Add New Event", "tap SAVE",
+                "tap event", "tap Add New Activity", "pick Template Everything", "pick \"Group assignment\" Full Roster", "tap SAVE" });
+            return commands.ToArray();
+        }
+
+        static readonly string[] Simple = Setup(new string[0], "Points", "Touches");
+
+        // Taps a button of a metric in Ann's popup (Popup display, the phone's default)
+        static string[] Ann(string button, string view) => new[] { "tap plus in Ann", $"tap {button} in {view}" };
+
+        static JObject[] Stats(AppRun app) =>
+            Directory.GetFiles(Path.Combine(app.Data, "firestore", "Activities"), "Stats.json", SearchOption.AllDirectories)
+                .SelectMany(f => JObject.Parse(File.ReadAllText(f)).Properties().Select(p => (JObject)p.Value))
+                .OrderBy(s => (DateTime)s["Created"]).ToArray();
+
+        static JObject Activity(AppRun app) =>
+            (JObject)JObject.Parse(File.ReadAllText(Path.Combine(app.Data, "firestore", "Activities.json"))).Properties().Single().Value;
+
+        // The group tile of a plugin, as printed by the last screen: its labels' texts
+        static string Tile(string output, string plugin)
+        {
+            var screen = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
+            var block = Regex.Match(screen, $@"\n( *){plugin}Group\n((?:\1 +.*\n)*)").Groups[2].Value;
+            return string.Join(" ", Regex.Matches(block, "(?m)DXLabel \"(.*)\"$").Select(m => m.Groups[1].Value));
+        }
+
+        [Fact]
+        public void EachPluginFamilyRecordsTotalsAndStoredStats()
+        {
+            var custom = Metric("Free Throws", "FT", "Counter", "Add/Subtract")
+                .Concat(Metric("Reach", "RCH", "Measure", "Length", "pick Units Feet & inches"))
+                .Concat(Metric("Jump", "JMP", "Measure", "Height", "pick Units Inches"))
+                .Concat(Metric("Bench", "BEN", "Measure", "Weight"))
+                .Concat(Metric("Run", "RUN", "Measure", "Distance", "pick Units Yards"))
+                .Concat(Metric("Serve Errors", "SRE", "Percent", "Error %"))
+                .Concat(Metric("Aces", "ACE", "Percent", "Conversion %", "type \"Conversion label\" ACE"))
+                .Concat(Metric("Hustle", "HUS", "Rating", "+/-"))
+                .Concat(Metric("Score", "SCR", "Points", "Add/Subtract", "tap [ ] in Reset button")).ToArray();
+            using var app = new AppRun();
+            var output = app.Run(Setup(custom, "Touches", "Free Throws", "Reach", "Jump", "Bench", "Run", "Serve Speed", "Serve Percent",
+                    "Serve Errors", "Aces", "Hitting Efficiency", "Points", "Score", "Pass Rating", "Hustle", "Stopwatch")
+                .Concat(new[] { "tap START", "wait 1" })
+                .Concat(Ann("plus", "PluginCountAddView"))
+                .Concat(Ann("plus", "PluginCountAddSubView")).Concat(Ann("plus", "PluginCountAddSubView")).Concat(Ann("minus", "PluginCountAddSubView"))
+                .Concat(Ann("measure", "PluginMeasureLengthView")).Concat(new[] { "pick Feet 7", "pick Inches 2", "tap OK" })
+                .Concat(Ann("analyze", "PluginMeasureHeightView")).Concat(new[] { "tap 2", "tap 4", "tap check_circle" })
+                .Concat(Ann("analyze", "PluginMeasureWeightView")).Concat(new[] { "tap 1", "tap 5", "tap 0", "tap check_circle" })
+                .Concat(Ann("analyze", "PluginMeasureWeightView")).Concat(new[] { "tap backspace", "tap backspace", "tap backspace", "tap 2", "tap 0", "tap 0", "tap check_circle" })
+                .Concat(Ann("analyze", "PluginMeasureDistanceView")).Concat(new[] { "tap 4", "tap 0", "tap 0", "tap check_circle" })
+                .Concat(Ann("analyze", "PluginMeasureSpeedView")).Concat(new[] { "tap 4", "tap 5", "tap check_circle" })
+                .Concat(Ann("ATT", "PluginPercentSuccessView")).Concat(Ann("ERR", "PluginPercentSuccessView")).Concat(Ann("ATT", "PluginPercentSuccessView"))
+                .Concat(Ann("ATT", "PluginPercentErrorView")).Concat(Ann("ERR", "PluginPercentErrorView"))
+                .Concat(Ann("ATT", "PluginPercentConvertView")).Concat(Ann("ACE", "PluginPercentConvertView")).Concat(Ann("ATT", "PluginPercentConvertView"))
+                .Concat(Ann("ATT", "PluginPercentEfficiencyView")).Concat(Ann("KILL", "PluginPercentEfficiencyView"))
+                .Concat(Ann("KILL", "PluginPercentEfficiencyView")).Concat(Ann("ERR", "PluginPercentEfficiencyView"))
+                .Concat(Ann("plus", "PluginPointAddView")).Concat(Ann("plus", "PluginPointAddView"))
+                .Concat(Ann("plus", "PluginPointAddSubView")).Concat(Ann("plus", "PluginPointAddSubView")).Concat(Ann("minus", "PluginPointAddSubView"))
+                .Concat(Ann("reset", "PluginPointAddSubView")).Concat(Ann("plus", "PluginPointAddSubView"))
+                .Concat(Ann("3", "PluginRatingRangeView")).Concat(Ann("2", "PluginRatingRangeView"))
+                .Concat(Ann("+1", "PluginRatingPlusMinusView")).Concat(Ann("-1", "PluginRatingPlusMinusView")).Concat(Ann("+1", "PluginRatingPlusMinusView"))
+                .Concat(new[] { "tap start in PluginTimeStopwatchGroup", "wait 1", "tap pause in PluginTimeStopwatchGroup", "wait 2",
+                    "tap start in PluginTimeStopwatchGroup", "wait 1", "tap stop in PluginTimeStopwatchGroup" })
+                .Concat(Ann("plus", "PluginCountAddView")).Concat(new[] { "tap undo", "wait 1", "screen", "tap stop in DrillControls", "tap END", "wait 2", "screen" })
+                .ToArray());
+
+            Assert.DoesNotContain("Exception", output);
+            Assert.DoesNotContain("tap:", output);
+            Assert.Equal("Touches TTL 1", Tile(output, "PluginCountAdd"));
+            Assert.Equal("FT NUM TTL 3 1", Tile(output, "PluginCountAddSub"));
+            Assert.Equal("RCH NUM AVG 1 7'2\"", Tile(output, "PluginMeasureLength"));
+            Assert.Equal("JMP NUM AVG 1 24.0", Tile(output, "PluginMeasureHeight"));
+            Assert.Equal("BEN NUM AVG 2 175.0", Tile(output, "PluginMeasureWeight"));
+            Assert.Equal("RUN NUM YARDS 1 400.0", Tile(output, "PluginMeasureDistance"));
+            Assert.Equal("Serve Speed NUM AVG 1 45.0", Tile(output, "PluginMeasureSpeed"));
+            Assert.Equal("Serve % SUC PCT 2 66.7", Tile(output, "PluginPercentSuccess"));
+            Assert.Equal("SRE ERR PCT 1 50.0", Tile(output, "PluginPercentError"));
+            Assert.Equal("ACE ACE PCT 1 33.3", Tile(output, "PluginPercentConvert"));
+            Assert.Equal("Hitting Eff. KILL EFF 2 .250", Tile(output, "PluginPercentEfficiency"));
+            Assert.Equal("Points TTL 2", Tile(output, "PluginPointAdd"));
+            Assert.Equal("SCR NUM TTL 1 1", Tile(output, "PluginPointAddSub"));
+            Assert.Equal("Pass Rating NUM AVG 2 2.5", Tile(output, "PluginRatingRange"));
+            Assert.Equal("HUS NUM AVG 3 0.3", Tile(output, "PluginRatingPlusMinus"));
+
+            // Each tap is stored under the activity, the undone one deleted; the stopwatch stores the player's time
+            var stats = Stats(app);
+            Assert.Equal(new[] { "+", "+", "+", "-", "86", "24", "150", "200", "400", "45", "ATT", "ERR", "ATT", "ATT", "ERR", "ATT", "ACE", "ATT",
+                    "ATT", "KILL", "KILL", "ERR", "+", "+", "+", "+", "-", "0", "+", "3", "2", "+1", "-1", "+1", "stop", "stop" },
+                stats.Select(s => (string)s["Action"]));
+            Assert.Single(stats, s => (string)s["PlayerId"] != (string)stats[0]["PlayerId"]);
+            // The group's stopwatch timed both players for about 2 s running, leaving out the 2 s paused
+            Assert.All(stats.Where(s => (string)s["Action"] == "stop"), s => Assert.InRange(s["Value"].Value<float>(), 1900, 3200));
+            Assert.True(stats.Single(s => (bool)s["IsReset"])["Value2"].Value<float>() == 1);
+
+            // Ended: the card offers Analyze only, and the stats are cached
+            Assert.NotNull((int?)Activity(app)["ActualDuration"]);
+            var card = output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal));
+            Assert.Contains("\"ANALYZE\"", card);
+            Assert.DoesNotContain("\"RESUME\"", card);
+            Assert.Contains(Directory.GetFiles(Path.Combine(app.Data, "cache"), "*.json", SearchOption.AllDirectories),
+                f => File.ReadAllText(f).Contains("\\\"Action\\\":\\\"ACE\\\""));
+        }
+    }
+}
