@@ -15,7 +15,7 @@ namespace jalraDex.Tests
     public class RecordingTests
     {
         // A custom metric from the Metrics page: name, short name, type, template and its own fields
-        static IEnumerable<string> Metric(string name, string shortName, string type, string template, params string[] fields) =>
+        internal static IEnumerable<string> Metric(string name, string shortName, string type, string template, params string[] fields) =>
             new[] { "tap Add New Metric", "pick Category General", $"type Name {name}", $"type \"Short name\" {shortName}",
                 $"pick Type {type}", $"pick Template {template}" }.Concat(fields).Append("tap SAVE");
 
@@ -23,7 +23,7 @@ namespace jalraDex.Tests
         /// After NewSeason: players Ann and Bea, custom metrics, a drill "Everything" holding the given metrics,
         /// an event and a full-roster activity; the activity's card shows START.
         /// </summary>
-        static string[] Setup(string[] custom, params string[] drillMetrics)
+        internal static string[] Setup(string[] custom, params string[] drillMetrics)
         {
             var commands = new List<string>(AppRun.NewSeason) { "tap Roster" };
             foreach (var (first, last, number) in new[] { ("Ann", "Adams", 1), ("Bea", "Brown", 2) })
@@ -39,21 +39,21 @@ namespace jalraDex.Tests
             return commands.ToArray();
         }
 
-        static readonly string[] Simple = Setup(new string[0], "Points", "Touches");
+        internal static readonly string[] Simple = Setup(new string[0], "Points", "Touches");
 
         // Taps a button of a metric in Ann's popup (Popup display, the phone's default)
-        static string[] Ann(string button, string view) => new[] { "tap plus in Ann", $"tap {button} in {view}" };
+        internal static string[] Ann(string button, string view) => new[] { "tap plus in Ann", $"tap {button} in {view}" };
 
-        static JObject[] Stats(AppRun app) =>
+        internal static JObject[] Stats(AppRun app) =>
             Directory.GetFiles(Path.Combine(app.Data, "firestore", "Activities"), "Stats.json", SearchOption.AllDirectories)
                 .SelectMany(f => JObject.Parse(File.ReadAllText(f)).Properties().Select(p => (JObject)p.Value))
                 .OrderBy(s => (DateTime)s["Created"]).ToArray();
 
-        static JObject Activity(AppRun app) =>
+        internal static JObject Activity(AppRun app) =>
             (JObject)JObject.Parse(File.ReadAllText(Path.Combine(app.Data, "firestore", "Activities.json"))).Properties().Single().Value;
 
         // The group tile of a plugin, as printed by the last screen: its labels' texts
-        static string Tile(string output, string plugin)
+        internal static string Tile(string output, string plugin)
         {
             var screen = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
             var block = Regex.Match(screen, $@"\n( *){plugin}Group\n((?:\1 +.*\n)*)").Groups[2].Value;
@@ -134,6 +134,107 @@ namespace jalraDex.Tests
             Assert.DoesNotContain("\"RESUME\"", card);
             Assert.Contains(Directory.GetFiles(Path.Combine(app.Data, "cache"), "*.json", SearchOption.AllDirectories),
                 f => File.ReadAllText(f).Contains("\\\"Action\\\":\\\"ACE\\\""));
+        }
+    }
+
+    // The jobs below run in classes of their own, so that xunit runs them side by side
+
+    public class RecordingResumeTests
+    {
+        [Fact]
+        public void PausedActivityResumesWithItsSavedStats()
+        {
+            using var app = new AppRun();
+            var first = app.Run(RecordingTests.Simple.Concat(new[] { "tap START", "wait 1" })
+                .Concat(RecordingTests.Ann("plus", "PluginPointAddView")).Concat(RecordingTests.Ann("plus", "PluginCountAddView"))
+                .Concat(RecordingTests.Ann("plus", "PluginPointAddView")).Concat(new[] { "tap pause", "screen" }).ToArray());
+            Assert.Contains("\"IN PROGRESS\"", first);
+            Assert.Contains("\"RESUME\"", first);
+
+            var output = app.Run("tap Events", "tap event", "tap RESUME", "wait 1", "screen");
+
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal("Points TTL 2", RecordingTests.Tile(output, "PluginPointAdd"));
+            Assert.Equal("Touches TTL 1", RecordingTests.Tile(output, "PluginCountAdd"));
+            Assert.Contains("\"A. Adams Points +\"", output);
+            Assert.Matches("DXLabel \"Remaining\"\n *DXLabel \"9:[0-9]{2}\"", output);
+            // Replayed, not stored again
+            Assert.Equal(3, RecordingTests.Stats(app).Length);
+        }
+    }
+
+    public class RecordingUndoTests
+    {
+        [Fact]
+        public void UndoTakesBackOneStatAtATimeUntilNoneIsLeft()
+        {
+            using var app = new AppRun();
+            var output = app.Run(RecordingTests.Simple.Concat(new[] { "tap START", "wait 1" })
+                .Concat(RecordingTests.Ann("plus", "PluginCountAddView")).Concat(RecordingTests.Ann("plus", "PluginCountAddView"))
+                .Concat(new[] { "tap undo", "wait 1", "screen" }).ToArray());
+
+            Assert.Equal("Touches TTL 1", RecordingTests.Tile(output, "PluginCountAdd"));
+            Assert.Single(RecordingTests.Stats(app));
+
+            output = app.Run("tap Events", "tap event", "tap RESUME", "wait 1", "tap undo", "wait 1", "screen", "tap undo");
+
+            Assert.Equal("Touches TTL 0", RecordingTests.Tile(output, "PluginCountAdd"));
+            Assert.Empty(RecordingTests.Stats(app));
+            Assert.Matches("DXIconButton \\[disabled\\] \\[tap\\]\n *DXIcon icon=undo", output);
+        }
+    }
+
+    public class RecordingGroupTests
+    {
+        [Fact]
+        public void GroupPlayersChangeOnceOneIsPicked()
+        {
+            using var app = new AppRun();
+            var output = app.Run(RecordingTests.Simple.Concat(new[] { "tap START", "wait 1", "tap group",
+                "tap [x] in Ann Adams", "tap [x] in Bea Brown", "tap OK", "screen", "tap [ ] in Bea Brown", "tap OK", "wait 1", "screen" }).ToArray());
+
+            // OK does nothing while no player is picked: the selector stays open
+            var empty = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
+            Assert.Contains("  GroupSelector", empty.Substring(0, empty.IndexOf("> tap", StringComparison.Ordinal)));
+            var last = output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal));
+            Assert.DoesNotContain("GroupSelector", last);
+            Assert.DoesNotContain("\"Ann\"", last);
+            Assert.Contains("\"Bea\"", last);
+            Assert.Single(RecordingTests.Activity(app)["Groups"][0]["PlayerIds"]);
+        }
+    }
+
+    public class RecordingDisplayTests
+    {
+        [Fact]
+        public void CardDisplayShowsEachPlayersMetricsOnTheCard()
+        {
+            using var app = new AppRun();
+            var output = app.Run(RecordingTests.Simple.Concat(new[] { "tap START", "wait 1", "screen", "tap settings",
+                "pick \"Display mode\" Card", "tap close", "wait 1", "screen", "tap plus in PluginCountAddView", "screen" }).ToArray());
+
+            var popup = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal), output.IndexOf("> tap settings", StringComparison.Ordinal) - output.IndexOf("> screen", StringComparison.Ordinal));
+            Assert.DoesNotContain("MetricList", popup);
+            var card = output.Substring(output.IndexOf("> tap close", StringComparison.Ordinal));
+            Assert.Equal(2, Regex.Matches(card.Substring(0, card.IndexOf("> tap plus", StringComparison.Ordinal)), "PlayerCard|MetricList").Count(m => m.Value == "MetricList"));
+            Assert.Equal("Touches TTL 1", RecordingTests.Tile(card.Substring(card.IndexOf("> tap plus", StringComparison.Ordinal)), "PluginCountAdd"));
+            Assert.Contains("\"RecordMode\": \"card\"", File.ReadAllText(Path.Combine(app.Data, "firestore", "Users.json")));
+        }
+    }
+
+    public class RecordingRatingTests
+    {
+        [Fact]
+        public void RatingRangeRecordsTheValueOnTheButton()
+        {
+            using var app = new AppRun();
+            var custom = RecordingTests.Metric("Effort", "EFT", "Rating", "Range", "tap 1 in Increment", "tap backspace", "tap 2", "tap check_circle").ToArray();
+            var output = app.Run(RecordingTests.Setup(custom, "Effort").Concat(new[] { "tap START", "wait 1", "screen" })
+                .Concat(RecordingTests.Ann("4", "PluginRatingRangeView")).Concat(RecordingTests.Ann("2", "PluginRatingRangeView")).Append("screen").ToArray());
+
+            Assert.Contains("DXShape \"4\"", output);
+            Assert.Equal("EFT NUM AVG 2 3.0", RecordingTests.Tile(output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)), "PluginRatingRange"));
+            Assert.Equal(new[] { 4f, 2f }, RecordingTests.Stats(app).Select(s => s["Value"].Value<float>()));
         }
     }
 }
