@@ -229,10 +229,10 @@ namespace jalraDex.Tests
         {
             using var app = new AppRun();
             var custom = RecordingTests.Metric("Effort", "EFT", "Rating", "Range", "tap 1 in Increment", "tap backspace", "tap 2", "tap check_circle").ToArray();
-            var output = app.Run(RecordingTests.Setup(custom, "Effort").Concat(new[] { "tap START", "wait 1", "screen" })
-                .Concat(RecordingTests.Ann("4", "PluginRatingRangeView")).Concat(RecordingTests.Ann("2", "PluginRatingRangeView")).Append("screen").ToArray());
+            var output = app.Run(RecordingTests.Setup(custom, "Effort").Concat(new[] { "tap START", "wait 1", "tap plus in Ann", "screen", "tap 4 in PluginRatingRangeView" })
+                .Concat(RecordingTests.Ann("2", "PluginRatingRangeView")).Append("screen").ToArray());
 
-            Assert.Contains("DXShape \"4\"", output);
+            Assert.Matches("DXShape \"0\"\n.*\n *DXShape \"2\"\n.*\n *DXShape \"4\"", output);
             Assert.Equal("EFT NUM AVG 2 3.0", RecordingTests.Tile(output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)), "PluginRatingRange"));
             Assert.Equal(new[] { 4f, 2f }, RecordingTests.Stats(app).Select(s => s["Value"].Value<float>()));
         }
