@@ -145,9 +145,12 @@ namespace jalraDex.Tests
         public void PausedActivityResumesWithItsSavedStats()
         {
             using var app = new AppRun();
-            var first = app.Run(RecordingTests.Simple.Concat(new[] { "tap START", "wait 1" })
+            var score = RecordingTests.Metric("Score", "SCR", "Points", "Add/Subtract", "tap [ ] in Reset button").ToArray();
+            var first = app.Run(RecordingTests.Setup(score, "Points", "Touches", "Score").Concat(new[] { "tap START", "wait 1" })
                 .Concat(RecordingTests.Ann("plus", "PluginPointAddView")).Concat(RecordingTests.Ann("plus", "PluginCountAddView"))
-                .Concat(RecordingTests.Ann("plus", "PluginPointAddView")).Concat(new[] { "tap pause", "screen" }).ToArray());
+                .Concat(RecordingTests.Ann("plus", "PluginPointAddView")).Concat(RecordingTests.Ann("plus", "PluginPointAddSubView"))
+                .Concat(RecordingTests.Ann("plus", "PluginPointAddSubView")).Concat(RecordingTests.Ann("reset", "PluginPointAddSubView"))
+                .Concat(RecordingTests.Ann("plus", "PluginPointAddSubView")).Concat(new[] { "tap pause", "screen" }).ToArray());
             Assert.Contains("\"IN PROGRESS\"", first);
             Assert.Contains("\"RESUME\"", first);
 
@@ -156,10 +159,11 @@ namespace jalraDex.Tests
             Assert.DoesNotContain("Exception", output);
             Assert.Equal("Points TTL 2", RecordingTests.Tile(output, "PluginPointAdd"));
             Assert.Equal("Touches TTL 1", RecordingTests.Tile(output, "PluginCountAdd"));
-            Assert.Contains("\"A. Adams Points +\"", output);
+            Assert.Equal("SCR NUM TTL 1 1", RecordingTests.Tile(output, "PluginPointAddSub"));
+            Assert.Contains("\"A. Adams SCR +\"", output);
             Assert.Matches("DXLabel \"Remaining\"\n *DXLabel \"9:[0-9]{2}\"", output);
             // Replayed, not stored again
-            Assert.Equal(3, RecordingTests.Stats(app).Length);
+            Assert.Equal(7, RecordingTests.Stats(app).Length);
         }
     }
 

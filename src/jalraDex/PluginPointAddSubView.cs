@@ -64,8 +64,8 @@ namespace jalraDex
             if (isReset && count == 0)
                 return;
 
-            // Update values:
-            bool wasReset = stat != null && stat.IsReset;
+            // Update values: a reset from the group carries no player; a replayed reset of this view does.
+            bool wasReset = stat != null && stat.IsReset && stat.Player == null;
 
             // The values before the change go into Value1 and Value2 so an undone reset can put
             // them back.

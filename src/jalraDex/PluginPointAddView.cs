@@ -66,9 +66,9 @@ namespace jalraDex
 				return;
 			}
 
-			// A reset that came from the group is not stored or sent again, which avoids a message
-			// loop and duplicate stats.
-			bool fromGroup = stat != null && stat.IsReset;
+			// A reset that came from the group (it carries no player) is not stored or sent again,
+			// which avoids a message loop and duplicate stats.
+			bool fromGroup = stat != null && stat.IsReset && stat.Player == null;
 
 			// Pre-reset values are kept in Value1 and Value2 so undo can restore them.
 			float oldCount = count;
