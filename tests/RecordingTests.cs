@@ -96,7 +96,9 @@ namespace jalraDex.Tests
                 .Concat(Ann("+1", "PluginRatingPlusMinusView")).Concat(Ann("-1", "PluginRatingPlusMinusView")).Concat(Ann("+1", "PluginRatingPlusMinusView"))
                 .Concat(new[] { "tap start in PluginTimeStopwatchGroup", "wait 1", "tap pause in PluginTimeStopwatchGroup", "wait 2",
                     "tap start in PluginTimeStopwatchGroup", "wait 1", "tap stop in PluginTimeStopwatchGroup" })
-                .Concat(Ann("plus", "PluginCountAddView")).Concat(new[] { "tap undo", "wait 1", "screen", "tap stop in DrillControls", "tap END", "wait 2", "screen" })
+                .Concat(new[] { "tap plus in Ann", "tap stop in PluginTimeStopwatchView", "tap start in PluginTimeStopwatchView", "wait 1",
+                    "tap stop in PluginTimeStopwatchView", "tap plus in PluginCountAddView" })
+                .Concat(new[] { "tap undo", "wait 1", "screen", "tap stop in DrillControls", "tap END", "wait 2", "screen" })
                 .ToArray());
 
             Assert.DoesNotContain("Exception", output);
@@ -120,11 +122,13 @@ namespace jalraDex.Tests
             // Each tap is stored under the activity, the undone one deleted; the stopwatch stores the player's time
             var stats = Stats(app);
             Assert.Equal(new[] { "+", "+", "+", "-", "86", "24", "150", "200", "400", "45", "ATT", "ERR", "ATT", "ATT", "ERR", "ATT", "ACE", "ATT",
-                    "ATT", "KILL", "KILL", "ERR", "+", "+", "+", "+", "-", "0", "+", "3", "2", "+1", "-1", "+1", "stop", "stop" },
+                    "ATT", "KILL", "KILL", "ERR", "+", "+", "+", "+", "-", "0", "+", "3", "2", "+1", "-1", "+1", "stop", "stop", "stop" },
                 stats.Select(s => (string)s["Action"]));
             Assert.Single(stats, s => (string)s["PlayerId"] != (string)stats[0]["PlayerId"]);
-            // The group's stopwatch timed both players for about 2 s running, leaving out the 2 s paused
-            Assert.All(stats.Where(s => (string)s["Action"] == "stop"), s => Assert.InRange(s["Value"].Value<float>(), 1900, 3200));
+            // The group's stopwatch timed both players for about 2 s running, leaving out the 2 s paused; then Ann's own for 1 s
+            var times = stats.Where(s => (string)s["Action"] == "stop").Select(s => s["Value"].Value<float>()).ToArray();
+            Assert.All(times.Take(2), time => Assert.InRange(time, 1900, 3200));
+            Assert.InRange(times[2], 900, 1900);
             Assert.True(stats.Single(s => (bool)s["IsReset"])["Value2"].Value<float>() == 1);
 
             // Ended: the card offers Analyze only, and the stats are cached
