@@ -52,7 +52,7 @@ namespace jalraDex.Tests
         internal static JObject Activity(AppRun app) =>
             (JObject)JObject.Parse(File.ReadAllText(Path.Combine(app.Data, "firestore", "Activities.json"))).Properties().Single().Value;
 
-        // The group tile of a plugin, as printed by the last screen: its labels' texts
+        // The group tile of a plugin, as the first screen in the output prints it: its labels' texts
         internal static string Tile(string output, string plugin)
         {
             var screen = output.Substring(output.IndexOf("> screen", StringComparison.Ordinal));
