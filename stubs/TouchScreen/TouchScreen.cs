@@ -1,5 +1,6 @@
 // Stand-in for the phone's touch screen: commands, one a line, that show the screen and tap, type and pick
-// in it as a finger would (screen, tap, type, pick, back, wait, photo, offline, quit).
+// in it as a finger would (screen, tap, type, pick, back, wait, photo, offline, quit); "tap TEXT in PLACE" picks
+// among repeated texts the one nearest around the element showing PLACE.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -419,14 +420,40 @@ namespace Stubs
                 || (element is IGestureElement gestures && gestures.Gestures.Listens(element));
         }
 
+        // The element showing the text, or with that id or type name, within the root; one that reacts to a tap first.
+        static Element Find(Element root, string wanted)
+        {
+            // A field's typed text is not aimed at: "tap DELETE" after typing DELETE means the button.
+            Func<Element, IEnumerable<string>> shown = e => e is InputView ? Texts(e).Skip(1) : Texts(e);
+            Func<Element, IEnumerable<string>> reacting = e => Reacts(e) ? shown(e) : Enumerable.Empty<string>();
+            return FindText(root, wanted, reacting) ?? FindText(root, wanted, shown)
+                ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
+        }
+
+        static bool Reacts(Element element)
+        {
+            for (; element != null; element = element.Parent)
+            {
+                if (Tappable(element))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         static void Tap(string wanted, TextWriter output)
         {
             Element target = null;
             foreach (var root in Roots())
             {
-                // A field's typed text is not aimed at: "tap DELETE" after typing DELETE means the button.
-                target = FindText(root, wanted, e => e is InputView ? Texts(e).Skip(1) : Texts(e))
-                    ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
+                target = Find(root, wanted);
+                // "TEXT in PLACE": a text shown more than once, taken nearest around the element showing PLACE
+                var split = wanted.LastIndexOf(" in ", StringComparison.Ordinal);
+                for (var around = target == null && split > 0 ? Find(root, wanted.Substring(split + 4)) : null; target == null && around != null; around = around.Parent)
+                {
+                    target = Find(around, wanted.Substring(0, split));
+                }
                 if (target != null)
                 {
                     break;
