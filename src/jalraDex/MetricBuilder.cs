@@ -43,14 +43,14 @@ namespace jalraDex
             // null, because Type is dereferenced.
             bool edit = form.HasData;
 
-            form.AddControl(new DXSelectorField { Key = "type", Title = "metric.type", Items = "plugin", SelectedItem = metric?.Type, Hint = HintType.Required, Help = edit ? "plugin." + metric.Type : "metric.type" });
-            form.AddControl(new DXSelectorField { Key = "template", Title = "metric.template", Items = edit ? "plugin." + metric.Type : null, SelectedItem = metric?.Template, Hint = HintType.Required, Help = edit ? Plugin.GetKey(metric) : "metric.template" });
+            form.AddControl(new DXSelectorField { Key = "type", Title = "metric.type", Items = "plugin", SelectedItem = metric?.Type, Hint = HintType.Required, Help = edit ? "plugin." + metric.Type : "metric.type" }, false);
+            form.AddControl(new DXSelectorField { Key = "template", Title = "metric.template", Items = edit ? "plugin." + metric.Type : null, SelectedItem = metric?.Template, Hint = HintType.Required, Help = edit ? Plugin.GetKey(metric) : "metric.template" }, false);
 
             // A stored color takes precedence; otherwise the internal default color is used.
             uint color = edit && metric.ColorValue != null ? (uint)metric.ColorValue : DXUtils.ColorToUint(Metric.InternalColor);
-            form.AddControl(new DXColorSelectorField { Key = "color", Title = "metric.color", SelectedValue = color, Help = "metric.color" });
+            form.AddControl(new DXColorSelectorField { Key = "color", Title = "metric.color", SelectedValue = color, Help = "metric.color" }, false);
 
-            DXFormControl template = form.GetControl("template");
+            DXFormControl template = form.GetControl("template", false);
             if (form.HasData)
             {
                 AddExtended(template);
@@ -72,8 +72,8 @@ namespace jalraDex
         ///********************************************************************
         private void AddExtended(DXFormControl control)
         {
-            string type = form.GetString("type");
-            string template = form.GetString("template");
+            string type = form.GetString("type", false);
+            string template = form.GetString("template", false);
             control.Help = "plugin." + type + "." + template;
 
             // With no template chosen, no plugin controls are added, but the extended area is
@@ -115,7 +115,7 @@ namespace jalraDex
             preview.Add(previewBtn);
             preview.Add(previewLbl);
 
-            form.AddCustomView(preview);
+            form.AddCustomView(preview, false);
             UpdatePreview();
         }
 
@@ -141,9 +141,9 @@ namespace jalraDex
             // The preview is built from a temporary metric holding the current form values, so
             // nothing is saved to the real metric.
             string name = form.GetString("short", true);
-            string type = form.GetString("type");
-            string template = form.GetString("template");
-            uint color = form.GetColor("color");
+            string type = form.GetString("type", false);
+            string template = form.GetString("template", false);
+            uint color = form.GetColor("color", false);
 
             PluginEntry plugin = GetPlugin(type, template);
 
@@ -198,7 +198,7 @@ namespace jalraDex
             string items = "plugin." + type;
             control.Help = items;
 
-            DXSelectorField template = form.GetControl("template") as DXSelectorField;
+            DXSelectorField template = form.GetControl("template", false) as DXSelectorField;
             template.Help = "metric.template";
             template.Items = items;
             template.SelectedItem = null;
@@ -216,12 +216,12 @@ namespace jalraDex
         {
             form.ClearExtended(false);
 
-            DXSelectorField typeSel = form.GetControl("type") as DXSelectorField;
+            DXSelectorField typeSel = form.GetControl("type", false) as DXSelectorField;
             DXSelectorField tempSel = control as DXSelectorField;
             // The color default is looked up by "type.template"; a pair missing from TagColors
             // throws KeyNotFoundException.
             string key = typeSel.SelectedItem + "." + tempSel.SelectedItem;
-            (form.GetControl("color") as DXColorSelectorField).SelectedColor = Metric.TagColors[key];
+            (form.GetControl("color", false) as DXColorSelectorField).SelectedColor = Metric.TagColors[key];
 
             AddExtended(control);
             form.UpdateSave();

@@ -54,8 +54,8 @@ namespace jalraDex
 
         public override void Save(DXForm form, Metric metric)
         {
-            var start = form.GetInt("start");
-            var add = form.GetFloat("step");
+            var start = form.GetInt("start", false);
+            var add = form.GetFloat("step", false);
 
             metric.StartValue = start;
             metric.Step = add;

@@ -21,7 +21,7 @@ namespace jalraDex
                 MaxDecimals = 0,
                 Hint = HintType.RequiredRange,
                 Help = "plugin.count.addSub.start"
-            });
+            }, false, true);
 
             form.AddExtended(new DXKeypadField()
             {
@@ -33,7 +33,7 @@ namespace jalraDex
                 MaxDecimals = 2,
                 Hint = HintType.RequiredRange,
                 Help = "plugin.count.addSub.addSub"
-            });
+            }, false, true);
         }
 
         /// <summary>

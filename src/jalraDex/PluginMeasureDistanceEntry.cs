@@ -33,7 +33,7 @@ namespace jalraDex
         public override void Save(DXForm form, Metric metric)
 		{
             // The stored units string later picks the distance header key through GetUnitsKey.
-            metric.Units = form.GetString("units");
+            metric.Units = form.GetString("units", false);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace jalraDex
 
         public override void Save(DXForm form, Metric metric)
 		{
-            metric.Units = form.GetString("units");
+            metric.Units = form.GetString("units", false);
         }
     }
 }

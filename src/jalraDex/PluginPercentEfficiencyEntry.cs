@@ -30,7 +30,7 @@ namespace jalraDex
 
         public override bool IsValid(DXForm form)
         {
-            var label = form.GetControl("label");
+            var label = form.GetControl("label", false);
 
             return label.IsValid();
         }
@@ -40,7 +40,7 @@ namespace jalraDex
         /// </summary>
         public override void Save(DXForm form, Metric metric)
         {
-            var label = form.GetString("label");
+            var label = form.GetString("label", false);
             
             metric.Label2 = label;
         }

@@ -29,7 +29,7 @@ namespace jalraDex
 				MaxDecimals = 0,
 				Hint = HintType.RequiredRange,
 				Help = "plugin.point.add.start",
-			});
+			}, false, true);
 
 			form.AddExtended(new DXKeypadField()
 			{
@@ -41,7 +41,7 @@ namespace jalraDex
 				MaxDecimals = 2,
 				Hint = HintType.RequiredRange,
 				Help = "plugin.point.add.add",
-			});
+			}, false, true);
 
 			form.AddExtended(new DXCheckboxField()
 			{
@@ -49,7 +49,7 @@ namespace jalraDex
 				Text = "metric.reset",
 				Checked = hasMetric && metric.HasReset,
 				Help = "plugin.point.add.reset",
-			});
+			}, false);
 		}
 
 		public override bool IsValid(DXForm form)
@@ -60,9 +60,9 @@ namespace jalraDex
 		public override void Save(DXForm form, Metric metric)
 		{
 			// Read as an int because start allows no decimals.
-			float? start = form.GetInt("start");
-			float? step = form.GetFloat("step");
-			bool reset = form.GetBool("reset");
+			float? start = form.GetInt("start", false);
+			float? step = form.GetFloat("step", false);
+			bool reset = form.GetBool("reset", false);
 
 			metric.StartValue = start;
 			metric.Step = step;

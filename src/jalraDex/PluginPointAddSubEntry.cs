@@ -24,7 +24,7 @@ namespace jalraDex
                 MaxDecimals = 0,
                 Hint = HintType.RequiredRange,
                 Help = "plugin.point.addSub.start",
-            });
+            }, false, true);
 
             // Step allows two decimals and must be at least 0.25, so a tap always moves the total;
             // new metrics default to 1.
@@ -38,7 +38,7 @@ namespace jalraDex
                 MaxDecimals = 2,
                 Hint = HintType.RequiredRange,
                 Help = "plugin.point.addSub.addSub",
-            });
+            }, false, true);
 
             form.AddExtended(new DXCheckboxField
             {
@@ -46,7 +46,7 @@ namespace jalraDex
                 Text = "metric.reset",
                 Checked = hasMetric ? metric.HasReset : false,
                 Help = "plugin.point.addSub.reset",
-            });
+            }, false);
         }
         public override bool IsValid(DXForm form) => true;
 
@@ -54,9 +54,9 @@ namespace jalraDex
         {
             // Start is read as an int and stored as a float, staying null when the field gives no
             // int.
-            float? startValue = form.GetInt("start") is int startInt ? startInt : (float?)null;
-            float? step = form.GetFloat("step");
-            bool hasReset = form.GetBool("reset");
+            float? startValue = form.GetInt("start", false) is int startInt ? startInt : (float?)null;
+            float? step = form.GetFloat("step", false);
+            bool hasReset = form.GetBool("reset", false);
 
             metric.StartValue = startValue;
             metric.Step = step;

@@ -338,8 +338,8 @@ namespace jalraDex
         {
             var isValid = true;
 
-            var min = form.GetInt("min").Value;
-            var max = form.GetInt("max").Value;
+            var min = form.GetInt("min", false).Value;
+            var max = form.GetInt("max", false).Value;
 
             if (max <= min)
             {
@@ -348,7 +348,7 @@ namespace jalraDex
             }
             else
             {
-                var step = (double)form.GetInt("step").Value;
+                var step = (double)form.GetInt("step", false).Value;
                 var size = max - min;
                 size = size + (min == 0 ? 1 : 0);
                 var values = (size) / step;
@@ -364,9 +364,9 @@ namespace jalraDex
 
         public override void Save(DXForm form, Metric metric)
         {
-            float? min  = form.GetInt("min");
-            float? max  = form.GetInt("max");
-            float? step = form.GetInt("step");
+            float? min  = form.GetInt("min", false);
+            float? max  = form.GetInt("max", false);
+            float? step = form.GetInt("step", false);
 
             metric.MinValue = min;
             metric.MaxValue = max;

@@ -419,12 +419,26 @@ namespace Stubs
                 || (element is IGestureElement gestures && gestures.Gestures.Listens(element));
         }
 
+        static bool ReactsToTap(Element element)
+        {
+            for (; element != null; element = element.Parent)
+            {
+                if (Tappable(element))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         static void Tap(string wanted, TextWriter output)
         {
             Element target = null;
             foreach (var root in Roots())
             {
-                target = FindText(root, wanted, Texts)
+                // A finger aims at what reacts to it: a typed text that reads the same as a button doesn't catch the tap.
+                target = FindText(root, wanted, e => ReactsToTap(e) ? Texts(e) : Enumerable.Empty<string>())
+                    ?? FindText(root, wanted, Texts)
                     ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
                 if (target != null)
                 {
