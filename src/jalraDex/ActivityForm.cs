@@ -274,8 +274,8 @@ namespace jalraDex
 
         private void RemoveGroups()
         {
-            // Tries keys group0 to group3; AddGroups numbers its fields from group1.
-            for (int i = 0; i < 4; i++)
+            // Keys group1 to group4, as AddGroups numbers its fields.
+            for (int i = 1; i <= 4; i++)
             {
                 var field = GetControl($"group{i}");
                 RemoveControl(field, true);

@@ -154,6 +154,12 @@ namespace jalraDex
 
                 Shell.Instance.HideDataForm(true);
             }
+            else
+            {
+                // The plugin's alert is shown; the form opens again for the user to correct it.
+                Reset();
+                TorvoVik.UI.Control.DXSpinner.Instance.Stop();
+            }
         }
 
         protected override void OnControlChanged(DXFormControl control)

@@ -42,9 +42,10 @@ namespace jalraDex
 		}
 
 		/// <summary>
-		/// Reorder modes also allow swipe delete.
+		/// Reorder modes and SingleSelect (a sorted list, which can't be reordered) also allow
+		/// swipe delete.
 		/// </summary>
-		public bool HasDelete => listMode == ListMode.Delete || HasReorder;
+		public bool HasDelete => listMode == ListMode.Delete || listMode == ListMode.SingleSelect || HasReorder;
 
 		public bool HasReorder => listMode == ListMode.Reorder || listMode == ListMode.MultiReorder;
 		public bool HasSelect => listMode == ListMode.MultiSelect || listMode == ListMode.MultiReorder;
