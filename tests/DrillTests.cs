@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Syncfusion.ListView.XForms;
+using TorvoVik.UI.Control.List;
+using Xamarin.Forms;
+using Xunit;
+
+namespace jalraDex.Tests
+{
+    public class DrillTests
+    {
+        [Fact]
+        public void ADrillIsBuiltFromTheSeasonsMetricsAndPreviewedButNotSavedWithoutThem()
+        {
+            using var app = new AppRun();
+            string output = app.Run(AppRun.NewSeason.Concat(new[]
+            {
+                "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill", "tap +",
+                "tap 0:10", "wait 1", "pick minute 20", "tap OK", "wait 1", "tap SAVE", "wait 1", "screen",
+                "tap add", "wait 1", "tap Serve Rating", "wait 1", "tap add", "wait 1", "tap Assists", "wait 1",
+                "tap preview", "wait 1", "screen", "tap SAVE", "wait 1"
+            }).ToArray());
+
+            // Without metrics Save does nothing: the form is still there
+            Assert.Contains("\"New Drill\"", output.Substring(output.IndexOf("> screen")));
+            // The preview shows the sample player with the drill's metrics
+            string preview = output.Substring(output.LastIndexOf("> screen"));
+            Assert.Contains("DrillBuilderPreview", preview);
+            Assert.Contains("\"Jane\"", preview);
+            Assert.Contains("PluginRatingRangeView", preview);
+            Assert.Contains("PluginCountAddView", preview);
+            Assert.DoesNotContain("unhandled exception", output);
+
+            var drill = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(app.Data, "firestore", "Drills.json"))).Properties().Single().Value;
+            Assert.Equal("Serve Drill", (string)drill["Name"]);
+            Assert.Equal(2, (int)drill["GroupCount"]);
+            Assert.Equal(20, (int)drill["Duration"]);
+            Assert.Equal(new[] { "volleyball.serve.rating", "volleyball.set.assist" }, drill["MetricIds"].Select(m => (string)m));
+            Assert.Contains("\"1 Drill\"", app.Run("screen"));
+        }
+    }
+
+    [Collection(InProcess.Collection)]
+    public class DrillBuilderListTests
+    {
+        internal static IEnumerable<Element> Inside(Element element) =>
+            element.LogicalChildren.SelectMany(child => new[] { child }.Concat(Inside(child)));
+
+        [Fact]
+        public void MetricsAreReorderedByDragAndRemovedBySwipeUnlessReadOnly()
+        {
+            InProcess.Run(() =>
+            {
+                var season = new Season { Team = new Team { Sport = "volleyball", Organization = new Organization() } };
+                var first = new Metric { Name = "First", Category = "general", Type = "count", Template = "add", Season = season };
+                var second = new Metric { Name = "Second", Category = "general", Type = "count", Template = "add", Season = season };
+                int reordered = 0;
+                Metric deleted = null;
+                var builder = new DrillBuilderList { RowHt = 60, Reordered = () => reordered++, Deleted = m => deleted = m };
+                builder.Init(false);
+                builder.SetItems(new List<Metric> { first, second });
+
+                var list = (SfListView)builder.Content;
+                list.MoveItem(0, 1);
+                Assert.Equal(1, reordered);
+                Assert.Equal(new[] { second, first }, builder.GetItems());
+
+                list.SwipeItem(1);
+                Inside(list).OfType<DXListDelete>().Single().Deleted();
+                Assert.Same(first, deleted);
+
+                var readOnly = new DrillBuilderList { RowHt = 60 };
+                readOnly.Init(true);
+                readOnly.SetItems(new List<Metric> { first });
+                ((SfListView)readOnly.Content).SwipeItem(0);
+                Assert.Empty(Inside(readOnly).OfType<DXListDelete>());
+                return 0;
+            });
+        }
+    }
+}
