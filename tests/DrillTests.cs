@@ -12,7 +12,7 @@ namespace jalraDex.Tests
     public class DrillTests
     {
         [Fact]
-        public void ADrillIsBuiltFromTheSeasonsMetricsAndPreviewedButNotSavedWithoutThem()
+        public void ADrillIsBuiltFromTheSeasonsMetricsAndPreviewedButNotSavedWithoutThemOrAName()
         {
             using var app = new AppRun();
             string output = app.Run(AppRun.NewSeason.Concat(new[]
@@ -20,11 +20,13 @@ namespace jalraDex.Tests
                 "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill", "tap +",
                 "tap 0:10", "wait 1", "pick minute 20", "tap OK", "wait 1", "tap SAVE", "wait 1", "screen",
                 "tap add", "wait 1", "tap Serve Rating", "wait 1", "tap add", "wait 1", "tap Assists", "wait 1",
-                "tap preview", "wait 1", "screen", "tap SAVE", "wait 1"
+                "type Name \"\"", "tap SAVE", "wait 1", "screen", "type Name Serve Drill", "tap preview", "wait 1", "screen", "tap SAVE", "wait 1"
             }).ToArray());
 
-            // Without metrics Save does nothing: the form is still there
-            Assert.Contains("\"New Drill\"", output.Substring(output.IndexOf("> screen")));
+            // Without metrics, then without a name, Save does nothing: the form is still there
+            int noMetrics = output.IndexOf("> screen"), noName = output.IndexOf("> screen", noMetrics + 1);
+            Assert.Contains("\"New Drill\"", output.Substring(noMetrics, noName - noMetrics));
+            Assert.Contains("\"New Drill\"", output.Substring(noName, output.LastIndexOf("> screen") - noName));
             // The preview shows the sample player with the drill's metrics
             string preview = output.Substring(output.LastIndexOf("> screen"));
             Assert.Contains("DrillBuilderPreview", preview);

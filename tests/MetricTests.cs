@@ -66,7 +66,7 @@ namespace jalraDex.Tests
             string output = app.Run(AppRun.NewSeason.Concat(new[]
             {
                 "tap Metrics", "wait 1", "tap Add New Metric", "wait 1", "pick Category Serving", "type Name Pass Quality",
-                "type \"Short name\" PQ", "pick Type Rating", "pick Template Range",
+                "type \"Short name\" PQ", "tap SAVE", "wait 1", "pick Type Rating", "pick Template Range",
                 "tap 0", "tap 4", "tap check_circle", "wait 1", "tap SAVE", "wait 1", "screen", "tap OK",
                 "tap 4", "tap 1", "tap check_circle", "wait 1", "tap preview", "wait 1", "tap 2", "screen", "tap SAVE", "wait 1"
             }).ToArray());

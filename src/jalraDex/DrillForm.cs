@@ -35,7 +35,7 @@ namespace jalraDex
                 SelectedItem = drill?.Category,
                 Hint = HintType.Required,
                 Help = "drill.category",
-            });
+            }, true, true);
 
             // Other category text field
             AddControl(new DXTextField()
@@ -62,7 +62,7 @@ namespace jalraDex
                 Type = FieldType.CapitalizeWords,
                 Hint = HintType.RequiredMin,
                 Help = "drill.name",
-            });
+            }, true, true);
 
             // Group count defaults to 1 for a new drill and is limited to 1..4.
             int groups = HasData? drill.GroupCount: 1;

@@ -43,8 +43,8 @@ namespace jalraDex
             // null, because Type is dereferenced.
             bool edit = form.HasData;
 
-            form.AddControl(new DXSelectorField { Key = "type", Title = "metric.type", Items = "plugin", SelectedItem = metric?.Type, Hint = HintType.Required, Help = edit ? "plugin." + metric.Type : "metric.type" }, false);
-            form.AddControl(new DXSelectorField { Key = "template", Title = "metric.template", Items = edit ? "plugin." + metric.Type : null, SelectedItem = metric?.Template, Hint = HintType.Required, Help = edit ? Plugin.GetKey(metric) : "metric.template" }, false);
+            form.AddControl(new DXSelectorField { Key = "type", Title = "metric.type", Items = "plugin", SelectedItem = metric?.Type, Hint = HintType.Required, Help = edit ? "plugin." + metric.Type : "metric.type" }, false, true);
+            form.AddControl(new DXSelectorField { Key = "template", Title = "metric.template", Items = edit ? "plugin." + metric.Type : null, SelectedItem = metric?.Template, Hint = HintType.Required, Help = edit ? Plugin.GetKey(metric) : "metric.template" }, false, true);
 
             // A stored color takes precedence; otherwise the internal default color is used.
             uint color = edit && metric.ColorValue != null ? (uint)metric.ColorValue : DXUtils.ColorToUint(Metric.InternalColor);
