@@ -7,11 +7,9 @@ namespace jalraDex.Tests
 {
     public class EventTests
     {
-        static readonly string[] Drill =
-        {
-            "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill", "tap +",
-            "tap add", "wait 1", "tap Assists", "wait 1", "tap SAVE", "wait 1", "tap back", "wait 1"
-        };
+        static string[] Drill(int groups) => new[] { "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill" }
+            .Concat(Enumerable.Repeat("tap +", groups - 1))
+            .Concat(new[] { "tap add", "wait 1", "tap Assists", "wait 1", "tap SAVE", "wait 1", "tap back", "wait 1" }).ToArray();
 
         static readonly string[] NewEvent =
         {
@@ -31,7 +29,7 @@ namespace jalraDex.Tests
                 "tap Coaches", "wait 1", "tap Add New Coach", "pick Type Head", "type \"First name\" Cal", "type \"Last name\" Cole", "tap SAVE", "wait 1", "tap back", "wait 1",
                 "tap Statisticians", "wait 1", "tap Add New Statistician", "pick Type Parent", "type \"First name\" Sam", "type \"Last name\" Stone", "tap SAVE", "wait 1", "tap back", "wait 1",
                 "tap Venues", "wait 1", "tap Add New Venue", "type Name Main Gym", "tap SAVE", "wait 1", "tap back", "wait 1"
-            }).Concat(Drill).Concat(NewEvent).Concat(new[]
+            }).Concat(Drill(2)).Concat(NewEvent).Concat(new[]
             {
                 "tap 1:00", "wait 1", "pick hour 01", "pick minute 30", "tap OK", "wait 1",
                 "pick Coach Cal", "pick Statistician Sam", "pick Venue Main", "tap SAVE", "wait 1"
@@ -61,27 +59,34 @@ namespace jalraDex.Tests
                 "tap Roster", "wait 1", "tap Add New Player", "type \"First name\" Ann", "type \"Last name\" Able", "type \"Jersey number\" 7",
                 "tap SAVE", "wait 1", "tap back", "wait 1",
                 "tap Groups", "wait 1", "tap Add New Group", "wait 1", "type Name Starters", "tap add", "wait 1", "tap [ ]", "tap OK",
-                "wait 1", "tap SAVE", "wait 1", "tap back", "wait 1"
-            }).Concat(Drill).Concat(NewEvent).Concat(new[]
+                "wait 1", "tap SAVE", "wait 1",
+                "tap Add New Group", "wait 1", "type Name Bench", "tap add", "wait 1", "tap [ ]", "tap OK", "wait 1", "tap SAVE", "wait 1",
+                "tap back", "wait 1"
+            }).Concat(Drill(4)).Concat(NewEvent).Concat(new[]
             {
                 "tap SAVE", "wait 1", "tap event", "wait 1",
                 "tap Add New", "wait 1", "pick Template Serve", "pick \"Start time\" 17:30", "tap SAVE", "wait 1", "screen", "tap OK",
-                "pick \"Start time\" 18:00", "pick \"Group assignment\" Blank", "tap SAVE", "wait 1",
+                "pick \"Start time\" 18:00", "pick \"Group assignment\" Saved", "pick \"Group assignment\" Blank", "screen", "tap SAVE", "wait 1",
                 "tap Add New", "wait 1", "pick Template Serve", "pick \"Group assignment\" Random", "tap SAVE", "wait 1",
                 "tap Add New", "wait 1", "pick Template Serve", "pick \"Group assignment\" Full", "tap SAVE", "wait 1",
-                "tap Add New", "wait 1", "pick Template Serve", "pick \"Group assignment\" Saved", "tap SAVE", "wait 1",
+                "tap Add New", "wait 1", "pick Template Serve", "pick \"Group assignment\" Saved",
+                "pick \"Group 1\" Starters", "pick \"Group 2\" Bench", "pick \"Group 3\" Starters", "pick \"Group 4\" Bench", "tap SAVE", "wait 1",
                 "tap Add New", "wait 1", "pick Template Serve", "pick \"Group assignment\" Previous", "tap SAVE", "wait 1",
                 "tap back", "wait 1", "tap back", "wait 1", "tap Drills", "wait 1", "tap EDIT", "wait 1", "tap DELETE", "wait 1", "screen"
             }).ToArray());
 
             Assert.Contains("Activity start time cannot be before the 6:00pm event start time.", output);
+            // Blank after Saved Group takes all four group fields away
+            int blank = output.IndexOf("> screen", output.IndexOf("Blank"));
+            Assert.DoesNotContain("Group 4", output.Substring(blank, output.IndexOf("> tap SAVE", blank) - blank));
             Assert.Contains("This drill cannot be deleted because it was used in an activity on December 20.", output);
             Assert.DoesNotContain("unhandled exception", output);
             var activities = Records(app, "Activities").OrderBy(a => (int)a["StartOffset"]).ToArray();
             Assert.Equal(new[] { "blank", "random", "roster", "group", "previous" }, activities.Select(a => (string)a["AssignType"]));
             Assert.Equal(new[] { 0, 10, 20, 30, 40 }, activities.Select(a => (int)a["StartOffset"]));
-            string group = (string)Records(app, "Groups")[0]["UniqueId"];
-            Assert.Equal(new[] { group, group }, activities[3]["GroupTemplateIds"].Select(g => (string)g));
+            var groups = Records(app, "Groups").ToDictionary(g => (string)g["Name"], g => (string)g["UniqueId"]);
+            Assert.Equal(new[] { groups["Starters"], groups["Bench"], groups["Starters"], groups["Bench"] },
+                activities[3]["GroupTemplateIds"].Select(g => (string)g));
             Assert.Single(Records(app, "Drills"));
 
             string after = app.Run("tap Events", "wait 1", "screen");
