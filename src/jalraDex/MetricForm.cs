@@ -101,9 +101,9 @@ namespace jalraDex
             string name = GetString("name", true);
             string shrt = GetString("short", true);
             string descr = GetString("desc", true);
-            string type = GetString("type");
-            string template = GetString("template");
-            uint color = GetColor("color");
+            string type = GetString("type", false);
+            string template = GetString("template", false);
+            uint color = GetColor("color", false);
 
             // Type and template choose the plugin whose fields are validated and saved along with
             // the metric.
@@ -153,6 +153,12 @@ namespace jalraDex
                 }
 
                 Shell.Instance.HideDataForm(true);
+            }
+            else
+            {
+                // The plugin's alert is shown; the form opens again for the user to correct it.
+                Reset();
+                TorvoVik.UI.Control.DXSpinner.Instance.Stop();
             }
         }
 

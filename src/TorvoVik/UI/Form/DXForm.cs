@@ -284,7 +284,7 @@ namespace TorvoVik.UI.Form {
         /// <param name="control">Control to place</param>
         /// <param name="primary">Primary or secondary list</param>
         /// <param name="required">Input required or optional</param>
-        public void AddExtended(DXFormControl control, bool primary = true, bool required = false) {
+        public void AddExtended(DXFormControl control, bool primary = false, bool required = true) {
             GetList(primary).AddExtended(control, required, IsReadOnly);
         }
         
