@@ -149,6 +149,26 @@ namespace jalraDex.Tests
         }
 
         [Fact]
+        public void SavedGroupGathersTheStatsOfTheActivitiesMadeFromIt()
+        {
+            (int unused, int used) = InProcess.Run(async () =>
+            {
+                Season season = Shell.CurrentUser.Organizations[0].Teams[0].Seasons[0];
+                var group = new Group();
+                group.Populate(season);
+                int unused = (await group.BuildData(new AnalyzeData())).Stats.Count;
+                Activity activity = season.Events[0].Activities.First(a => a.Stats.Count > 0);
+                activity.GroupTemplateIds.Add(group.UniqueId);
+                int used = (await group.BuildData(new AnalyzeData())).Stats.Count;
+                activity.GroupTemplateIds.Remove(group.UniqueId);
+                return (unused, used);
+            }).GetAwaiter().GetResult();
+
+            Assert.Equal(0, unused);
+            Assert.Equal(10, used);
+        }
+
+        [Fact]
         public void ActivityWithoutStatsShowsNoStatsFoundAndExportsWithoutTables()
         {
             string screen = AnalyzeSeason.AnalyzeCard("Serve", 1, "tap Events", "wait 1", "tap event", "wait 1");

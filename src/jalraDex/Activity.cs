@@ -277,9 +277,10 @@ namespace jalraDex
         #endregion
         #region Group Methods
 
+        // A saved group takes part through the groups made from it (GroupTemplateIds)
         public bool Contains(Group group)
         {
-            return (GetGroup(group?.UniqueId) != null);
+            return (GetGroup(group?.UniqueId) != null) || GroupTemplateIds.Contains(group?.UniqueId);
         }
 
         public Group GetGroup(string uniqueId)
