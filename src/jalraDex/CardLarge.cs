@@ -1,13 +1,9 @@
-using System;
-
 using Xamarin.Forms;
 
 using TorvoVik.UI;
 using TorvoVik.UI.Card;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Badge;
-using TorvoVik.UI.Control.Button;
-using TorvoVik.UI.Control.Image;
 using TorvoVik.UI.Layout;
 using TorvoVik.Utils;
 
@@ -17,36 +13,20 @@ namespace jalraDex
     /// Large card for organizations, teams and seasons: image or default icon on top; supertitle,
     /// title, subtitle and a count of the children below it; Analyze and Edit along the bottom.
     /// </summary>
-    public class CardLarge : DXCard
+    public class CardLarge : CardBase
     {
         // Pages pass the same height to AddNewCard so that the "Add New" card matches
         private const double CardHt = 430;
 
         private const double ButtonRowHt = 56;
-        private const double BtnWd = 80;
 
-        private readonly DXImageArea imageArea;
-        private readonly DXCardLabels labels;
         private readonly DXCounterBadge counter;
-        private readonly DXStackLayout buttons;
-        private readonly DXButton analyzeBtn;
-        private readonly DXButton editBtn;
 
-        private string defaultIcon;
-        private Color imageColor;
         private string countTitle;
         private int count;
-        private bool hasAnalyze;
-        private bool analyzeEnabled;
-        private bool editEnabled;
 
         #region Properties
 
-        public string DefaultIcon { get => defaultIcon; set => SetIcon(value); }
-        public string ImageUrl { set => imageArea.SetImage(value); }
-        public Color ImageColor { get => imageColor; set => SetImageColor(value); }
-
-        public string SuperTitle { set => labels.SuperTitle = value; }
         public string Title { set => labels.Title = value; }
         public string SubTitle { set => labels.SubTitle = value; }
 
@@ -56,13 +36,6 @@ namespace jalraDex
         public int Count { get => count; set { count = value; counter.Count = value; UpdateCountTitle(); } }
         public string CountTitle { set { countTitle = value; UpdateCountTitle(); } }
 
-        public bool HasAnalyze { get => hasAnalyze; set { hasAnalyze = value; analyzeBtn.IsVisible = value; } }
-        public bool IsAnalyzeEnabled { get => analyzeEnabled; set { analyzeEnabled = value; analyzeBtn.IsDisabled = !value; } }
-        public bool IsEditEnabled { get => editEnabled; set { editEnabled = value; editBtn.IsDisabled = !value; } }
-
-        public Action<DXCard> AnalyzeTapped { get; set; }
-        public Action<DXCard> EditTapped { get; set; }
-
         #endregion
 
         #region Constructor
@@ -71,12 +44,8 @@ namespace jalraDex
         /// A read-only card (sample data for a non-admin) shows a lock over its image; its item
         /// still opens, but in a read-only form.
         /// </summary>
-        public CardLarge(bool readOnly)
+        public CardLarge(bool readOnly) : base(10)
         {
-            Padding = 0;
-            layout.RowSpacing = 0;
-            layout.ColumnSpacing = 0;
-
             bool isTablet = DXDevice.IsTabletWide;
 
             layout.AddStarColumn();
@@ -85,7 +54,6 @@ namespace jalraDex
             layout.AddStarRow(isTablet ? 40 : 35);
             layout.AddFixedRow(ButtonRowHt);
 
-            imageArea = new DXImageArea();
             layout.Add(imageArea, 0, 0, 2, 1);
 
             if (readOnly)
@@ -102,8 +70,6 @@ namespace jalraDex
                 layout.Add(lockIcon, 0, 0, 2, 1);
             }
 
-            labels = new DXCardLabels();
-            labels.SubTitleLbl.FontResource = DXLabel.FontType.Roboto;
             layout.Add(labels, 0, 1);
 
             counter = new DXCounterBadge
@@ -112,36 +78,6 @@ namespace jalraDex
                 IsVisible = false
             };
             layout.Add(counter, 1, 1);
-
-            buttons = new DXStackLayout
-            {
-                BackgroundColor = DXStyle.Light2,
-                Orientation = StackOrientation.Horizontal,
-                Spacing = 8,
-                Padding = new Thickness(10, 0),
-                Horizontal = LayoutOptions.FillAndExpand,
-                Vertical = LayoutOptions.FillAndExpand
-            };
-
-            analyzeBtn = new DXButton
-            {
-                Resource = "card.analyze",
-                Type = DXButton.ButtonType.Action,
-                ButtonWd = BtnWd,
-                IsSticky = true,
-                ButtonTapped = OnAnalyzeTapped
-            };
-            buttons.Add(analyzeBtn);
-
-            editBtn = new DXButton
-            {
-                Resource = "card.edit",
-                Type = DXButton.ButtonType.Neutral,
-                ButtonWd = BtnWd,
-                IsSticky = true,
-                ButtonTapped = OnEditTapped
-            };
-            buttons.Add(editBtn);
 
             layout.Add(buttons, 0, 2, 2, 1);
 
@@ -154,20 +90,6 @@ namespace jalraDex
 
         #region Methods
 
-        private void SetIcon(string value)
-        {
-            defaultIcon = value;
-            imageArea.DefaultIcon = value;
-            imageArea.Redraw();
-        }
-
-        private void SetImageColor(Color value)
-        {
-            imageColor = value;
-            imageArea.Color = value;
-            imageArea.Redraw();
-        }
-
         private void UpdateCountTitle()
         {
             if (countTitle != null)
@@ -177,25 +99,9 @@ namespace jalraDex
             }
         }
 
-        /// <summary>
-        /// Taps on the button row belong to the buttons, so they never open the card's item.
-        /// </summary>
-        protected override bool IsChildBounds(Point point)
-        {
-            return buttons.Bounds.Contains(point);
-        }
-
         public override double GetViewHt()
         {
             return CardHt;
-        }
-
-        public override void Reset()
-        {
-            base.Reset();
-
-            analyzeBtn.Reset();
-            editBtn.Reset();
         }
 
         /// <summary>
@@ -220,20 +126,6 @@ namespace jalraDex
 
             imageArea.SetSize(imgSize, imgSize, 1.0);
             imageArea.Redraw();
-        }
-
-        #endregion
-
-        #region Event Methods
-
-        private void OnAnalyzeTapped()
-        {
-            AnalyzeTapped?.Invoke(this);
-        }
-
-        private void OnEditTapped()
-        {
-            EditTapped?.Invoke(this);
         }
 
         #endregion

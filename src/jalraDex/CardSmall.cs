@@ -1,13 +1,9 @@
-using System;
-
 using Xamarin.Forms;
 
 using TorvoVik.UI;
 using TorvoVik.UI.Card;
 using TorvoVik.UI.Control;
 using TorvoVik.UI.Control.Badge;
-using TorvoVik.UI.Control.Button;
-using TorvoVik.UI.Control.Image;
 using TorvoVik.UI.Layout;
 using TorvoVik.Utils;
 
@@ -18,46 +14,29 @@ namespace jalraDex
     /// and subtitle beside it with an optional badge, count, number and lock; and a row of
     /// buttons (Analyze, Edit, then any that subclasses add) along the bottom.
     /// </summary>
-    public class CardSmall : DXCard
+    public class CardSmall : CardBase
     {
         private const double ImageWd = 110;
         private const double ButtonRowHt = 52;
-        private const double BtnWd = 80;
 
         /// <summary>
         /// Height of every small card, also used for the "Add New" card so that all rows match.
         /// </summary>
         public static double CardHt => 160;
 
-        protected readonly DXStackLayout buttons;
-
-        private readonly DXImageArea imageArea;
-        private readonly DXCardLabels labels;
         private readonly DXStackLayout infoLayout;
         private readonly DXTextBadge badge;
         private readonly DXCounterBadge counter;
         private readonly DXLabel numberLbl;
-        private readonly DXButton analyzeBtn;
-        private readonly DXButton editBtn;
 
         private readonly bool hasPopup;
 
-        private string defaultIcon;
-        private Color imageColor;
         private string title;
         private string subTitle;
         private string countTitle;
-        private bool hasAnalyze;
-        private bool analyzeEnabled;
-        private bool editEnabled;
 
         #region Properties
 
-        public string DefaultIcon { get => defaultIcon; set => SetIcon(value); }
-        public string ImageUrl { set => imageArea.SetImage(value); }
-        public Color ImageColor { get => imageColor; set => SetImageColor(value); }
-
-        public string SuperTitle { set => labels.SuperTitle = value; }
         public string Title { get => title; set { title = value; labels.Title = value; } }
         public string SubTitle { get => subTitle; set { subTitle = value; labels.SubTitle = value; } }
 
@@ -75,13 +54,6 @@ namespace jalraDex
 
         public string Number { set { numberLbl.Text = value; numberLbl.IsVisible = !string.IsNullOrEmpty(value); } }
 
-        public bool HasAnalyze { get => hasAnalyze; set { hasAnalyze = value; analyzeBtn.IsVisible = value; } }
-        public bool IsAnalyzeEnabled { get => analyzeEnabled; set { analyzeEnabled = value; analyzeBtn.IsDisabled = !value; } }
-        public bool IsEditEnabled { get => editEnabled; set { editEnabled = value; editBtn.IsDisabled = !value; } }
-
-        public Action<DXCard> AnalyzeTapped { get; set; }
-        public Action<DXCard> EditTapped { get; set; }
-
         #endregion
 
         #region Constructors
@@ -94,20 +66,15 @@ namespace jalraDex
         /// A read-only card shows a lock: its item opens in a read-only form. With hasPopup, a tap
         /// on the titles of a card that is not tappable shows the full, untruncated texts.
         /// </summary>
-        public CardSmall(bool hasAnalyze, bool readOnly = false, bool hasPopup = true)
+        public CardSmall(bool hasAnalyze, bool readOnly = false, bool hasPopup = true) : base(8)
         {
             this.hasPopup = hasPopup;
-
-            Padding = 0;
-            layout.RowSpacing = 0;
-            layout.ColumnSpacing = 0;
 
             layout.AddFixedColumn(ImageWd);
             layout.AddStarColumn();
             layout.AddStarRow();
             layout.AddFixedRow(ButtonRowHt);
 
-            imageArea = new DXImageArea();
             layout.Add(imageArea, 0, 0);
 
             // Titles on the left, the small extras (lock, badge, count, number) on the right
@@ -121,9 +88,7 @@ namespace jalraDex
             header.AddStarColumn();
             header.AddAutoColumn();
 
-            labels = new DXCardLabels();
             labels.TitleSize = 22;
-            labels.SubTitleLbl.FontResource = DXLabel.FontType.Roboto;
             labels.Tapped += OnLabelsTapped;
             header.Add(labels, 0, 0);
 
@@ -177,36 +142,6 @@ namespace jalraDex
             header.Add(infoLayout, 1, 0);
             layout.Add(header, 1, 0);
 
-            buttons = new DXStackLayout
-            {
-                BackgroundColor = DXStyle.Light2,
-                Orientation = StackOrientation.Horizontal,
-                Spacing = 8,
-                Padding = new Thickness(8, 0),
-                Horizontal = LayoutOptions.FillAndExpand,
-                Vertical = LayoutOptions.FillAndExpand
-            };
-
-            analyzeBtn = new DXButton
-            {
-                Resource = "card.analyze",
-                Type = DXButton.ButtonType.Action,
-                ButtonWd = BtnWd,
-                IsSticky = true,
-                ButtonTapped = OnAnalyzeTapped
-            };
-            buttons.Add(analyzeBtn);
-
-            editBtn = new DXButton
-            {
-                Resource = "card.edit",
-                Type = DXButton.ButtonType.Neutral,
-                ButtonWd = BtnWd,
-                IsSticky = true,
-                ButtonTapped = OnEditTapped
-            };
-            buttons.Add(editBtn);
-
             // The row spans the whole card, so a third button still fits on a phone
             layout.Add(buttons, 0, 1, 2, 1);
 
@@ -219,20 +154,6 @@ namespace jalraDex
 
         #region Methods
 
-        private void SetIcon(string value)
-        {
-            defaultIcon = value;
-            imageArea.DefaultIcon = value;
-            imageArea.Redraw();
-        }
-
-        private void SetImageColor(Color value)
-        {
-            imageColor = value;
-            imageArea.Color = value;
-            imageArea.Redraw();
-        }
-
         private void UpdateCountTitle(int count)
         {
             if (countTitle != null)
@@ -241,26 +162,9 @@ namespace jalraDex
             }
         }
 
-        /// <summary>
-        /// Taps on the button row belong to the buttons, so they never tap the card itself.
-        /// </summary>
-        protected override bool IsChildBounds(Point point)
-        {
-            return buttons.Bounds.Contains(point);
-        }
-
         public override double GetViewHt()
         {
             return CardHt;
-        }
-
-        public override void Reset()
-        {
-            base.Reset();
-
-            // Analyze and Edit stay pressed until the page resets its cards
-            analyzeBtn.Reset();
-            editBtn.Reset();
         }
 
         public override void UpdateLayout(LayoutType type)
@@ -272,16 +176,6 @@ namespace jalraDex
         #endregion
 
         #region Event Methods
-
-        private void OnAnalyzeTapped()
-        {
-            AnalyzeTapped?.Invoke(this);
-        }
-
-        private void OnEditTapped()
-        {
-            EditTapped?.Invoke(this);
-        }
 
         private void OnLabelsTapped(object sender, MR.Gestures.TapEventArgs args)
         {
