@@ -16,6 +16,22 @@ namespace jalraDex.Tests
             "tap Events", "wait 1", "tap Add New", "wait 1", "pick Date 2026-12-20", "pick \"Start time\" 18:00"
         };
 
+        static readonly string[] TwoGroups =
+        {
+            "tap Roster", "wait 1", "tap Add New Player", "type \"First name\" Ann", "type \"Last name\" Able", "type \"Jersey number\" 7",
+            "tap SAVE", "wait 1", "tap back", "wait 1",
+            "tap Groups", "wait 1", "tap Add New Group", "wait 1", "type Name Starters", "tap add", "wait 1", "tap [ ]", "tap OK",
+            "wait 1", "tap SAVE", "wait 1",
+            "tap Add New Group", "wait 1", "type Name Bench", "tap add", "wait 1", "tap [ ]", "tap OK", "wait 1", "tap SAVE", "wait 1",
+            "tap back", "wait 1"
+        };
+
+        /// <summary>After NewSeason: two groups, a two-group drill, an event, and its blank activity being edited.</summary>
+        static readonly string[] EditBlankActivity = AppRun.NewSeason.Concat(TwoGroups).Concat(Drill(2)).Concat(NewEvent).Concat(new[]
+        {
+            "tap SAVE", "wait 1", "tap event", "wait 1", "tap Add New", "wait 1", "pick Template Serve", "tap SAVE", "wait 1", "tap EDIT", "wait 1"
+        }).ToArray();
+
         static JObject[] Records(AppRun app, string collection) =>
             JObject.Parse(File.ReadAllText(Path.Combine(app.Data, "firestore", collection + ".json"))).Properties().Select(p => (JObject)p.Value).ToArray();
 
@@ -54,15 +70,7 @@ namespace jalraDex.Tests
         public void ActivitiesFillAnEventWithEachGroupAssignmentButNotBeforeItsStart()
         {
             using var app = new AppRun();
-            string output = app.Run(AppRun.NewSeason.Concat(new[]
-            {
-                "tap Roster", "wait 1", "tap Add New Player", "type \"First name\" Ann", "type \"Last name\" Able", "type \"Jersey number\" 7",
-                "tap SAVE", "wait 1", "tap back", "wait 1",
-                "tap Groups", "wait 1", "tap Add New Group", "wait 1", "type Name Starters", "tap add", "wait 1", "tap [ ]", "tap OK",
-                "wait 1", "tap SAVE", "wait 1",
-                "tap Add New Group", "wait 1", "type Name Bench", "tap add", "wait 1", "tap [ ]", "tap OK", "wait 1", "tap SAVE", "wait 1",
-                "tap back", "wait 1"
-            }).Concat(Drill(4)).Concat(NewEvent).Concat(new[]
+            string output = app.Run(AppRun.NewSeason.Concat(TwoGroups).Concat(Drill(4)).Concat(NewEvent).Concat(new[]
             {
                 "tap SAVE", "wait 1", "tap event", "wait 1",
                 "tap Add New", "wait 1", "pick Template Serve", "pick \"Start time\" 17:30", "tap SAVE", "wait 1", "screen", "tap OK",
@@ -91,6 +99,35 @@ namespace jalraDex.Tests
 
             string after = app.Run("tap Events", "wait 1", "screen");
             Assert.Contains("DXLabel \"5\"", after);
+        }
+
+        [Fact]
+        public void AnActivityEditedToSavedGroupsGetsThem()
+        {
+            using var app = new AppRun();
+            app.Run(EditBlankActivity.Concat(new[]
+            {
+                "pick \"Group assignment\" Saved", "pick \"Group 1\" Bench", "pick \"Group 2\" Starters", "tap SAVE", "wait 1"
+            }).ToArray());
+
+            var groups = Records(app, "Groups").ToDictionary(g => (string)g["Name"], g => (string)g["UniqueId"]);
+            var activity = Assert.Single(Records(app, "Activities"));
+            Assert.Equal("group", (string)activity["AssignType"]);
+            Assert.Equal(new[] { groups["Bench"], groups["Starters"] }, activity["GroupTemplateIds"].Select(g => (string)g));
+        }
+
+        [Fact]
+        public void AnAssignmentChangeAloneSavesAndSavedGroupsWaitForTheirGroups()
+        {
+            using var app = new AppRun();
+            string output = app.Run(EditBlankActivity.Concat(new[]
+            {
+                "pick \"Group assignment\" Random", "tap SAVE", "wait 1",
+                "tap Add New", "wait 1", "pick Template Serve", "pick \"Group assignment\" Saved", "tap SAVE", "wait 1"
+            }).ToArray());
+
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal("random", (string)Assert.Single(Records(app, "Activities"))["AssignType"]);
         }
     }
 }

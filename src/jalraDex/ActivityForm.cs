@@ -235,6 +235,8 @@ namespace jalraDex
             {
                 RemoveGroups();
             }
+            // The field has its own handler, so no FormControl.Changed message updates SAVE.
+            UpdateSave();
         }
 
         private void AddGroups(int count)
@@ -246,18 +248,18 @@ namespace jalraDex
 
             for (int i = 1; i <= count; i++)
             {
-                // On edit, GroupTemplateIds is read by position and must hold at least count
-                // entries.
-                var uniqueId = HasData ? activity.GroupTemplateIds[i - 1] : null;
+                // On edit, GroupTemplateIds is read by position; it is empty for every assignment
+                // but a saved group, so a missing entry gives no group.
+                var uniqueId = HasData ? activity.GroupTemplateIds.ElementAtOrDefault(i - 1) : null;
                 var group = season.GetGroup(uniqueId);
                 var title = string.Format("{0} {1}", DXString.Get("group.singular"), i);
                 var field = new DXSelectorField { Key = $"group{i}", TitleRaw = title, Objects = groups, SelectedObject = group, Hint = HintType.Required, Help = "activity.group", HasClear = false, HideClear = true, IsDisabled = isEdit };
                 field.Init();
                 AddControl(field, true, true);
-                if (!HasData)
+                if (group == null)
                 {
-                    // A lone season group is picked automatically; otherwise the field stays in
-                    // error until the user chooses one.
+                    // A field without a group (every field of a new activity) gets a lone season
+                    // group automatically; otherwise it stays in error until the user chooses one.
                     if (groups.Count == 1)
                     {
                         field.SelectedObject = groups[0];
