@@ -101,5 +101,22 @@ namespace jalraDex.Tests
             Assert.Contains("This metric cannot be deleted because it's used in drill 'Ace Drill'.", output);
             Assert.Single(Custom(app));
         }
+
+        [Fact]
+        public void AMetricRefusedOnceStillFollowsItsTypeChange()
+        {
+            using var app = new AppRun();
+            string output = app.Run(AppRun.NewSeason.Concat(new[]
+            {
+                "tap Metrics", "wait 1", "tap Add New Metric", "wait 1", "pick Category Serving", "type Name Pass Quality",
+                "type \"Short name\" PQ", "pick Type Rating", "pick Template Range", "tap 0", "tap 4", "tap check_circle", "wait 1",
+                "tap SAVE", "wait 1", "screen", "tap OK", "pick Type Count", "pick Template Add", "tap SAVE", "wait 1"
+            }).ToArray());
+
+            Assert.Contains("The maximum value must be greater than the minimum value.", output);
+            Assert.DoesNotContain("Exception", output);
+            var metric = Assert.Single(Custom(app));
+            Assert.Equal("count.add", $"{metric["Type"]}.{metric["Template"]}");
+        }
     }
 }

@@ -153,8 +153,8 @@ namespace TorvoVik.UI.Form {
             Content = frame;
 
             // These subscriptions are removed only in Unsubscribe, which runs on save, delete
-            // confirmation or cancel confirmation. A form closed any other way keeps receiving
-            // control messages.
+            // confirmation or cancel confirmation, and taken up again by Reset after a refused
+            // save. A form closed any other way keeps receiving control messages.
             MessagingCenter.Subscribe<DXFormControl>(this, "FormControl.Focused", OnControlFocused);
             MessagingCenter.Subscribe<DXFormControl>(this, "FormControl.Changed", OnControlChanged);
         }
@@ -228,9 +228,11 @@ namespace TorvoVik.UI.Form {
         /// Toggle UI components based on current state
         /// </summary>
         protected void Reset() {
-            // This re-enables the buttons after a failed save or delete. Save stays enabled only
-            // if every input is still valid.
+            // This re-enables the buttons after a failed save or delete and hears the controls
+            // again, which OnSaveTapped stopped. Save stays enabled only if every input is still valid.
             buttons.IsEnabled = true;
+            MessagingCenter.Subscribe<DXFormControl>(this, "FormControl.Focused", OnControlFocused);
+            MessagingCenter.Subscribe<DXFormControl>(this, "FormControl.Changed", OnControlChanged);
             UpdateSave();
         }
 
