@@ -44,5 +44,14 @@ namespace jalraDex.Tests
             Assert.Equal(1, Count(store, "\"Name\""));
             Assert.Contains("\"Level\": null", store);
         }
+
+        [Fact]
+        public void AOneLetterNameTypedInAnEmptyFieldIsSaved()
+        {
+            using var app = new AppRun();
+            app.Run(NewTeam.Select(c => c == "type Name Riverside 16s" ? "type Name H" : c).ToArray());
+
+            Assert.Contains("\"Name\": \"H\"", Store(app, "Teams"));
+        }
     }
 }

@@ -62,7 +62,8 @@ namespace TorvoVik.UI.Form.Control
         public bool IsEmpty { get => string.IsNullOrEmpty(textField.Text); }
         public bool ForceInvalid { get; set; }
 
-        // Excludes the initial OnTextChanged event called when setting initial control value (if required)
+        // Excludes the initial OnTextChanged event called when setting initial control value (if required);
+        // cleared on focus, so a change typed in a field created empty is never skipped
         private bool internalChange = true;
 
         public DXTextField()
@@ -239,6 +240,7 @@ namespace TorvoVik.UI.Form.Control
 
         private void OnFocused(object sender, FocusEventArgs args)
         {
+            internalChange = false;
             OnFocus();
 
             // Block out [x] button space
@@ -261,7 +263,7 @@ namespace TorvoVik.UI.Form.Control
                 TextChanged?.Invoke();
             }
 
-            // Cleared after every event, so only the first change is ever skipped.
+            // Cleared after every event, so only a first change made before any focus is skipped.
             internalChange = false;
         }
 
