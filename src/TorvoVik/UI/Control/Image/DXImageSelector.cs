@@ -106,8 +106,13 @@ namespace TorvoVik.UI.Control.Image
                     RotateImage = false
                 };
                 MediaFile file = await media.PickPhotoAsync(options);
-                // A cancelled pick gives a null file, which is passed on as null just like Clear.
-                var source = file == null ? null : ImageSource.FromStream(() => file.GetStream());
+                // A cancelled pick gives a null file: the popup closes and the image stays as it was.
+                if (file == null)
+                {
+                    Hide();
+                    return;
+                }
+                var source = ImageSource.FromStream(() => file.GetStream());
 
                 ImageSelected?.Invoke(source);
             }
@@ -141,7 +146,12 @@ namespace TorvoVik.UI.Control.Image
                 try
                 {
                     MediaFile file = await media.TakePhotoAsync(options);
-                    var source = file == null ? null : ImageSource.FromStream(() => file.GetStream());
+                    if (file == null)
+                    {
+                        Hide();
+                        return;
+                    }
+                    var source = ImageSource.FromStream(() => file.GetStream());
 
                     ImageSelected?.Invoke(source);
                 }
