@@ -136,5 +136,18 @@ namespace jalraDex.Tests
             Assert.Contains("\"Fall 2026\"", again);
             Assert.Contains("\"Roster\"", again);
         }
+
+        [Fact]
+        public void ForgotPasswordOfflineShowsItsErrorOnce()
+        {
+            using var app = new AppRun();
+            string output = app.Run(CreateThenSignInPage.Concat(new[]
+            {
+                "offline on", "tap Forgot Password?", "wait 1", "screen", "tap OK", "wait 61", "screen"
+            }).ToArray());
+
+            // Once at once, and not again when the 60-second timer runs out
+            Assert.Equal(1, CardPageRun.Count(output, "An unknown error occurred."));
+        }
     }
 }

@@ -133,6 +133,8 @@ namespace TorvoVik.Data
             {
                 if (firebaseEx.ErrorType == ErrorType.ERROR_USER_NOT_FOUND)
                     result = AuthResult.ErrorNotFound;
+                else
+                    result = AuthResult.ErrorUnknown;
             }
             catch (Exception)
             {
