@@ -1,7 +1,9 @@
 using SkiaSharp;
 using TorvoVik.Data;
 using TorvoVik.UI.Alert;
+using TorvoVik.UI.Container;
 using TorvoVik.UI.Control;
+using TorvoVik.UI.Control.Button;
 using Xamarin.Forms;
 using Xunit;
 
@@ -31,6 +33,37 @@ namespace jalraDex.Tests
             string again = InProcess.Touch("tap DELETE", "wait 1", "tap CANCEL", "wait 1", "screen");
             Assert.DoesNotContain("popup", again);
             Assert.Equal((1, 1), (deleted, cancelled));
+        }
+
+        [Fact]
+        public void TapOutsideClosesTheTopPopupUnlessItStaysOpen()
+        {
+            InProcess.Run(() => { DXAlert.ShowOkRaw("Saved", "All done"); new DXPopup(null, new DXLabel { Text = "Tip" }).Show(); return 0; });
+            string output = InProcess.Touch("tap outside", "tap outside", "screen", "tap OK", "wait 1");
+
+            Assert.Contains("tap outside: the popup stays open", output);
+            Assert.DoesNotContain("\"Tip\"", output);
+            Assert.Contains("\"All done\"", output);
+        }
+
+        [Fact]
+        public void TapsUnderAPopupOrInADisabledParentDoNotLand()
+        {
+            int tapped = 0;
+            InProcess.Run(() =>
+            {
+                var off = new StackLayout { IsEnabled = false, Children = { new DXButton { Text = "INSIDE", ButtonTapped = () => tapped++ } } };
+                var buttons = new StackLayout { Children = { new DXButton { Text = "BEHIND", ButtonTapped = () => tapped++ }, off, new DXButton { Text = "GREY", IsDisabled = true } } };
+                new DXPopup(null, buttons).Show();
+                new DXPopup(null, new DXLabel { Text = "Tip" }).Show();
+                return 0;
+            });
+            string output = InProcess.Touch("tap BEHIND", "tap outside", "tap INSIDE", "screen", "tap BEHIND", "wait 1", "tap outside");
+
+            Assert.Contains("tap: \"BEHIND\" is under a popup", output);
+            Assert.Contains("tap: \"INSIDE\" is disabled", output);
+            Assert.Matches("DXButton \\[disabled\\].*\n *DXShape \"GREY\"", output);
+            Assert.Equal(1, tapped);
         }
 
         [Fact]

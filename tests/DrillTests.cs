@@ -42,6 +42,25 @@ namespace jalraDex.Tests
             Assert.Equal(new[] { "volleyball.serve.rating", "volleyball.set.assist" }, drill["MetricIds"].Select(m => (string)m));
             Assert.Contains("\"1 Drill\"", app.Run("screen"));
         }
+
+        [Fact]
+        public void MetricsDraggedInTheBuilderAreSavedInTheirNewOrder()
+        {
+            using var app = new AppRun();
+            string output = app.Run(AppRun.NewSeason.Concat(new[]
+            {
+                "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill",
+                "tap add", "wait 1", "tap Serve Rating", "wait 1", "tap add", "wait 1", "tap Assists", "wait 1", "tap add", "wait 1", "tap Digs", "wait 1",
+                "drag Digs to Serve Rating", "tap Add New Drill", "tap SAVE", "wait 1", "tap EDIT", "wait 1", "screen"
+            }).ToArray());
+
+            // The page under the open form takes no tap
+            Assert.Contains("tap: \"Add New Drill\" is covered", output);
+            string reopened = output.Substring(output.LastIndexOf("> screen"));
+            Assert.True(reopened.IndexOf("\"Digs\"") < reopened.IndexOf("\"Serve Rating\"") && reopened.IndexOf("\"Serve Rating\"") < reopened.IndexOf("\"Assists\""));
+            var drill = JObject.Parse(CardPageRun.Store(app, "Drills")).Properties().Single().Value;
+            Assert.Equal(new[] { "volleyball.defense.dig", "volleyball.serve.rating", "volleyball.set.assist" }, drill["MetricIds"].Select(m => (string)m));
+        }
     }
 
     [Collection(InProcess.Collection)]

@@ -8,19 +8,22 @@ namespace jalraDex.Tests
 {
     public class GroupTests
     {
+        /// <summary>After AppRun.NewSeason: three players, and the group builder with Bea Bell and Cat Moss picked.</summary>
+        static readonly string[] Starters = AppRun.NewSeason.Concat(new[]
+        {
+            "tap Roster", "wait 1",
+            "tap Add New Player", "type \"First name\" Ann", "type \"Last name\" Zimmer", "type \"Jersey number\" 7", "tap SAVE", "wait 1",
+            "tap Add New Player", "type \"First name\" Bea", "type \"Last name\" Bell", "type \"Jersey number\" 12", "tap SAVE", "wait 1",
+            "tap Add New Player", "type \"First name\" Cat", "type \"Last name\" Moss", "type \"Jersey number\" 3", "tap SAVE", "wait 1",
+            "tap back", "wait 1", "tap Groups", "wait 1", "tap Add New Group", "wait 1", "type Name Starters",
+            "tap add", "wait 1", "tap [ ]", "tap [ ]", "tap OK", "wait 1"
+        }).ToArray();
+
         [Fact]
         public void AGroupIsSavedWithThePlayersPickedFromTheRoster()
         {
             using var app = new AppRun();
-            string output = app.Run(AppRun.NewSeason.Concat(new[]
-            {
-                "tap Roster", "wait 1",
-                "tap Add New Player", "type \"First name\" Ann", "type \"Last name\" Zimmer", "type \"Jersey number\" 7", "tap SAVE", "wait 1",
-                "tap Add New Player", "type \"First name\" Bea", "type \"Last name\" Bell", "type \"Jersey number\" 12", "tap SAVE", "wait 1",
-                "tap Add New Player", "type \"First name\" Cat", "type \"Last name\" Moss", "type \"Jersey number\" 3", "tap SAVE", "wait 1",
-                "tap back", "wait 1", "tap Groups", "wait 1", "tap Add New Group", "wait 1", "type Name Starters",
-                "tap add", "wait 1", "tap [ ]", "tap [ ]", "tap OK", "wait 1", "screen", "tap SAVE", "wait 1"
-            }).ToArray());
+            string output = app.Run(Starters.Concat(new[] { "screen", "tap SAVE", "wait 1" }).ToArray());
 
             // The builder lists them sorted by last name
             string builder = output.Substring(output.LastIndexOf("> screen"));
@@ -31,6 +34,17 @@ namespace jalraDex.Tests
             Assert.Equal("Starters", (string)group["Name"]);
             Assert.Equal(2, group["PlayerIds"].Count());
             Assert.Contains("\"1 Group\"", app.Run("screen"));
+        }
+
+        [Fact]
+        public void APlayerSwipedOutOfASavedSortedGroupIsLeftOut()
+        {
+            using var app = new AppRun();
+            app.Run(Starters.Concat(new[] { "tap SAVE", "wait 1", "tap EDIT", "wait 1", "swipe Cat Moss", "tap delete", "tap SAVE", "wait 1" }).ToArray());
+
+            var group = JObject.Parse(CardPageRun.Store(app, "Groups")).Properties().Single().Value;
+            var bell = JObject.Parse(CardPageRun.Store(app, "Players")).Properties().Single(p => (string)p.Value["LastName"] == "Bell");
+            Assert.Equal(new[] { bell.Name }, group["PlayerIds"].Select(id => (string)id));
         }
     }
 

@@ -1,12 +1,15 @@
-// Stand-in for the phone's touch screen: commands, one a line, that show the screen and tap, type and pick
-// in it as a finger would (screen, tap, type, pick, back, wait, photo, offline, quit); "tap TEXT in PLACE" picks
-// among repeated texts the one nearest around the element showing PLACE.
+// Stand-in for the phone's touch screen: commands, one a line, that show the screen and tap, type, pick, drag
+// and swipe in it as a finger would (screen, tap, type, pick, drag, swipe, back, wait, photo, offline, quit);
+// "tap TEXT in PLACE" picks among repeated texts the one nearest around the element showing PLACE; "tap outside"
+// taps beside the top popup. Like a finger, it reaches only what no popup, open form or disabled parent covers.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Syncfusion.ListView.XForms;
+using Syncfusion.XForms.PopupLayout;
 using Xamarin.Forms;
 
 namespace Stubs
@@ -52,7 +55,28 @@ namespace Stubs
                     PrintScreen(output);
                     break;
                 case "tap":
-                    Tap(Unquote(line), output);
+                    if (line == "outside")
+                    {
+                        TapOutside(output);
+                    }
+                    else
+                    {
+                        Tap(Unquote(line), output);
+                    }
+                    break;
+                case "drag":
+                    var to = line.StartsWith("\"") ? line.IndexOf("\" to ", StringComparison.Ordinal) + 1 : line.IndexOf(" to ", StringComparison.Ordinal);
+                    if (to <= 0)
+                    {
+                        output.WriteLine("drag: say which item to drop where, e.g. drag Digs to Assists");
+                    }
+                    else
+                    {
+                        Drag(Unquote(line.Substring(0, to)), Unquote(line.Substring(to + 4)), output);
+                    }
+                    break;
+                case "swipe":
+                    Swipe(Unquote(line), output);
                     break;
                 case "type":
                     Type(NextWord(ref line), Unquote(line), output);
@@ -105,7 +129,7 @@ namespace Stubs
                 case "quit":
                     return false;
                 default:
-                    output.WriteLine($"unknown command: {command} (screen, tap, type, pick, back, wait, photo, offline, quit)");
+                    output.WriteLine($"unknown command: {command} (screen, tap, type, pick, drag, swipe, back, wait, photo, offline, quit)");
                     break;
             }
             return true;
@@ -402,7 +426,7 @@ namespace Stubs
             {
                 parts.Add("id=" + element.AutomationId);
             }
-            if (element is VisualElement visual && !visual.IsEnabled)
+            if (Disabled(element))
             {
                 parts.Add("[disabled]");
             }
@@ -430,6 +454,13 @@ namespace Stubs
                 ?? Shown(root).FirstOrDefault(e => e.AutomationId == wanted || e.GetType().Name == wanted);
         }
 
+        // Off for a finger: not enabled, or drawn disabled by the app's own button (its isDisabled state).
+        static bool Disabled(Element element)
+        {
+            return element is VisualElement visual && (!visual.IsEnabled
+                || element.GetType().GetField("isDisabled", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(element) as bool? == true);
+        }
+
         static bool Reacts(Element element)
         {
             for (; element != null; element = element.Parent)
@@ -442,10 +473,13 @@ namespace Stubs
             return false;
         }
 
-        static void Tap(string wanted, TextWriter output)
+        // The element showing the text, if a finger can reach it: in the top popup, or on the page when none is open,
+        // with nothing over it and no disabled parent; else null, and why is told.
+        static Element Reach(string command, string wanted, TextWriter output)
         {
             Element target = null;
-            foreach (var root in Roots())
+            var roots = Roots();
+            foreach (var root in roots)
             {
                 target = Find(root, wanted);
                 // "TEXT in PLACE": a text shown more than once, taken nearest around the element showing PLACE
@@ -456,12 +490,71 @@ namespace Stubs
                 }
                 if (target != null)
                 {
+                    if (root != roots[0])
+                    {
+                        output.WriteLine($"{command}: \"{wanted}\" is under a popup");
+                        return null;
+                    }
                     break;
                 }
             }
             if (target == null)
             {
-                output.WriteLine($"tap: nothing on the screen shows \"{wanted}\"");
+                output.WriteLine($"{command}: nothing on the screen shows \"{wanted}\"");
+                return null;
+            }
+            if (Covered(target))
+            {
+                output.WriteLine($"{command}: \"{wanted}\" is covered");
+                return null;
+            }
+            for (var element = target; element != null; element = element.Parent)
+            {
+                if (Disabled(element))
+                {
+                    output.WriteLine($"{command}: \"{wanted}\" is disabled");
+                    return null;
+                }
+            }
+            return target;
+        }
+
+        // Whether, in one of the element's parents, something drawn later lies over its middle and takes the touch.
+        static bool Covered(Element element)
+        {
+            var visual = element as VisualElement;
+            var point = visual == null ? Point.Zero : new Point(visual.Width / 2, visual.Height / 2);
+            for (; element is VisualElement inner && element.Parent is Layout parent; element = parent)
+            {
+                point = new Point(point.X + inner.X + inner.TranslationX, point.Y + inner.Y + inner.TranslationY);
+                if (parent is ScrollView scroll)
+                {
+                    // scrolled so far that the element shows
+                    point = new Point(Math.Max(0, Math.Min(point.X - scroll.ScrollX, scroll.Width - 1)), Math.Max(0, Math.Min(point.Y - scroll.ScrollY, scroll.Height - 1)));
+                }
+                else if (Children(parent).SkipWhile(c => c != element).Skip(1).Any(c => Takes(c, point)))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // Whether the element, or one inside it, lies under the point (in its parent's coordinates) and takes a touch
+        // there: one that reacts to a tap, or that has a background (a view drawn over the page, as an open form).
+        static bool Takes(Element element, Point point)
+        {
+            var visual = (VisualElement)element;
+            point = new Point(point.X - visual.X - visual.TranslationX, point.Y - visual.Y - visual.TranslationY);
+            return !visual.InputTransparent && point.X >= 0 && point.Y >= 0 && point.X < visual.Width && point.Y < visual.Height
+                && (Tappable(element) || visual.BackgroundColor.A > 0 || Children(element).Any(c => Takes(c, point)));
+        }
+
+        static void Tap(string wanted, TextWriter output)
+        {
+            var target = Reach("tap", wanted, output);
+            if (target == null)
+            {
                 return;
             }
             // The finger lands on the middle of the element; the point is kept in each ancestor's coordinates.
@@ -471,11 +564,6 @@ namespace Stubs
             {
                 if (Tappable(element))
                 {
-                    if (element is VisualElement tapped && !tapped.IsEnabled)
-                    {
-                        output.WriteLine($"tap: \"{wanted}\" is disabled");
-                        return;
-                    }
                     TapOn(element, point);
                     return;
                 }
@@ -485,6 +573,59 @@ namespace Stubs
                 }
             }
             output.WriteLine($"tap: \"{wanted}\" does not react to a tap");
+        }
+
+        // A tap beside the top popup: it closes unless it stays open on such taps.
+        static void TapOutside(TextWriter output)
+        {
+            var popup = Host.Popups.LastOrDefault() as SfPopupLayout;
+            if (popup == null)
+            {
+                output.WriteLine("tap outside: no popup is open");
+            }
+            else if (popup.StaysOpen)
+            {
+                output.WriteLine("tap outside: the popup stays open");
+            }
+            else
+            {
+                popup.Dismiss();
+            }
+        }
+
+        static SfListView ListOf(Element element)
+        {
+            for (; element != null && !(element is SfListView); element = element.Parent)
+            {
+            }
+            return (SfListView)element;
+        }
+
+        // Holds the item showing the text and drops it where the item showing the other text is, as the list's own drag does.
+        static void Drag(string wanted, string onto, TextWriter output)
+        {
+            var item = Reach("drag", wanted, output);
+            var place = item == null ? null : Reach("drag", onto, output);
+            if (place == null)
+            {
+                return;
+            }
+            var list = ListOf(item);
+            if (list == null || list != ListOf(place) || list.IndexOf(place) < 0 || !list.MoveItem(list.IndexOf(item), list.IndexOf(place)))
+            {
+                output.WriteLine($"drag: \"{wanted}\" can't be dragged to \"{onto}\"");
+            }
+        }
+
+        // Swipes the list item showing the text to the left, as the list's own swipe does.
+        static void Swipe(string wanted, TextWriter output)
+        {
+            var item = Reach("swipe", wanted, output);
+            var list = item == null ? null : ListOf(item);
+            if (item != null && (list == null || !list.SwipeItem(list.IndexOf(item))))
+            {
+                output.WriteLine($"swipe: \"{wanted}\" can't be swiped");
+            }
         }
 
         static void TapOn(Element element, Point point)

@@ -206,12 +206,21 @@ namespace Syncfusion.ListView.XForms
             SwipeReset?.Invoke(this, new ResetSwipeEventArgs());
         }
 
-        /// <summary>Drags the item shown at position from and drops it at position to (for the host; a finger would hold and drag).</summary>
-        public void MoveItem(int from, int to)
+        /// <summary>The position of the item whose row holds the element, or -1 (for the host, which drags and swipes rows).</summary>
+        public int IndexOf(Element element)
+        {
+            for (; element != null && element.Parent != stack; element = element.Parent)
+            {
+            }
+            return element is Grid row ? shown.IndexOf(row.Children[0].BindingContext) : -1;
+        }
+
+        /// <summary>Drags the item shown at position from and drops it at position to (for the host; a finger would hold and drag); false when the list does not drag.</summary>
+        public bool MoveItem(int from, int to)
         {
             if (!IsEnabled || DragStartMode == DragStartMode.None || from < 0 || from >= shown.Count)
             {
-                return;
+                return false;
             }
             var item = shown[from];
             ItemDragging?.Invoke(this, new ItemDraggingEventArgs(DragAction.Drop));
@@ -221,18 +230,20 @@ namespace Syncfusion.ListView.XForms
                 list.Insert(Math.Max(0, Math.Min(to, list.Count)), item);
             }
             Build();
+            return true;
         }
 
-        /// <summary>Swipes the item shown at position index to the left, revealing the right swipe template (for the host; a finger would swipe).</summary>
-        public void SwipeItem(int index)
+        /// <summary>Swipes the item shown at position index to the left, revealing the right swipe template (for the host; a finger would swipe); false when the list does not swipe.</summary>
+        public bool SwipeItem(int index)
         {
             if (!IsEnabled || !AllowSwiping || index < 0 || index >= shown.Count)
             {
-                return;
+                return false;
             }
             swiped = shown[index];
             Build();
             SwipeEnded?.Invoke(this, new SwipeEndedEventArgs(SwipeDirection.Left, swiped));
+            return true;
         }
 
         public void Dispose()

@@ -98,7 +98,7 @@ namespace Syncfusion.XForms.PopupLayout
 
         public PopupView PopupView { get; set; } = new PopupView();
 
-        /// <summary>Taps outside do not close it (the touch screen may dismiss an open popup that is not StaysOpen).</summary>
+        /// <summary>Taps outside do not close it (the touch screen's "tap outside" dismisses an open popup that is not StaysOpen).</summary>
         public bool StaysOpen { get; set; }
 
         public bool IsOpen { get; private set; }
