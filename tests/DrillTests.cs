@@ -20,7 +20,7 @@ namespace jalraDex.Tests
                 "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill", "tap +",
                 "tap 0:10", "wait 1", "pick minute 20", "tap OK", "wait 1", "tap SAVE", "wait 1", "screen",
                 "tap add", "wait 1", "tap Serve Rating", "wait 1", "tap add", "wait 1", "tap Assists", "wait 1",
-                "type Name \"\"", "tap SAVE", "wait 1", "screen", "type Name Serve Drill", "tap preview", "wait 1", "screen", "tap SAVE", "wait 1"
+                "type Name \"\"", "tap SAVE", "wait 1", "screen", "type Name Serve Drill", "tap preview", "wait 1", "screen", "tap outside", "tap SAVE", "wait 1"
             }).ToArray());
 
             // Without metrics, then without a name, Save does nothing: the form is still there

@@ -12,7 +12,7 @@ namespace jalraDex.Tests
         {
             "tap Add New Metric", "wait 1", "pick Category Serving", $"type Name \"{name}\"", $"type \"Short name\" \"{name}\"",
             $"pick Type {type}", $"pick Template {template}"
-        }.Concat(settings).Concat(new[] { "tap preview", "wait 1", "tap SAVE", "wait 1" }).ToArray();
+        }.Concat(settings).Concat(new[] { "tap preview", "wait 1", "screen", "tap outside", "tap SAVE", "wait 1" }).ToArray();
 
         static List<JObject> Custom(AppRun app) =>
             JObject.Parse(File.ReadAllText(Path.Combine(app.Data, "firestore", "Metrics.json"))).Properties()
@@ -68,7 +68,7 @@ namespace jalraDex.Tests
                 "tap Metrics", "wait 1", "tap Add New Metric", "wait 1", "pick Category Serving", "type Name Pass Quality",
                 "type \"Short name\" PQ", "tap SAVE", "wait 1", "pick Type Rating", "pick Template Range",
                 "tap 0", "tap 4", "tap check_circle", "wait 1", "tap SAVE", "wait 1", "screen", "tap OK",
-                "tap 4", "tap 1", "tap check_circle", "wait 1", "tap preview", "wait 1", "tap 2", "screen", "tap SAVE", "wait 1"
+                "tap 4", "tap 1", "tap check_circle", "wait 1", "tap preview", "wait 1", "tap 2", "screen", "tap outside", "tap SAVE", "wait 1"
             }).ToArray());
 
             Assert.Contains("The maximum value must be greater than the minimum value.", output);
