@@ -20,7 +20,7 @@ namespace jalraDex.Tests
                 "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill", "tap +",
                 "tap 0:10", "wait 1", "pick minute 20", "tap OK", "wait 1", "tap SAVE", "wait 1", "screen",
                 "tap add", "wait 1", "tap Serve Rating", "wait 1", "tap add", "wait 1", "tap Assists", "wait 1",
-                "type Name \"\"", "tap SAVE", "wait 1", "screen", "type Name Serve Drill", "tap preview", "wait 1", "screen", "tap SAVE", "wait 1"
+                "type Name \"\"", "tap SAVE", "wait 1", "screen", "type Name Serve Drill", "tap preview", "wait 1", "screen", "tap outside", "tap SAVE", "wait 1"
             }).ToArray());
 
             // Without metrics, then without a name, Save does nothing: the form is still there
@@ -41,6 +41,25 @@ namespace jalraDex.Tests
             Assert.Equal(20, (int)drill["Duration"]);
             Assert.Equal(new[] { "volleyball.serve.rating", "volleyball.set.assist" }, drill["MetricIds"].Select(m => (string)m));
             Assert.Contains("\"1 Drill\"", app.Run("screen"));
+        }
+
+        [Fact]
+        public void MetricsDraggedInTheBuilderAreSavedInTheirNewOrder()
+        {
+            using var app = new AppRun();
+            string output = app.Run(AppRun.NewSeason.Concat(new[]
+            {
+                "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill",
+                "tap add", "wait 1", "tap Serve Rating", "wait 1", "tap add", "wait 1", "tap Assists", "wait 1", "tap add", "wait 1", "tap Digs", "wait 1",
+                "drag Digs to Serve Rating", "tap Add New Drill", "tap SAVE", "wait 1", "tap EDIT", "wait 1", "screen"
+            }).ToArray());
+
+            // The page under the open form takes no tap
+            Assert.Contains("tap: \"Add New Drill\" is covered", output);
+            string reopened = output.Substring(output.LastIndexOf("> screen"));
+            Assert.True(reopened.IndexOf("\"Digs\"") < reopened.IndexOf("\"Serve Rating\"") && reopened.IndexOf("\"Serve Rating\"") < reopened.IndexOf("\"Assists\""));
+            var drill = JObject.Parse(CardPageRun.Store(app, "Drills")).Properties().Single().Value;
+            Assert.Equal(new[] { "volleyball.defense.dig", "volleyball.serve.rating", "volleyball.set.assist" }, drill["MetricIds"].Select(m => (string)m));
         }
     }
 
