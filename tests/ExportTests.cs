@@ -59,6 +59,16 @@ namespace jalraDex.Tests
         }
 
         [Fact]
+        public void ExportLeavesTheMoreMenuWhenTheAnalysisCloses()
+        {
+            AnalyzeSeason.Ready();
+            string menu = InProcess.Touch("tap Events", "wait 1", "tap ANALYZE", "wait 1", "tap back", "wait 1", "tap ANALYZE", "wait 1",
+                "tap back", "wait 1", "tap more", "wait 1", "screen", "tap Settings", "wait 1", "tap close", "wait 1", "tap Season Home", "wait 1");
+
+            Assert.DoesNotContain("\"Export\"", menu);
+        }
+
+        [Fact]
         public void EmailAddressesAreCheckedOneByOne()
         {
             Assert.True(DXEmail.IsValid("coach@example.com"));

@@ -67,8 +67,8 @@ namespace jalraDex
 
 			Shell shell = Shell.Instance;
 			ToolBar toolBar = shell.ToolBar;
-			// Adds the export button to the shared toolbar; OnDone resets it after any export
-			// outcome.
+			// Adds the export button to the shared toolbar until Shell.HideAnalyzeForm removes it;
+			// OnDone resets it after any export outcome.
 			toolBar.AddCustom(1, "export", "export.item", true);
 			toolBar.Custom1Tapped = OnExportTapped;
 		}

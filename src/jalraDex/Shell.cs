@@ -357,6 +357,7 @@ namespace jalraDex
         analyzeForm.IsVisible = false;
         Layout.Remove(analyzeForm);
         analyzeForm.Content = null;
+        ToolBar.RemoveCustom(1);
 
         EnableNavigation(true);
         PageStack.Refresh();
