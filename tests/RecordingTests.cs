@@ -230,6 +230,24 @@ namespace jalraDex.Tests
         }
     }
 
+    public class RecordingStopwatchTests
+    {
+        [Fact]
+        public void APlayersStoppedStopwatchTimesTheGroupsNextRun()
+        {
+            using var app = new AppRun();
+            app.Run(RecordingTests.Setup(new string[0], "Stopwatch").Concat(new[] { "tap START", "wait 1", "tap plus in Ann",
+                "tap start in PluginTimeStopwatchView", "wait 1", "tap stop in PluginTimeStopwatchView",
+                "tap start in PluginTimeStopwatchGroup", "wait 2", "tap stop in PluginTimeStopwatchGroup" }).ToArray());
+
+            // Ann's own 1 s, then the group's 2 s for both players
+            var times = RecordingTests.Stats(app).Select(s => s["Value"].Value<float>()).ToArray();
+            Assert.Equal(3, times.Length);
+            Assert.InRange(times[0], 900, 1900);
+            Assert.All(times.Skip(1), time => Assert.InRange(time, 1900, 3200));
+        }
+    }
+
     public class RecordingRatingTests
     {
         [Fact]

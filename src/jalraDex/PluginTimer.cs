@@ -290,13 +290,17 @@ namespace jalraDex
                 {
                     case TimerState.Running:
 
-                        // Running from the global timer means Start after a reset and Resume after
-                        // a pause.
+                        // Running from the global timer means Start after a reset or a stop (from
+                        // zero) and Resume after a pause; a running timer goes on as it is.
+                        if (timerState == TimerState.Stopped)
+                        {
+                            Reset();
+                        }
                         if (timerState == TimerState.Reset)
                         {
                             Start();
                         }
-                        else
+                        else if (timerState == TimerState.Paused)
                         {
                             Resume();
                         }
