@@ -210,6 +210,30 @@ namespace jalraDex.Tests
             Assert.Contains("\"Bea\"", last);
             Assert.Single(RecordingTests.Activity(app)["Groups"][0]["PlayerIds"]);
         }
+
+        // The group totals of the screen's points tiles
+        static string Totals(string screen) => string.Join(" ", Regex.Matches(screen, "DXLabel \"TTL\"\n *DXLabel \"(.*)\"").Select(m => m.Groups[1].Value));
+
+        [Fact]
+        public void APointsGroupResetClearsItsOwnPlayersAndOutlastsAResume()
+        {
+            using var app = new AppRun();
+            // Rally starts at 10; two groups, so that Random puts Ann in one and Bea in the other
+            var rally = RecordingTests.Metric("Rally", "RAL", "Points", "Add", "tap 0", "tap backspace", "tap 1", "tap 0", "tap check_circle",
+                "tap [ ] in Reset button").ToArray();
+            var setup = RecordingTests.Setup(rally, "Rally").SelectMany(c => c == "type Name Everything" ? new[] { c, "tap +" } : new[] { c })
+                .Select(c => c.Replace("Full Roster", "Random"));
+            var screens = CardPageRun.Screens(app.Run(setup.Concat(new[] { "tap START", "wait 1" })
+                .Concat(RecordingTests.Ann("plus", "PluginPointAddView")).Concat(RecordingTests.Ann("plus", "PluginPointAddView"))
+                .Concat(new[] { "tap plus in Bea", "tap plus in PluginPointAddView", "tap reset in Ann", "tap plus in Bea", "screen",
+                    "tap reset in PluginPointAddView", "screen", "tap pause" }).ToArray()));
+            var resumed = app.Run("tap Events", "tap event", "tap RESUME", "wait 1", "screen");
+
+            // Ann's group reset left Bea at 11; Bea's own reset took her group back to 0, not below
+            Assert.Contains("DXLabel \"11\"", screens[0].Substring(screens[0].IndexOf("popup 1:")));
+            Assert.Equal("0 0", Totals(screens[1]));
+            Assert.Equal("0 0", Totals(resumed));
+        }
     }
 
     public class RecordingDisplayTests

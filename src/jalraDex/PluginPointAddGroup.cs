@@ -114,7 +114,8 @@ namespace jalraDex
 			if (stat.IsReset)
 			{
 				float ct = stat.Value1;
-				float tot = stat.Value2;
+				// The view's total counts from StartValue, which the group never added.
+				float tot = stat.Value2 - metric.StartValue.Value;
 
 				// A reset subtracts the view's pre-reset count and total; undoing it adds them
 				// back. With count 5 and total 12, the reset removes both and undo restores them.
@@ -161,9 +162,10 @@ namespace jalraDex
 
 			UpdateValues();
 
-			// Sent with IsReset so views of this metric reset themselves; no Value is set.
+			// Sent with IsReset so views of this group's metric reset themselves; no Value is set.
 			Stat stat = new Stat()
 			{
+				Group = group,
 				Metric = metric,
 				MetricId = metric.UniqueId,
 				IsReset = true,

@@ -94,7 +94,8 @@ namespace jalraDex
                 // For example a count of 4 with a total of 6 goes to 0 and 0, then back to 4 and 6
                 // on undo.
                 float statCount = (float)stat.Value1;
-                float statTotal = (float)stat.Value2;
+                // The view's total counts from StartValue, which the group never added.
+                float statTotal = (float)stat.Value2 - (float)metric.StartValue;
                 count += isPush ? statCount : -statCount;
                 total += isPush ? statTotal : -statTotal;
             }
@@ -121,7 +122,7 @@ namespace jalraDex
         }
 
         /// <summary>
-        /// Clears the group totals, then sends a reset stat so views for this metric clear as well.
+        /// Clears the group totals, then sends a reset stat so this group's views for this metric clear as well.
         /// </summary>
         private void OnResetTapped()
         {
@@ -135,6 +136,7 @@ namespace jalraDex
             // Log action:
             var statReset = new Stat
             {
+                Group = group,
                 Metric = metric,
                 MetricId = metric.UniqueId,
                 IsReset = true

@@ -50,7 +50,7 @@ namespace jalraDex
             // a reset.
             MessagingCenter.Subscribe<PluginPointAddSubGroup, Stat>(this, "PluginPointAddSub", (sender, stat) =>
             {
-                if (StatForMetric(stat))
+                if (stat.Group.Equals(group) && StatForMetric(stat))
                     RecordStat(stat, float.MinValue);
             });
         }
@@ -65,6 +65,7 @@ namespace jalraDex
                 return;
 
             // Update values: a reset from the group carries no player; a replayed reset of this view does.
+            // A reset from the group is stored as this player's reset but not sent back to the group.
             bool wasReset = stat != null && stat.IsReset && stat.Player == null;
 
             // The values before the change go into Value1 and Value2 so an undone reset can put
@@ -75,7 +76,7 @@ namespace jalraDex
             if (isReset)
             {
                 count = 0;
-                total = 0;
+                total = (float)metric.StartValue;
             }
             else
             {
@@ -83,11 +84,8 @@ namespace jalraDex
                 total += (float)value;
             }
 
-            // Save stat only if it's not a reset:
-            if (!wasReset)
-            {
-                if (stat == null)
-                    stat = await CreateStat(new Stat
+            if (stat == null || wasReset)
+                stat = await CreateStat(new Stat
                     {
                         IsReset = isReset,
                         Action = isReset 
@@ -104,12 +102,11 @@ namespace jalraDex
                         Value2 = oldTotal
                     });
 
-                // Min and max are only updated for stats that are saved.
-                min = total < min ? total : min;
-                max = total > max ? total : max;
-                RecordUndo.Instance.Push(stat);
+            min = total < min ? total : min;
+            max = total > max ? total : max;
+            RecordUndo.Instance.Push(stat);
+            if (!wasReset)
                 MessagingCenter.Send(this, "PluginPointAddSub", stat);
-            }
 
             UpdateValues();
         }

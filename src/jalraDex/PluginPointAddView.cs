@@ -45,7 +45,7 @@ namespace jalraDex
 
 			MessagingCenter.Subscribe<PluginPointAddGroup, Stat>(this, "PluginPointAdd", (sender, stat) =>
 			{
-				if (StatForMetric(stat))
+				if (stat.Group.Equals(group) && StatForMetric(stat))
 				{
 					// float.MinValue is the reset sentinel checked in RecordStat.
 					RecordStat(stat, float.MinValue);
@@ -66,8 +66,8 @@ namespace jalraDex
 				return;
 			}
 
-			// A reset that came from the group (it carries no player) is not stored or sent again,
-			// which avoids a message loop and duplicate stats.
+			// A reset that came from the group (it carries no player) is stored as this player's
+			// reset but not sent back, which avoids a message loop and a second subtraction.
 			bool fromGroup = stat != null && stat.IsReset && stat.Player == null;
 
 			// Pre-reset values are kept in Value1 and Value2 so undo can restore them.
@@ -76,9 +76,9 @@ namespace jalraDex
 
 			if (isReset)
 			{
-				// Reset sets the total to 0, not back to StartValue.
+				// Reset sets the total back to StartValue.
 				count = 0;
-				total = 0;
+				total = metric.StartValue.Value;
 			}
 			else
 			{
@@ -86,9 +86,8 @@ namespace jalraDex
 				total += (float)value;
 			}
 
-			if (!fromGroup)
+			if (stat == null || fromGroup)
 			{
-				if (stat == null)
 				stat = await CreateStat(new Stat()
 				{
 					IsReset = isReset,
@@ -99,9 +98,12 @@ namespace jalraDex
 					Value1 = oldCount,
 					Value2 = oldTotal,
 				});
+			}
 
-				// Pushed for undo and then broadcast so group panels apply the same change.
-				RecordUndo.Instance.Push(stat);
+			// Pushed for undo and then broadcast so group panels apply the same change.
+			RecordUndo.Instance.Push(stat);
+			if (!fromGroup)
+			{
 				MessagingCenter.Send(this, "PluginPointAdd", stat);
 			}
 
