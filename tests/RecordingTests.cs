@@ -190,6 +190,19 @@ namespace jalraDex.Tests
             Assert.Empty(RecordingTests.Stats(app));
             Assert.Matches("DXIconButton \\[disabled\\] \\[tap\\]\n *DXIcon icon=undo", output);
         }
+
+        [Fact]
+        public void UndoingAMeasureShowsTheLastValueLeft()
+        {
+            using var app = new AppRun();
+            var output = app.Run(RecordingTests.Setup(new string[0], "Serve Speed").Concat(new[] { "tap START", "wait 1" })
+                .Concat(RecordingTests.Ann("analyze", "PluginMeasureSpeedView")).Concat(new[] { "tap 1", "tap 2", "tap check_circle" })
+                .Concat(RecordingTests.Ann("analyze", "PluginMeasureSpeedView")).Concat(new[] { "tap backspace", "tap backspace", "tap 2", "tap 0", "tap check_circle" })
+                .Concat(RecordingTests.Ann("analyze", "PluginMeasureSpeedView")).Concat(new[] { "tap backspace", "tap backspace", "tap 3", "tap 1", "tap check_circle" })
+                .Concat(new[] { "tap undo", "wait 1", "tap plus in Ann", "screen" }).ToArray());
+
+            Assert.Matches("PluginMeasureSpeedView\n(?: .*\n)*? *DXLabel \"20\"", output);
+        }
     }
 
     public class RecordingGroupTests

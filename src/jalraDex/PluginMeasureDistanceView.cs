@@ -68,8 +68,8 @@ namespace jalraDex
 
                 var hasCounts = count > 0;
 
-                // After an undo the value label shows the undone stat's prior running total.
-                valueLbl.Text = hasCounts ? stat.Total.ToString() : emptyStr;
+                // After an undo the value label shows the last value left.
+                valueLbl.Text = hasCounts ? activity.Stats.FindLast(s => s != stat && StatForView(s)).Value.ToString() : emptyStr;
                 unitsLbl.IsVisible = hasCounts;
                 keypad.Reset();
 

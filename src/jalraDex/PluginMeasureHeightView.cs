@@ -95,9 +95,9 @@ namespace jalraDex
 
                 var haveStat = count > 0;
 
-                // Shows the undone stat's stored Total, that is the total from before that value
-                // was recorded.
-                valueLbl.Text = haveStat ? stat.Total.ToString() : emptyStr;
+                // Shows the last value left, as it was shown when entered.
+                float? last = haveStat ? activity.Stats.FindLast(s => s != stat && StatForView(s)).Value : null;
+                valueLbl.Text = !haveStat ? emptyStr : metric.IsShortUnits ? last.ToString() : FromInches((float)last);
 
                 // unitsLbl exists only for short units.
                 if (unitsLbl != null)

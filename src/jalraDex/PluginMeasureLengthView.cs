@@ -74,7 +74,9 @@ namespace jalraDex
 
                 var hasCounts = count > 0;
 
-                valueLbl.Text = hasCounts ? stat.Total.ToString() : emptyStr;
+                // The label shows the last value left, as it was shown when entered.
+                float? last = hasCounts ? activity.Stats.FindLast(s => s != stat && StatForView(s)).Value : null;
+                valueLbl.Text = !hasCounts ? emptyStr : metric.IsShortUnits ? last.ToString() : DXUnits.FromInches((float)last);
                 // With long units unitsLbl and keypad were never created, hence the null checks.
                 if (unitsLbl != null)
                     unitsLbl.IsVisible = hasCounts;

@@ -64,11 +64,10 @@ namespace jalraDex {
             if (StatForView(stat)) {
                 count--;
                 total -= stat.Value.Value;
-                // When entries remain, the display shows the undone stat's Total, the sum before
-                // it was added; with none it clears.
+                // When entries remain, the display shows the last value left; with none it clears.
                 bool canUndo = count > 0;
 
-                valueLbl.Text = canUndo ? stat.Total.ToString() : emptyStr;
+                valueLbl.Text = canUndo ? activity.Stats.FindLast(s => s != stat && StatForView(s)).Value.ToString() : emptyStr;
                 unitsLbl.IsVisible = canUndo;
                 // Clears keypad input so the next entry starts empty.
                 keypad.Reset();

@@ -79,9 +79,9 @@ namespace jalraDex
 
                 var hasCounts = count > 0;
 
-                // The label shows the undone stat's Total snapshot, which is the running total
-                // before that entry, not the previous single value.
-                valueLbl.Text = hasCounts ? stat.Total.ToString() : emptyStr;
+                // The label shows the last value left: the value of this view's stat before the
+                // undone one.
+                valueLbl.Text = hasCounts ? activity.Stats.FindLast(s => s != stat && StatForView(s)).Value.ToString() : emptyStr;
                 unitsLbl.IsVisible = hasCounts;
                 keypad.Reset();
 
