@@ -276,5 +276,27 @@ namespace jalraDex.Tests
             // Player column, then COUNT and TOTAL; the totals row (and the total column) bold
             Assert.Equal("PLAYER* | Ann Adams | Bea Brown | TOTAL* | COUNT* | 2 | 0 | 2* | TOTAL* | 3* | 0* | 3*", cells);
         }
+
+        [Fact]
+        public void MeasureRowsWithoutValuesShowNoMinOrMaxSeeds()
+        {
+            string cells = InProcess.Run(() =>
+            {
+                Season season = Shell.CurrentUser.Organizations[0].Teams[0].Seasons[0];
+                Player ann = season.GetPlayerByName("Ann Adams"), bea = season.GetPlayerByName("Bea Brown");
+                var metric = new Metric { Units = Metric.UnitsShort };
+                var data = new AnalyzeData { Metric = metric, Players = { ann, bea } };
+                data.Stats.Add(new Stat { Player = ann, Metric = metric, Value = 150 });
+                var grids = new PluginGrid[] { new PluginMeasureWeightGrid(), new PluginMeasureHeightGrid(), new PluginMeasureLengthGrid() };
+                return string.Join("\n", grids.Select(grid =>
+                {
+                    grid.Init(data);
+                    return string.Join(" | ", AnalyzeSeason.Labels(grid).Select(l => l.Text));
+                }));
+            });
+
+            // Weight, height and length: Bea, with no value, shows 0 as MIN and MAX
+            Assert.All(cells.Split('\n'), line => Assert.Matches(@"MIN \| 150(\.0)? \| 0(\.0)? \| 150(\.0)? \| MAX \| 150(\.0)? \| 0(\.0)? \|", line));
+        }
     }
 }

@@ -1,8 +1,8 @@
 namespace jalraDex
 {
 	/// <summary>
-	/// Per-player height row. Min and Max are seeded at opposite extremes so the first value sets
-	/// both; the text fields start at "--".
+	/// Per-player height row. Min and Max start at 0, shown for a player with no value, and the
+	/// first value sets both; the text fields start at "--".
 	/// </summary>
 	public class PluginMeasureHeightData : PluginData
 	{
@@ -22,8 +22,6 @@ namespace jalraDex
         /// </summary>
         public PluginMeasureHeightData()
 		{
-            Min = float.MaxValue;
-            Max = float.MinValue;
             Total = 0;
             Average = 0;
 

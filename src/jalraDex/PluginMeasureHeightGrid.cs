@@ -48,10 +48,9 @@ namespace jalraDex
             var value = (float)stat.Value;
 
             heightData.Count += 1;
-            // Min only moves down from its starting value, so the row data must start Min above
-            // any real height or it would stay at that start value.
-            heightData.Min = value < heightData.Min ? value : heightData.Min;
-            heightData.Max = value > heightData.Max ? value : heightData.Max;
+            // The first value replaces the starting Min and Max; later ones move them outwards.
+            heightData.Min = heightData.Count == 1 || value < heightData.Min ? value : heightData.Min;
+            heightData.Max = heightData.Count == 1 || value > heightData.Max ? value : heightData.Max;
             heightData.Total += value;
             // Count has just been raised to at least 1, so this division never divides by zero.
             heightData.Average = heightData.Total / heightData.Count;
@@ -67,8 +66,8 @@ namespace jalraDex
             totalRow.Count += 1;
             // Comparing the row's Min with the totals' Min gives the same result as comparing the
             // raw value, since the row Min already includes it.
-            totalRow.Min = heightData.Min < totalRow.Min ? heightData.Min : totalRow.Min;
-            totalRow.Max = heightData.Max > totalRow.Max ? heightData.Max : totalRow.Max;
+            totalRow.Min = totalRow.Count == 1 || heightData.Min < totalRow.Min ? heightData.Min : totalRow.Min;
+            totalRow.Max = totalRow.Count == 1 || heightData.Max > totalRow.Max ? heightData.Max : totalRow.Max;
             totalRow.Total += value;
             // Example: stats of 60 and 70 give a Total of 130 and a Count of 2, so the Average is
             // 65.

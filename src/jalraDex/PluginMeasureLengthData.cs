@@ -1,8 +1,8 @@
 namespace jalraDex
 {
 	/// <summary>
-	/// Per-player row for the length grid. Min and Max start at opposite extremes so the first
-	/// value replaces both. The text fields show "--" until a value arrives.
+	/// Per-player row for the length grid. Min and Max start at 0, shown for a player with no
+	/// value, and the first value replaces both. The text fields show "--" until a value arrives.
 	/// </summary>
 	public class PluginMeasureLengthData : PluginData
 	{
@@ -22,8 +22,6 @@ namespace jalraDex
         /// </summary>
         public PluginMeasureLengthData()
 		{
-            Min = float.MaxValue;
-            Max = float.MinValue;
             Total = 0;
             Average = 0;
 

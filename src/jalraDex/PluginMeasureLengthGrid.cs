@@ -39,10 +39,10 @@ namespace jalraDex
             var value = (float)stat.Value;
 
             myData.Count += 1;
-            // The first value replaces the float.MaxValue and float.MinValue seeds. Example: 40
-            // then 38 gives Min 38 and Max 40.
-            myData.Min = value < myData.Min ? value : myData.Min;
-            myData.Max = value > myData.Max ? value : myData.Max;
+            // The first value replaces the starting Min and Max. Example: 40 then 38 gives Min 38
+            // and Max 40.
+            myData.Min = myData.Count == 1 || value < myData.Min ? value : myData.Min;
+            myData.Max = myData.Count == 1 || value > myData.Max ? value : myData.Max;
             myData.Total += value;
             myData.Average = myData.Total / myData.Count;
 
@@ -58,8 +58,8 @@ namespace jalraDex
             myTotal.Count += 1;
             // The totals row folds in the row's extremes, which equals folding in the value, since
             // the row already includes it.
-            myTotal.Min = myData.Min < myTotal.Min ? myData.Min : myTotal.Min;
-            myTotal.Max = myData.Max > myTotal.Max ? myData.Max : myTotal.Max;
+            myTotal.Min = myTotal.Count == 1 || myData.Min < myTotal.Min ? myData.Min : myTotal.Min;
+            myTotal.Max = myTotal.Count == 1 || myData.Max > myTotal.Max ? myData.Max : myTotal.Max;
             myTotal.Total += value;
             // The totals average comes from the combined total and count, not from averaging the
             // player averages.

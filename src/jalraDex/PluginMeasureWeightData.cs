@@ -1,6 +1,6 @@
 namespace jalraDex {
     /// <summary>
-    /// Min and Max start at the extremes so the first value replaces both.
+    /// Min and Max start at 0, shown for a player with no value; the first value replaces both.
     /// </summary>
     public class PluginMeasureWeightData : PluginData {
         public float Min { get; set; }
@@ -8,10 +8,5 @@ namespace jalraDex {
         public float Count { get; set; }
         public float Total { get; set; }
         public float Average { get; set; }
-
-        public PluginMeasureWeightData() {
-            Min = float.MaxValue;
-            Max = float.MinValue;
-        }
     }
 }

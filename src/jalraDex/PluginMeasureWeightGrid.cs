@@ -20,16 +20,16 @@ namespace jalraDex {
             PluginMeasureWeightData row = data as PluginMeasureWeightData;
             float val = stat.Value.Value;
             row.Count += 1;
-            row.Min = val < row.Min ? val : row.Min;
-            row.Max = val > row.Max ? val : row.Max;
+            row.Min = row.Count == 1 || val < row.Min ? val : row.Min;
+            row.Max = row.Count == 1 || val > row.Max ? val : row.Max;
             row.Total += val;
             row.Average = row.Total / row.Count;
 
             PluginMeasureWeightData total = (PluginMeasureWeightData) totalRow;
             total.Count += 1;
             // Row extremes already include val, so comparing them keeps totals correct.
-            total.Min = row.Min < total.Min ? row.Min : total.Min;
-            total.Max = row.Max > total.Max ? row.Max : total.Max;
+            total.Min = total.Count == 1 || row.Min < total.Min ? row.Min : total.Min;
+            total.Max = total.Count == 1 || row.Max > total.Max ? row.Max : total.Max;
             total.Total += val;
             total.Average = total.Total / total.Count;
         }
