@@ -101,5 +101,18 @@ namespace jalraDex.Tests
             Assert.Contains("This metric cannot be deleted because it's used in drill 'Ace Drill'.", output);
             Assert.Single(Custom(app));
         }
+
+        [Fact]
+        public void AStopwatchPreviewCounts()
+        {
+            using var app = new AppRun();
+            string output = app.Run(AppRun.NewSeason.Concat(new[]
+            {
+                "tap Metrics", "wait 1", "tap Add New Metric", "wait 1", "pick Category Serving", "type Name Clock", "type \"Short name\" CLK",
+                "pick Type Time", "pick Template Stopwatch", "tap preview", "wait 1", "tap start", "wait 1", "tap stop", "screen"
+            }).ToArray());
+
+            Assert.Matches("PluginTimeStopwatchView\n(?: .*\n)*? *DXLabel \"0:0[1-9]\\.[0-9]\"", output);
+        }
     }
 }

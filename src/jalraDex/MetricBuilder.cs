@@ -254,6 +254,8 @@ namespace jalraDex
             PopupClosed = OnClosed;
 
             SetContent(preview);
+            // A stopwatch preview ticks on the shared timer, as it does while recording.
+            DXTimer.Instance.Start();
         }
 
         ///********************************************************************
@@ -277,6 +279,7 @@ namespace jalraDex
         ///********************************************************************
         private void OnClosed()
         {
+            DXTimer.Instance.Stop();
             Cancelled?.Invoke();
         }
     }
