@@ -190,6 +190,19 @@ namespace jalraDex.Tests
             Assert.Empty(RecordingTests.Stats(app));
             Assert.Matches("DXIconButton \\[disabled\\] \\[tap\\]\n *DXIcon icon=undo", output);
         }
+
+        [Fact]
+        public void UndoingAMeasureShowsTheLastValueLeft()
+        {
+            using var app = new AppRun();
+            var output = app.Run(RecordingTests.Setup(new string[0], "Serve Speed").Concat(new[] { "tap START", "wait 1" })
+                .Concat(RecordingTests.Ann("analyze", "PluginMeasureSpeedView")).Concat(new[] { "tap 1", "tap 2", "tap check_circle" })
+                .Concat(RecordingTests.Ann("analyze", "PluginMeasureSpeedView")).Concat(new[] { "tap backspace", "tap backspace", "tap 2", "tap 0", "tap check_circle" })
+                .Concat(RecordingTests.Ann("analyze", "PluginMeasureSpeedView")).Concat(new[] { "tap backspace", "tap backspace", "tap 3", "tap 1", "tap check_circle" })
+                .Concat(new[] { "tap undo", "wait 1", "tap plus in Ann", "screen" }).ToArray());
+
+            Assert.Matches("PluginMeasureSpeedView\n(?: .*\n)*? *DXLabel \"20\"", output);
+        }
     }
 
     public class RecordingGroupTests
@@ -210,6 +223,30 @@ namespace jalraDex.Tests
             Assert.Contains("\"Bea\"", last);
             Assert.Single(RecordingTests.Activity(app)["Groups"][0]["PlayerIds"]);
         }
+
+        // The group totals of the screen's points tiles
+        static string Totals(string screen) => string.Join(" ", Regex.Matches(screen, "DXLabel \"TTL\"\n *DXLabel \"(.*)\"").Select(m => m.Groups[1].Value));
+
+        [Fact]
+        public void APointsGroupResetClearsItsOwnPlayersAndOutlastsAResume()
+        {
+            using var app = new AppRun();
+            // Rally starts at 10; two groups, so that Random puts Ann in one and Bea in the other
+            var rally = RecordingTests.Metric("Rally", "RAL", "Points", "Add", "tap 0", "tap backspace", "tap 1", "tap 0", "tap check_circle",
+                "tap [ ] in Reset button").ToArray();
+            var setup = RecordingTests.Setup(rally, "Rally").SelectMany(c => c == "type Name Everything" ? new[] { c, "tap +" } : new[] { c })
+                .Select(c => c.Replace("Full Roster", "Random"));
+            var screens = CardPageRun.Screens(app.Run(setup.Concat(new[] { "tap START", "wait 1" })
+                .Concat(RecordingTests.Ann("plus", "PluginPointAddView")).Concat(RecordingTests.Ann("plus", "PluginPointAddView"))
+                .Concat(new[] { "tap plus in Bea", "tap plus in PluginPointAddView", "tap reset in Ann", "tap plus in Bea", "screen",
+                    "tap reset in PluginPointAddView", "screen", "tap pause" }).ToArray()));
+            var resumed = app.Run("tap Events", "tap event", "tap RESUME", "wait 1", "screen");
+
+            // Ann's group reset left Bea at 11; Bea's own reset took her group back to 0, not below
+            Assert.Contains("DXLabel \"11\"", screens[0].Substring(screens[0].IndexOf("popup 1:")));
+            Assert.Equal("0 0", Totals(screens[1]));
+            Assert.Equal("0 0", Totals(resumed));
+        }
     }
 
     public class RecordingDisplayTests
@@ -227,6 +264,24 @@ namespace jalraDex.Tests
             Assert.Equal(2, Regex.Matches(card.Substring(0, card.IndexOf("> tap plus", StringComparison.Ordinal)), "PlayerCard|MetricList").Count(m => m.Value == "MetricList"));
             Assert.Equal("Touches TTL 1", RecordingTests.Tile(card.Substring(card.IndexOf("> tap plus", StringComparison.Ordinal)), "PluginCountAdd"));
             Assert.Contains("\"RecordMode\": \"card\"", File.ReadAllText(Path.Combine(app.Data, "firestore", "Users.json")));
+        }
+    }
+
+    public class RecordingStopwatchTests
+    {
+        [Fact]
+        public void APlayersStoppedStopwatchTimesTheGroupsNextRun()
+        {
+            using var app = new AppRun();
+            app.Run(RecordingTests.Setup(new string[0], "Stopwatch").Concat(new[] { "tap START", "wait 1", "tap plus in Ann",
+                "tap start in PluginTimeStopwatchView", "wait 1", "tap stop in PluginTimeStopwatchView",
+                "tap start in PluginTimeStopwatchGroup", "wait 2", "tap stop in PluginTimeStopwatchGroup" }).ToArray());
+
+            // Ann's own 1 s, then the group's 2 s for both players
+            var times = RecordingTests.Stats(app).Select(s => s["Value"].Value<float>()).ToArray();
+            Assert.Equal(3, times.Length);
+            Assert.InRange(times[0], 900, 1900);
+            Assert.All(times.Skip(1), time => Assert.InRange(time, 1900, 3200));
         }
     }
 
