@@ -274,7 +274,7 @@ namespace jalraDex.Tests
         {
             using var app = new AppRun();
             app.Run(RecordingTests.Setup(new string[0], "Stopwatch").Concat(new[] { "tap START", "wait 1", "tap plus in Ann",
-                "tap start in PluginTimeStopwatchView", "wait 1", "tap stop in PluginTimeStopwatchView",
+                "tap start in PluginTimeStopwatchView", "wait 1", "tap stop in PluginTimeStopwatchView", "tap outside",
                 "tap start in PluginTimeStopwatchGroup", "wait 2", "tap stop in PluginTimeStopwatchGroup" }).ToArray());
 
             // Ann's own 1 s, then the group's 2 s for both players
