@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -8,6 +9,7 @@ using SkiaSharp;
 using TorvoVik.Data;
 using TorvoVik.Data.Model;
 using TorvoVik.UI.Control.Image;
+using TorvoVik.Utils;
 using Xunit;
 
 namespace jalraDex.Tests
@@ -221,6 +223,39 @@ namespace jalraDex.Tests
                 await DXData.WriteStorage(player.ImageUrl, Jpeg(SKColors.Blue), DXImageModel.ContentType);
             });
             Assert.True(Near(SKColors.Blue, Shown()));
+        }
+
+        class MetricDrill : Drill
+        {
+            public Task Replace(string old, string metric) => UpdateElement("MetricIds", old, metric);
+        }
+
+        [Fact]
+        public void UpdateElementReplacesTheOldArrayElement()
+        {
+            var drill = new MetricDrill { Name = "Serve Drill", MetricIds = new List<string> { "serve", "pass" } };
+
+            Await(async () =>
+            {
+                await drill.Create();
+                await drill.Replace("pass", "set");
+            });
+
+            var store = new LocalFirestore(Path.Combine(DataFolder, "firestore"));
+            var read = store.Collection(Drill.CollectionKey).Document(drill.UniqueId).GetAsync().Result.ToObject<Drill>();
+            Assert.Equal(new[] { "serve", "set" }, read.MetricIds);
+        }
+
+        [Fact]
+        public void AnHourLongActivityShowsOneHour()
+        {
+            Assert.Equal("1h 0m", InProcess.Run(() => new Activity { Duration = 60 }.DurationLabel));
+        }
+
+        [Fact]
+        public void PreciseDurationShowsTenthsOfASecond()
+        {
+            Assert.Equal("2.7s", InProcess.Run(() => DXUtils.FromDuration(2700, true)));
         }
 
         static byte[] Jpeg(SKColor color)

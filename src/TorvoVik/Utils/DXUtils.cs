@@ -21,11 +21,10 @@ namespace TorvoVik.Utils
         }
 
         /// <summary>
-        /// Compares the offset's own calendar date with the device's local date, with no conversion
-        /// to local time first.
+        /// Compares the date in local time with the device's local date.
         /// </summary>
         public static bool IsToday(DateTimeOffset date)
-        { return date.Date == DateTime.Today.Date; }
+        { return date.LocalDateTime.Date == DateTime.Today.Date; }
 
         // Header date
         public static string DayFromDate(DateTimeOffset date, bool abbrev = false)
@@ -112,16 +111,16 @@ namespace TorvoVik.Utils
           string secondStr = DXString.Get("form.time.sec");
           string minStr = DXString.Get("form.time.min");
 
-          // Seconds is an integer, so N1 always prints ".0"; 2.7s shows as "2.0".
+          // Precise adds the tenths: 2.7s shows as "2.7".
           string str = precise
-            ? String.Format("{0:N1}{1}", duration.Seconds, secondStr)
+            ? String.Format("{0:N1}{1}", duration.Seconds + duration.Milliseconds / 1000.0, secondStr)
             : String.Format("{0:N0}{1}", duration.Seconds, secondStr);
 
-          // Strictly greater than: exactly 60s shows only seconds, as "0" plus the seconds word.
-          if (duration.TotalMinutes > 1)
+          // From exactly 60s on, the minutes show.
+          if (duration.TotalMinutes >= 1)
             str = String.Format("{0}{1} {2}", duration.Minutes, minStr, str);
 
-          if (duration.TotalHours > 1)
+          if (duration.TotalHours >= 1)
           {
             string hourStr = DXString.Get("form.time.hour");
             // Past one hour the non-precise form drops seconds: 3725000 ms gives hours 1, minutes
@@ -141,10 +140,10 @@ namespace TorvoVik.Utils
 
           if (seconds)
           {
-            // Exactly one hour falls through to the minutes branch and prints "0:00".
-            if (duration.TotalHours > 1)
+            // Exactly one hour prints "1:00:00", exactly one minute "1:00".
+            if (duration.TotalHours >= 1)
               str = String.Format("{0}:{1:D2}:{2:D2}", duration.Hours, duration.Minutes, duration.Seconds);
-            else if (duration.TotalMinutes > 1)
+            else if (duration.TotalMinutes >= 1)
               str = String.Format("{0}:{1:D2}", duration.Minutes, duration.Seconds);
             else
               str = String.Format("0:{0:D2}", duration.Seconds);

@@ -286,17 +286,17 @@ public abstract class DXModel
         }
     }
     
-    // Update element in array in DXModel
-    protected async Task UpdateElement(string field, object value)
+    // Update element in array in DXModel: the stored old value is replaced by the new one
+    protected async Task UpdateElement(string field, object oldValue, object value)
     {
         if (DXData.HasConnection())
         {
-            await DeleteElement(field, value);
+            await DeleteElement(field, oldValue);
             await CreateElement(field, value);
         }
         else
         {
-            DeleteElement(field, value);
+            DeleteElement(field, oldValue);
             CreateElement(field, value);
         }
     }
