@@ -112,6 +112,8 @@ namespace TorvoVik.Video
 
         public bool IsStopped { get; private set; }
 
+        bool isUpdating;
+
         public TimeSpan TimeToEnd
         {
             get => (TimeSpan) GetValue(TimeToEndProperty);
@@ -127,11 +129,22 @@ namespace TorvoVik.Video
         {
             BackgroundColor = Color.Black;
             IsStopped = true;
+        }
+
+        // The updates run while the player is placed in a layout: removed, it stops them, and placed
+        // again, it starts them again.
+        protected override void OnParentSet()
+        {
+            base.OnParentSet();
+            if (Parent == null || isUpdating)
+                return;
+
+            isUpdating = true;
             Device.StartTimer(TimeSpan.FromMilliseconds(100), () =>
             {
                 Updated?.Invoke(this, EventArgs.Empty);
                 OnUpdated();
-                return true;
+                return isUpdating = Parent != null;
             });
         }
 

@@ -103,10 +103,18 @@ namespace TorvoVik.Droid.Video
     protected override void Dispose(bool disposing)
     {
       if ((Control != null) && (view != null))
+      {
         view.Prepared -= OnPrepared;
+        view.Completion -= OnCompletion;
+      }
 
       if (Element != null)
+      {
         Element.Updated -= OnUpdated;
+        Element.Played -= OnPlayed;
+        Element.Paused -= OnPaused;
+        Element.Stopped -= OnStopped;
+      }
 
       base.Dispose(disposing);
     }
@@ -192,17 +200,21 @@ namespace TorvoVik.Droid.Video
 
     void SetSpeed()
     {
-      // Requires the player captured in OnPrepared; before that, player is null.
+      // Requires the player captured in OnPrepared; before that, OnPrepared applies the speed.
+      if (player == null)
+        return;
+
       PlaybackParams theParams = new PlaybackParams();
       theParams.SetSpeed(Element.Speed);
       player.PlaybackParams = theParams;
     }
 
     /// <summary>
-    /// Always sets volume to zero, whatever the Muted value is.
+    /// Silences the player while Muted, else restores full volume; before preparation,
+    /// OnPrepared applies it.
     /// </summary>
     void SetMuted()
-    { player.SetVolume(0, 0); }
+    { player?.SetVolume(Element.Muted ? 0 : 1, Element.Muted ? 0 : 1); }
 
     void OnPrepared(object sender, EventArgs args)
     {
@@ -212,6 +224,11 @@ namespace TorvoVik.Droid.Video
       ((DXVideoController) Element).Duration = TimeSpan.FromMilliseconds(view.Duration);
 
       player = sender as MediaPlayer;
+
+      // Speed and Muted set before preparation take effect now.
+      if (Element.IsSet(DXVideoPlayer.SpeedProperty))
+        SetSpeed();
+      SetMuted();
     }
 
     // Called every property changes to control.
