@@ -1,6 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
 
+using TorvoVik.UI.Alert;
 using Xunit;
 
 namespace jalraDex.Tests
@@ -148,6 +150,53 @@ namespace jalraDex.Tests
 
             // Once at once, and not again when the 60-second timer runs out
             Assert.Equal(1, CardPageRun.Count(output, "An unknown error occurred."));
+        }
+    }
+
+    /// <summary>The shared alert, shown one after another in the running program.</summary>
+    [Collection(InProcess.Collection)]
+    public class AlertTests
+    {
+        // The top popup as the screen shows it after the alerts, then closed
+        static string Popup(Action show)
+        {
+            try
+            {
+                InProcess.Run(() => { show(); return 0; });
+                string screen = InProcess.Touch("screen");
+                return screen.Substring(screen.LastIndexOf("popup "));
+            }
+            finally
+            {
+                InProcess.Run(() => { DXAlert.Dismiss(); return 0; });
+            }
+        }
+
+        [Fact]
+        public void AnOkAlertAfterACancelOnlyOneShowsItsOk()
+        {
+            string popup = Popup(() =>
+            {
+                DXAlert.ShowCancel("login.reset.title", "login.reset.msg");
+                DXAlert.Dismiss();
+                DXAlert.ShowOk("login.reset.title", "login.reset.msg");
+            });
+
+            Assert.Contains("DXShape \"OK\"", popup);
+        }
+
+        [Fact]
+        public void AnOkCancelAlertAfterADestroyOneShowsCancel()
+        {
+            string popup = Popup(() =>
+            {
+                DXAlert.ShowDestroy("login.reset.title", "login.reset.msg", "alert.end", "alert.ok", null, null);
+                DXAlert.Dismiss();
+                DXAlert.ShowOkCancel("login.reset.title", "login.reset.msg", null);
+            });
+
+            Assert.Contains("DXShape \"CANCEL\"", popup);
+            Assert.DoesNotContain("DXShape \"END\"", popup);
         }
     }
 }

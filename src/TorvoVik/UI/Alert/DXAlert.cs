@@ -319,8 +319,7 @@ namespace TorvoVik.UI.Alert
             cancelBtn.IsVisible = true;
             actionBtn.Resource = create;
             actionBtn.Type = DXButton.ButtonType.Positive;
-            // Width is set here, and the negative variants set 86, but no other path resets it, so
-            // a later alert keeps the last width.
+            // Width is set here, and the negative variants set 86; ShowRaw puts back the default.
             actionBtn.ButtonWd = 80;
             popup.Show(false);
         }
@@ -364,8 +363,8 @@ namespace TorvoVik.UI.Alert
             string destroy, string action, System.Action destroyAction, System.Action actionAction)
         {
             // Here the destructive option sits on the cancel button: destroyAction runs on
-            // cancelBtn and actionAction on actionBtn. Its resource and type stay changed for
-            // later alerts that do not set them again.
+            // cancelBtn and actionAction on actionBtn. ShowRaw puts back the cancel look for
+            // later alerts.
             string t = DXString.Get(title);
             string m = DXString.Get(msg);
             ShowRaw(t, m, actionAction, destroyAction);
@@ -382,7 +381,7 @@ namespace TorvoVik.UI.Alert
 
         public static void ShowCancel(string title, string msg, System.Action cancel = null)
         {
-            // actionBtn stays hidden afterwards until some path sets IsVisible again.
+            // actionBtn is hidden for this alert only; ShowRaw shows it again for the next.
             Show(title, msg, null, cancel);
             cancelBtn.IsVisible = true;
             actionBtn.IsVisible = false;
@@ -396,7 +395,8 @@ namespace TorvoVik.UI.Alert
 
         /// <summary>
         /// Every okCancel path goes through here; it creates the popup lazily, so button fields are
-        /// ready when the caller changes them after this returns.
+        /// ready when the caller changes them after this returns, and puts back the buttons' shared
+        /// defaults that earlier alerts changed.
         /// </summary>
         private static void ShowRaw(string title, string msg, System.Action action, System.Action cancel = null)
         {
@@ -406,6 +406,11 @@ namespace TorvoVik.UI.Alert
 
             okAction = action;
             cancelAction = cancel;
+            cancelBtn.Resource = "alert.cancel";
+            cancelBtn.Type = DXButton.ButtonType.Neutral;
+            cancelBtn.ButtonWd = 80;
+            actionBtn.IsVisible = true;
+            actionBtn.ButtonWd = DXButton.DefaultWd;
             // Swapping the footer template is how the same popup switches between ok/cancel and
             // yes/no.
             popup.PopupView.FooterTemplate = new DataTemplate(() => okCancelFooter);
