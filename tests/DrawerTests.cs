@@ -1,6 +1,9 @@
+using System;
 using System.IO;
 using System.Linq;
 
+using TorvoVik.UI.Card;
+using Xamarin.Forms;
 using Xunit;
 
 namespace jalraDex.Tests
@@ -54,6 +57,41 @@ namespace jalraDex.Tests
             Assert.Contains("\"SIGN OUT\"", output);
             Assert.Contains("browser: https://www.vendor.example/terms", output);
             Assert.Contains("browser: https://www.vendor.example/privacy", output);
+        }
+    }
+
+    /// <summary>Cards and card pages in the running program.</summary>
+    [Collection(InProcess.Collection)]
+    public class CardTests
+    {
+        class EmptyPage : DXCardPage
+        {
+            public EmptyPage() : base(null) => ScrollPosition = ScrollToPosition.End;
+
+            public override void LoadCards() { }
+        }
+
+        [Fact]
+        public void AReenabledCardTakesTapsAgain()
+        {
+            bool tapped = InProcess.Run(() =>
+            {
+                bool tapped = false;
+                var card = new DXCardNew { ShowSpinner = false, CardTapped = c => tapped = true };
+                card.IsDisabled = true;
+                card.IsDisabled = false;
+                card.HandleTap(Point.Zero);
+                Stubs.Headless.Pump(TimeSpan.FromMilliseconds(300));
+                return tapped;
+            });
+
+            Assert.True(tapped);
+        }
+
+        [Fact]
+        public void AnEmptyPageScrollsToItsEndWithoutACard()
+        {
+            InProcess.Run(() => { new EmptyPage().Scroll(); return 0; });
         }
     }
 }

@@ -87,12 +87,11 @@ namespace TorvoVik.UI.Card
         }
 
         /// <summary>
-        /// Disabling always clears tappable, even when passing false, so re-enabling needs
-        /// IsTappable set to true as well.
+        /// Disabling clears tappable; enabling again sets it.
         /// </summary>
         private void SetDisabled(bool disabled)
         {
-            SetTappable(false);
+            SetTappable(!disabled);
             Opacity = disabled ? DisabledOpacity : 1;
         }
 

@@ -82,7 +82,7 @@ public abstract class DXCardPage : DXScroll
 
     public void Scroll(bool animated = false)
     {
-        if (ScrollPosition == ScrollToPosition.End)
+        if (ScrollPosition == ScrollToPosition.End && cards.Count > 0)
         {
             var card = cards[^1];
             ScrollToView(card, animated);
