@@ -160,7 +160,7 @@ namespace TorvoVik.Data
             }
             catch (Exception)
             {
-                callback(AuthResult.ErrorUnknown);
+                result = AuthResult.ErrorUnknown;
             }
             callback(result);
         }

@@ -87,6 +87,7 @@ namespace TorvoVik.UI.Container {
 
       Title = baseTitle;
       Content = baseContent;
+      actionBtn.Resource = "close";
       UpdateLayout(false);
 
       IsVisible = true;
@@ -104,8 +105,10 @@ namespace TorvoVik.UI.Container {
       // Slides right by wd, which should match the drawer width, or it stops partly visible.
       this.TranslateTo(wd, 0, (uint)Duration, Easing.CubicInOut);
       // The timer matches the animation length, so removal and callback run after the slide ends;
-      // callback must not be null.
+      // callback must not be null. A Show during the slide keeps the drawer open and skips both.
       Device.StartTimer(TimeSpan.FromMilliseconds(Duration), () => {
+        if (IsOpen)
+          return false;
         IsVisible = false;
         layout.Remove(this);
         callback();

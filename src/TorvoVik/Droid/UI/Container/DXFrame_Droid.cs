@@ -78,13 +78,12 @@ namespace TorvoVik.Droid.UI.Container
         using (Paint.Style style = Paint.Style.Stroke)
         using (RectF rect = new RectF(0, 0, width, height))
         {
-          // Radius is converted to pixels but stroke width is not, so on dense screens the border
-          // looks thinner than its value.
+          // Radius and stroke width are both converted to pixels.
           float radiusX = context.ToPixels(radius);
           float radiusY = context.ToPixels(radius);
 
           path.AddRoundRect(rect, radiusX, radiusY, direction);
-          paint.StrokeWidth = (float) borderWidth;
+          paint.StrokeWidth = context.ToPixels(borderWidth);
           paint.SetStyle(style);
           paint.Color = color.ToAndroid();
           canvas.DrawPath(path, paint);
