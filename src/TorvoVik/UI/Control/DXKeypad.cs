@@ -190,13 +190,13 @@ namespace TorvoVik.UI.Control
         {
             number = value;
             numberLbl.Text = (value.HasValue ? value.ToString() : null) + (decimalPt ? DecimalChar : string.Empty);
-            backBtn.IsDisabled = false;
+            backBtn.IsDisabled = (numberLbl.Text.Length == 0);
         }
 
         private void UpdateDone()
         {
-            // A null number compares false both ways, which leaves Done enabled.
-            doneBtn.IsDisabled = (number < MinValue || number > MaxValue);
+            // A null number is no value, so Done stays disabled.
+            doneBtn.IsDisabled = (number == null || number < MinValue || number > MaxValue);
         }
 
         private void OnDigitTapped(DXButton btn)
@@ -207,7 +207,8 @@ namespace TorvoVik.UI.Control
             if (firstEntry && digit == 0 && !floatingPt) return;
 
             int length = text.Length;
-            int idx = text.IndexOf(DecimalChar);
+            // The first key replaces the shown text, so only later keys look for its point.
+            int idx = firstEntry ? -1 : text.IndexOf(DecimalChar);
             // Example: with "3.25" and MaxDecimals 2, the point is at 1 and the length is 4, so 4
             // - 1 = 3 > 2 and the key is ignored.
             if (idx != -1 && (length - idx) > MaxDecimals) return;
@@ -218,6 +219,8 @@ namespace TorvoVik.UI.Control
             if (value.HasValue && value <= MaxValue)
             {
                 UpdateNumber(value);
+                // Digits after the point are shown as typed, so a zero there keeps the point.
+                if (idx != -1) numberLbl.Text = text + s;
                 firstEntry = false;
                 backBtn.IsDisabled = false;
             }
