@@ -10,7 +10,9 @@ namespace Syncfusion.XForms.ComboBox
 {
     public enum MultiSelectMode
     {
-        Delimiter = 0
+        None = 0,
+        Token = 1,
+        Delimiter = 2
     }
 
     public enum SuggestionBoxPlacement
@@ -111,7 +113,8 @@ namespace Syncfusion.XForms.ComboBox
         void IPickTarget.Pick(int index)
         {
             DropDownOpen?.Invoke(this, EventArgs.Empty);
-            SelectedItem = Source()[index];
+            // In a multi-select mode the selection is a collection of the chosen items
+            SelectedItem = MultiSelectMode == MultiSelectMode.None ? Source()[index] : new List<object> { Source()[index] };
             DropDownClosed?.Invoke(this, EventArgs.Empty);
         }
 

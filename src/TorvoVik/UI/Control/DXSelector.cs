@@ -58,13 +58,13 @@ namespace TorvoVik.UI.Control
         }
 
         /// <summary>
-        /// A null list returns without touching the current data source.
+        /// A null list disables the control and returns without touching the current data source.
         /// </summary>
         public void LoadItems(List<DXListItem> list, bool sort = false)
         {
             if (list == null)
             {
-                SetDisabled(false);
+                SetDisabled(true);
                 return;
             }
 
@@ -90,7 +90,7 @@ namespace TorvoVik.UI.Control
 
         /// <summary>
         /// Unhooks the selection handler so a programmatic selection does not fire Selected; it is
-        /// hooked again only when the dropdown closes.
+        /// hooked again right after, so the user's next pick does.
         /// </summary>
         public void SelectKey(string key)
         {
@@ -109,6 +109,8 @@ namespace TorvoVik.UI.Control
                 // A key not in the list selects nothing, since GetItem returns null.
                 SelectedItem = GetItem(key);
             }
+
+            SelectionChanged += OnSelectionChanged;
         }
 
         /// <summary>
@@ -171,6 +173,7 @@ namespace TorvoVik.UI.Control
             {
                 SelectedItem = value;
             }
+            SelectionChanged += OnSelectionChanged;
         }
 
         /// <summary>

@@ -26,9 +26,10 @@ namespace TorvoVik.UI.Control
             Margin = new Thickness(isIos ? 0 : 3, 0, 0, 0);
             HorizontalOptions = LayoutOptions.Fill;
             VerticalOptions = LayoutOptions.Center;
-            // Not editable, so the user can only pick from the list and never types free text.
+            // Not editable, so the user can only pick from the list and never types free text;
+            // one item at a time, so SelectedItem is that item.
             IsEditableMode = false;
-            MultiSelectMode = MultiSelectMode.Delimiter;
+            MultiSelectMode = MultiSelectMode.None;
             ShowClearButton = false;
             ShowBorder = false;
             ItemPadding = isIos ? new Thickness(0) : new Thickness(10, 0, 0, 5);
