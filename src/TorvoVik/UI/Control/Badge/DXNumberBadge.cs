@@ -72,8 +72,9 @@ namespace TorvoVik.UI.Control.Badge
             this.Horizontal = Forms.LayoutOptions.Start;
             this.Vertical = Forms.LayoutOptions.Start;
 
-            // The circle colour is set only through Color or the bindable property.
-            this.circle = new DXFill(); ;
+            // The circle starts in the bindable property's default colour, which a binding to an
+            // equal value does not set again; Color or the bindable property change it.
+            this.circle = new DXFill { Color = (Forms.Color)ColorProperty.DefaultValue };
             this.label = new DXLabel {
                 Horizontal = Forms.LayoutOptions.Center,
                 Vertical = Forms.LayoutOptions.Center
@@ -98,6 +99,8 @@ namespace TorvoVik.UI.Control.Badge
             // Circle and label both fill the whole layout so the label sits over the circle.
             this.SetFullBounds(circle);
             this.SetFullBounds(label);
+            // Empty text hides the badge, as a bound empty string does.
+            this.IsVisible = !string.IsNullOrEmpty(this.label.Text);
 
             this.Add(circle);
             this.Add(label);
