@@ -132,9 +132,12 @@ namespace TorvoVik.UI.Control
             popup.ShowFromView(view);
         }
 
+        /// <summary>
+        /// A colour not in the palette leaves the selection as it was.
+        /// </summary>
         private void Select(uint? color)
         {
-            if (color != null)
+            if (GetIndex(color) != -1)
             {
                 layout.Remove(selectedIcon);
                 selectedIndex = GetIndex(color);

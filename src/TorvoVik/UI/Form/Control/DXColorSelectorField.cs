@@ -66,8 +66,8 @@ namespace TorvoVik.UI.Form.Control
 
         Color GetSelectedColor ()
         {
-            // Throws when SelectedValue is null. HasValue still always returns true.
-            return Color.FromUint ((uint)SelectedValue);
+            // No value gives the empty colour, as the swatch shows. HasValue still always returns true.
+            return SelectedValue != null ? Color.FromUint ((uint)SelectedValue) : EmptyColor;
         }
 
         void SetSelectedColor (Color color)
@@ -117,7 +117,6 @@ namespace TorvoVik.UI.Form.Control
 
             colorSelector = new TorvoVik.UI.Control.DXColorSelector
             {
-                SelectedValue = SelectedValue,
                 Selected = OnColorSelected,
                 Closed = OnClosed
             };
@@ -126,6 +125,9 @@ namespace TorvoVik.UI.Form.Control
             {
                 colorSelector.AddWhite ();
             }
+
+            // Selected after white is added, so a white value finds its bar.
+            colorSelector.SelectedValue = SelectedValue;
 
             colorSelector.Show (swatch);
         }
