@@ -55,7 +55,8 @@ namespace TorvoVik.UI.Control
 
         public static void Show(View view, string resource, double wd, double ht)
         {
-            ShowText(view, Get(resource), wd, ht);
+            // A key missing from the table shows the key itself, as DXString does.
+            ShowText(view, Get(resource) ?? resource, wd, ht);
         }
 
         public static void ShowText(View view, string text)
