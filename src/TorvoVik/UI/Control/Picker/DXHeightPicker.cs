@@ -89,8 +89,8 @@ namespace TorvoVik.UI.Control.Picker {
 		// setting value before can select a default position
 		public int Height {
 			get => selectedHeight;
-			// Assigning picks the matching feet and inches, so set it after Init for the position
-			// to show.
+			// Assigning picks the matching feet and inches; a value set before Init shows once Init
+			// has built the wheels.
 			set => SelectValue(value);
 		}
 
@@ -106,6 +106,8 @@ namespace TorvoVik.UI.Control.Picker {
 			columns.Add(feetList);
 			columns.Add(inchesList);
 			picker.ItemsSource = columns;
+			// The wheels start at Height (0 when unset), so OK without a move reads them.
+			SelectValue(selectedHeight);
 		}
 
 		// setup feet and inches for value

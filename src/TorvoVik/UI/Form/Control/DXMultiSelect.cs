@@ -31,8 +31,7 @@ namespace TorvoVik.UI.Form.Control
         public DisplayMode Mode { get; set; } = DisplayMode.Keys;
 
         /// <summary>
-        /// The default of 0 makes a required field invalid for any selection, because count must be
-        /// 1..MaxSelections.
+        /// The default of 0 sets no maximum: a required field then needs at least one selection.
         /// </summary>
         public int MaxSelections { get; set; } = 0;
 
@@ -182,7 +181,7 @@ namespace TorvoVik.UI.Form.Control
             int count = checkboxList.SelectedCount ();
 
             // An optional field is always valid, even with too many items selected.
-            return !IsRequired || (count > 0 && count <= MaxSelections);
+            return !IsRequired || (count > 0 && (MaxSelections == 0 || count <= MaxSelections));
         }
 
         void OnEntryTapped (object data)
