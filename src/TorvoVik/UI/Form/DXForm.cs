@@ -87,9 +87,9 @@ namespace TorvoVik.UI.Form {
                 IsClippedToBounds = true
             };
 
-            // The lists and buttons below receive only readOnly, not lock_. A global lock
-            // therefore affects Mode, the header lock icon and controls added later through
-            // IsReadOnly, but not the list flags or button visibility set here.
+            // The lists and buttons below receive lock_, so a global lock hides save as the
+            // readOnly argument does, besides setting Mode, the header lock icon and controls
+            // added later through IsReadOnly.
             bool lock_ = readOnly || DXCard.GlobalLock;
             // Mode combines two inputs: a null data object means a new record, and either the
             // readOnly argument or the global card lock makes the record read-only. For example,
@@ -117,17 +117,17 @@ namespace TorvoVik.UI.Form {
             PrimaryList = new DXFormControlList {
                 Color = DXStyle.Light4,
                 Title = DXString.Get("form.required"),
-                IsReadOnly = readOnly
+                IsReadOnly = lock_
             };
             SecondaryList = new DXFormControlList(scrollable) {
                 Color = DXStyle.Light3,
                 Title = DXString.Get("form.optional"),
-                IsReadOnly = readOnly,
+                IsReadOnly = lock_,
             };
 
             // Delete is shown only in plain Edit mode. A new record has nothing to delete, and a
             // locked record cannot be deleted.
-            buttons = new DXFormButtons(readOnly, Mode == ModeType.Edit) {
+            buttons = new DXFormButtons(lock_, Mode == ModeType.Edit) {
                 DeleteTapped = OnDeleteTapped,
                 SaveTapped = OnSaveTapped,
                 CancelTapped = OnCancelTapped,
