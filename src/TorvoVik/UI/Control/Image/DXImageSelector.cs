@@ -105,16 +105,24 @@ namespace TorvoVik.UI.Control.Image
                     CompressionQuality = 92,
                     RotateImage = false
                 };
-                MediaFile file = await media.PickPhotoAsync(options);
-                // A cancelled pick gives a null file: the popup closes and the image stays as it was.
-                if (file == null)
+                // Picking can throw, for example when photo library permission is refused.
+                try
                 {
-                    Hide();
-                    return;
-                }
-                var source = ImageSource.FromStream(() => file.GetStream());
+                    MediaFile file = await media.PickPhotoAsync(options);
+                    // A cancelled pick gives a null file: the popup closes and the image stays as it was.
+                    if (file == null)
+                    {
+                        Hide();
+                        return;
+                    }
+                    var source = ImageSource.FromStream(() => file.GetStream());
 
-                ImageSelected?.Invoke(source);
+                    ImageSelected?.Invoke(source);
+                }
+                catch (Exception)
+                {
+                    DXAlert.ShowError("form.image.err.choose", Reset);
+                }
             }
             else
             {
