@@ -150,7 +150,7 @@ namespace TorvoVik.UI.Control
                 // Icons are loaded from embedded SVG resources named
                 // "<path>.Icons.<Resource>.svg", and are read again on every paint.
                 string path = DXResource.Path + ".Icons." + Resource + ".svg";
-                Stream stream = DXResource.Assembly.GetManifestResourceStream(path);
+                using Stream stream = DXResource.Assembly.GetManifestResourceStream(path);
 
                 var svg = new SKSvg();
                 svg.Load(stream);

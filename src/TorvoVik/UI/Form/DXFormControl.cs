@@ -139,6 +139,8 @@ namespace TorvoVik.UI.Form {
 				title = value;
 			}
 			titleLbl.Text = title;
+			// A required field keeps its asterisk under a new title.
+			SetRequired(required);
 		}
 
 		public abstract void SetPlaceholder(bool focused);

@@ -206,7 +206,7 @@ namespace TorvoVik.UI.Form
         {
             const double HELP_HEIGHT = 24;
 
-            helpLbl.FontSize = DXDevice.IsTablet ? 17 : 14;
+            helpLbl.FontSize = DXDevice.IsTablet ? 17 : 13;
 
             // 250 - (24 + 27 + 15) = 184 high, and 184 * 4 / 3 is about 245 wide, so the box stays
             // 4:3.

@@ -141,9 +141,11 @@ namespace TorvoVik.UI.Control.Button {
 			if (ButtonPressed == null || IsDisabled) return;
 			if (icon.HasShape) {
 				// This overwrites the remembered colour and shadow, so Reset after a press brings
-				// back the state from just before the press.
-				color = icon.Color;
-				hasShadow = icon.HasShadow;
+				// back the state from just before the press; a sticky tap's colour is not taken.
+				if (icon.Color != TapColor) {
+					color = icon.Color;
+					hasShadow = icon.HasShadow;
+				}
 				icon.Color = TapColor;
 				icon.HasShadow = false;
 				icon.Redraw();

@@ -95,10 +95,10 @@ namespace TorvoVik.UI.Control.Image
 
         public void SetIcon(string resource)
         {
-            // Each call adds another icon to the layout and keeps a reference only to the newest
-            // one.
+            // Each call replaces the icon in the layout with a new one.
             if (resource != null)
             {
+                if (icon != null) layout.Remove(icon);
                 icon = new DXIcon
                 {
                     Resource = resource,

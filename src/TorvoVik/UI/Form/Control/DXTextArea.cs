@@ -41,7 +41,8 @@ namespace TorvoVik.UI.Form.Control
         public int MinLength { get; set; }
         public int MaxLength { get => textArea.MaxLength; set => textArea.MaxLength = value; }
 
-        // Excludes the initial OnTextChanged event called when setting initial control value (if required)
+        // Excludes the initial OnTextChanged event called when setting initial control value (if required);
+        // cleared on focus, so a change typed in an area created empty is never skipped
         private bool firstChange = true;
 
         public DXTextArea()
@@ -114,6 +115,7 @@ namespace TorvoVik.UI.Form.Control
 
         private void OnFocused(object sender, FocusEventArgs args)
         {
+            firstChange = false;
             OnFocus();
         }
 
