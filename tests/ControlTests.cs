@@ -1,9 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using SkiaSharp;
 using TorvoVik.Data;
+using TorvoVik.UI;
 using TorvoVik.UI.Alert;
 using TorvoVik.UI.Container;
 using TorvoVik.UI.Control;
+using TorvoVik.UI.Control.Badge;
 using TorvoVik.UI.Control.Button;
+using TorvoVik.UI.Form.Control;
+using TorvoVik.Utils;
 using Xamarin.Forms;
 using Xunit;
 
@@ -86,6 +93,111 @@ namespace jalraDex.Tests
             InProcess.Run(() => selector.SelectedKey = "boys");
             InProcess.Touch("wait 0.5");
             Assert.Equal(("boys", "girls"), (selector.SelectedKey, picked.Key));
+        }
+
+        [Fact]
+        public void SelectorReportsAPickMadeAfterAChoiceInCode()
+        {
+            DXListItem picked = null;
+            InProcess.Run(() =>
+            {
+                var selector = new DXSelector { Selected = item => picked = (DXListItem)item };
+                selector.LoadItems("team.gender");
+                selector.SelectedKey = "boys";
+                ((Stubs.IPickTarget)selector).Pick(3);
+                return 0;
+            });
+            InProcess.Touch("wait 0.5");
+
+            Assert.Equal("girls", picked?.Key);
+        }
+
+        static DXKeypad Keypad(Action completed) => InProcess.Run(() =>
+        {
+            var keypad = new DXKeypad(true) { MaxValue = 999.99f, MaxDecimals = 2, Completed = completed };
+            keypad.Show(new DXLabel());
+            return keypad;
+        });
+
+        [Fact]
+        public void KeypadKeepsThePointBeforeAZero()
+        {
+            DXKeypad keypad = Keypad(null);
+            InProcess.Touch("tap 1", "tap .", "tap 0", "tap 5", "tap check_circle", "wait 1");
+
+            Assert.Equal(1.05f, keypad.Number);
+        }
+
+        [Fact]
+        public void KeypadDoneIsOffOnceEveryDigitIsDeleted()
+        {
+            int completed = 0;
+            Keypad(() => completed++);
+            string output = InProcess.Touch("tap 7", "tap backspace", "tap check_circle", "wait 1", "tap outside");
+
+            Assert.Contains("\"check_circle\" is disabled", output);
+            Assert.Equal(0, completed);
+        }
+
+        [Fact]
+        public void NumberBadgeBoundToTheDefaultColourFillsItsCircle()
+        {
+            Color circle = InProcess.Run(() =>
+            {
+                var badge = new DXNumberBadge { Size = 20 };
+                badge.Init();
+                badge.SetBinding(DXNumberBadge.ColorProperty, "Color");
+                badge.BindingContext = new { Color = DXStyle.Action };
+                return badge.Children.OfType<BoxView>().Single().Color;
+            });
+
+            Assert.Equal(DXStyle.Action, circle);
+        }
+
+        [Fact]
+        public void ColorFieldWithWhiteOpensOnAWhiteValue()
+        {
+            InProcess.Run(() =>
+            {
+                var field = new DXColorSelectorField { HasWhite = true, SelectedValue = DXUtils.ColorToUint(DXStyle.Light4) };
+                field.Init();
+                new DXPopup(null, field).Show();
+                return 0;
+            });
+            string output = InProcess.Touch("tap DXContent", "screen", "tap outside", "tap outside");
+
+            Assert.Contains("icon=check", output);
+        }
+
+        [Fact]
+        public void TooltipOfAKeyNotInTheTableShowsTheKey()
+        {
+            InProcess.Run(() => { DXTooltip.Show(new DXLabel(), "no.such.tip"); return 0; });
+            string output = InProcess.Touch("screen", "tap outside");
+
+            Assert.Contains("\"no.such.tip\"", output);
+        }
+
+        [Fact]
+        public void RequiredMultiSelectWithNoMaximumIsValidWithOneItem()
+        {
+            bool valid = InProcess.Run(() =>
+                new DXMultiSelect { Items = "team.gender", IsRequired = true, SelectedItems = new List<string> { "girls" } }.IsValid());
+
+            Assert.True(valid);
+        }
+
+        [Fact]
+        public void ASampleOrganizationOpensWithoutSave()
+        {
+            InProcess.NewUser("sample@example.com");
+            InProcess.Touch("tap Add New Organization", "pick Type Club", "type Name Sample Club", "type Abbreviation SMP", "tap SAVE", "wait 1");
+            InProcess.Run(() => Shell.CurrentUser.Organizations.Single().IsSample = true);
+            string form = InProcess.Touch("tap EDIT", "wait 1", "screen", "tap CANCEL", "wait 1");
+            InProcess.Run(() => { Organization.SetScope(null); return 0; });
+
+            Assert.Contains("\"CANCEL\"", form);
+            Assert.DoesNotContain("\"SAVE\"", form);
         }
 
         [Fact]
