@@ -81,4 +81,36 @@ namespace jalraDex.Tests
             Assert.DoesNotContain("2030", Store(app, "Seasons"));
         }
     }
+
+    [Collection(InProcess.Collection)]
+    public class SeasonInProcessTests
+    {
+        [Fact]
+        public void HomePlayersAreAtMostTheCountOfPhotoPlayersThenEmptySlots()
+        {
+            InProcess.Run(() =>
+            {
+                var season = new Season();
+                for (int i = 0; i < 6; i++)
+                    season.Players.Add(new Player { ImageUrl = i < 5 ? "file:///photo.png" : null });
+
+                var home = season.GetHomePlayers(4, true);
+                Assert.Equal(4, home.Count);
+                Assert.All(home, Assert.NotNull);
+                Assert.Equal(3, season.GetHomePlayers(8, false).Count(p => p == null));
+                return 0;
+            });
+        }
+
+        [Fact]
+        public void ThePageStackIsHomeOnTheRootPageOnly()
+        {
+            InProcess.NewUser("home@example.com");
+            InProcess.Touch("tap Add New Organization", "pick Type Club", "type Name Riverside Club", "type Abbreviation RSC",
+                "tap SAVE", "wait 1");
+            Assert.True(InProcess.Run(() => Shell.Instance.PageStack.IsHome));
+            InProcess.Touch("tap Riverside Club", "wait 1");
+            Assert.False(InProcess.Run(() => Shell.Instance.PageStack.IsHome));
+        }
+    }
 }

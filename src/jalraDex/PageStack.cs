@@ -19,9 +19,9 @@ namespace jalraDex
 		public int Count => pages.Count;
 		public DXCardPage CurrentPage => Count == 0 ? null : pages[Count - 1];
 		/// <summary>
-		/// True only when more than three pages are stacked.
+		/// True only when the root page alone is stacked.
 		/// </summary>
-		public bool IsHome => Count > 3;
+		public bool IsHome => Count == 1;
 
 		public PageStack()
 		{

@@ -277,13 +277,11 @@ namespace jalraDex
 
             foreach (Player player in source)
             {
-                if (player.HasPhoto)
+                if (player.HasPhoto && players.Count < count)
                     players.Add(player);
             }
 
-            // Abs means that when more photo players than count exist, padding is added anyway
-            // instead of trimming; e.g. count 4 with 6 photo players gives 6 players plus 2 nulls.
-            int remaining = Math.Abs(count - players.Count);
+            int remaining = count - players.Count;
             for (int i = 0; i < remaining; i++)
                 players.Add(null);
 
