@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -33,6 +34,29 @@ namespace jalraDex.Tests
             Assert.Contains("\"2 Players\"", after.Substring(0, after.IndexOf("> tap Roster")));
             Assert.Contains("\"1 Player\"", after.Substring(after.LastIndexOf("> screen")));
             Assert.DoesNotContain("unhandled exception", output + after);
+        }
+    }
+
+    [Collection(InProcess.Collection)]
+    public class RosterInProcessTests
+    {
+        [Fact]
+        public void APlayerListSortedThenUnsortedIsBackInItsGivenOrder()
+        {
+            InProcess.Run(() =>
+            {
+                var season = new Season { Team = new Team { Sport = "volleyball", Organization = new Organization() } };
+                var zimmer = new PlayerListItem { Player = new Player { FirstName = "Ann", LastName = "Zimmer", Season = season } };
+                var bell = new PlayerListItem { Player = new Player { FirstName = "Bea", LastName = "Bell", Season = season } };
+                var list = new PlayerList(false) { Mode = PlayerList.ListMode.MultiReorder };
+                list.SetItems(new List<PlayerListItem> { zimmer, bell });
+
+                list.IsSorted = true;
+                Assert.Equal(new[] { bell, zimmer }, list.GetItems());
+                list.IsSorted = false;
+                Assert.Equal(new[] { zimmer, bell }, list.GetItems());
+                return 0;
+            });
         }
     }
 }

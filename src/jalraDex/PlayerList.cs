@@ -77,6 +77,8 @@ namespace jalraDex
 		public Action ItemChanged { get; set; }
 
 		private PlayerListItem deleteItem;
+		// The order last given to SetItems, which turning sort off goes back to.
+		private List<PlayerListItem> unsortedItems;
 
 		// --------------- constructors ------------ 
 
@@ -113,7 +115,9 @@ namespace jalraDex
 
 		private void Reload()
         {
-			var items = GetItems();
+			// Sorting starts from the order shown (drags included); unsorting goes back to the
+			// order last given.
+			var items = sorted ? GetItems() : unsortedItems;
 			if (items != null)
 			{
 				// Nothing to reload before items have first been set.
@@ -139,9 +143,10 @@ namespace jalraDex
 				SwipeOffset = deleteHt;
                 SwipeThreshold = deleteHt/2;
                 RightSwipeTemplate = new DataTemplate(() => new DXListDelete{ Deleted = OnItemDeleted });
-                // Handlers are added on each mode set without being removed, so repeated calls add
-                // duplicate handlers.
+                // Removed first, so setting the mode again does not add them twice.
+                SwipeEnded -= OnSwipeEnded;
                 SwipeEnded += OnSwipeEnded;
+                SwipeReset -= OnSwipeReset;
                 SwipeReset += OnSwipeReset;
             }
 
@@ -156,6 +161,7 @@ namespace jalraDex
                 // Lets a drop move the item inside ItemsSource, so reads after reordering see the
                 // new order.
                 DragDropController.UpdateSource = true;
+                ItemDragging -= OnItemDragging;
                 ItemDragging += OnItemDragging;
             }
 
@@ -171,6 +177,7 @@ namespace jalraDex
 
         public void SetItems(List<PlayerListItem> items)
         {
+            unsortedItems = items;
             var itemCount = items.Count;
 
 			var iconHt = PlayerListTemplate.RowHt;
