@@ -44,13 +44,6 @@ namespace jalraDex
             {
                 PopupClosed = OnClosed
             };
-
-            // Any display change closes the popup, because its size was worked out for the earlier
-            // layout.
-            DeviceDisplay.MainDisplayInfoChanged += (sender, args) =>
-            {
-                popup.Hide();
-            };
         }
 
         # endregion
@@ -67,6 +60,10 @@ namespace jalraDex
 
             popup.ViewWidth = size.Width;
             popup.ViewHeight = size.Height;
+
+            // Any display change closes the popup, because its size was worked out for the earlier
+            // layout. The static event holds the player only while the popup is open.
+            DeviceDisplay.MainDisplayInfoChanged += OnDisplayChanged;
 
             // currentData must be set before playing, since OnEnded reads it.
             popup.Show(false);
@@ -110,7 +107,13 @@ namespace jalraDex
         
         private void OnClosed()
         {
+            DeviceDisplay.MainDisplayInfoChanged -= OnDisplayChanged;
             Closed?.Invoke();
+        }
+
+        private void OnDisplayChanged(object sender, DisplayInfoChangedEventArgs args)
+        {
+            popup.Hide();
         }
 
         private async void OnEnded()
