@@ -109,7 +109,7 @@ namespace jalraDex
         {
             // Width is cut by 2.5 per side, then by AdjustX per side, keeping the title centered.
             // For example, size 60 with AdjustX 2 gives a width of 51.
-            layout.SetBounds(titleLbl, x + AdjustX, y, size - 2 * 2.5 - 2 * AdjustX, TitleHt);
+            layout.SetBounds(titleLbl, x + 2.5 + AdjustX, y, size - 2 * 2.5 - 2 * AdjustX, TitleHt);
         }
     }
 }
