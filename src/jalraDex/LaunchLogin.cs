@@ -187,6 +187,8 @@ namespace jalraDex
             // would otherwise drive the launch stack.
             if (!timeout)
             {
+              // Set before the transition, so a watchdog firing while it runs leaves it alone.
+              synced = true;
               Stop();
               await LaunchStack.TransitionToMain(user);
             }
