@@ -342,7 +342,8 @@ namespace jalraDex
         // has loaded.
         DXSpinner.Instance.Start(true);
         analyzeForm.Content = form;
-        Layout.Add(analyzeForm);
+        // Inserted below the spinner, so the spinner shows over the form while it loads.
+        Layout.Insert(Layout.Children.IndexOf(DXSpinner.Instance), analyzeForm);
 
         analyzeForm.IsVisible = true;
         AppBar.HasBackButton = true;
