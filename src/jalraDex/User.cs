@@ -138,10 +138,8 @@ namespace jalraDex
         public override bool Equals(object obj)
         {
             User u = obj as User;
-            // Equality goes by Username, compared case-sensitively, while GetHashCode uses
-            // UniqueId. Two users with the same username but different ids compare equal yet can
-            // hash differently, so keep both in mind before putting users in a set or dictionary.
-            return (u != null && u.Username.Equals(Username));
+            // Equality goes by Username, compared case-insensitively, as is GetHashCode.
+            return (u != null && StringComparer.OrdinalIgnoreCase.Equals(u.Username, Username));
         }
 
         /// <summary>
@@ -149,8 +147,7 @@ namespace jalraDex
         /// </summary>
         public override int GetHashCode()
         {
-            // Hashing is by UniqueId, not by the Username that Equals compares.
-            return UniqueId.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(Username ?? string.Empty);
         }
 
         /// <summary>
