@@ -202,6 +202,7 @@ namespace jalraDex
         {
             var items = GetItems();
             items.Remove(item);
+            unsortedItems.Remove(item);
         }
 
         public int SelectedCount()
