@@ -55,6 +55,11 @@ namespace jalraDex
         private TimeSpan totalPauseTime;
 
         private TimerState timerState;
+        /// <summary>
+        /// A player timer's copy of the global timer's last state, so a group resume is told from a
+        /// group start.
+        /// </summary>
+        private TimerState groupState;
 
         private readonly bool global;
         private readonly Group group;
@@ -291,8 +296,9 @@ namespace jalraDex
                     case TimerState.Running:
 
                         // Running from the global timer means Start after a reset or a stop (from
-                        // zero) and Resume after a pause; a running timer goes on as it is.
-                        if (timerState == TimerState.Stopped)
+                        // zero) and Resume after a pause; a running timer goes on as it is, and one
+                        // stopped on its own stays stopped when the group resumes.
+                        if (timerState == TimerState.Stopped && groupState != TimerState.Paused)
                         {
                             Reset();
                         }
@@ -309,12 +315,18 @@ namespace jalraDex
                         Reset();
                         break;
                     case TimerState.Paused:
-                        Pause();
+                        // Only a running timer pauses: a stopped one keeps its stat, a paused one
+                        // its pause start.
+                        if (timerState == TimerState.Running)
+                        {
+                            Pause();
+                        }
                         break;
                     case TimerState.Stopped:
                         Stop(false);
                         break;
                 }
+                groupState = (TimerState)stat.State;
             }
         }
 
