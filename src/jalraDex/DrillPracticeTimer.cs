@@ -39,12 +39,17 @@ namespace jalraDex
         public void Start(Activity activity)
         {
             var evt = activity.Event;
-            // The remaining practice time counts from the activity's scheduled start, not the
-            // current time; for example, a 19:00 event end and an 18:30 start give 0:30.
-            duration = evt.EndTime.Subtract(activity.StartTime);
+            // The remaining practice time counts from the current time, not the activity's
+            // scheduled start; for example, a 19:00 event end and an 18:40 opening give 0:20.
+            duration = evt.EndTime.Subtract(DateTimeOffset.Now);
             // The countdown is measured from when this view was started, so it restarts each time
             // recording opens.
             startTime = DateTimeOffset.Now;
+            // A countdown that ran out for an earlier activity stopped listening, so it listens again.
+            MessagingCenter.Unsubscribe<DXTimer, DateTimeOffset>(this, "TimerMinutes");
+            MessagingCenter.Subscribe<DXTimer, DateTimeOffset>(this, "TimerMinutes", (sender, arg) => {
+                UpdateTime(arg);
+            });
             UpdateTime(startTime);
         }
 
@@ -52,10 +57,11 @@ namespace jalraDex
         {
             var diff = now.Subtract(startTime);
             var remain = duration.Subtract(diff);
-            // Once the time runs out, it stops listening and the last shown value stays on screen.
+            // Once the time runs out, it stops listening and shows 0:00.
             if (remain.TotalSeconds < 0)
             {
                 MessagingCenter.Unsubscribe<DXTimer, DateTimeOffset>(this, "TimerMinutes");
+                timerLbl.Text = "0:00";
             }
             else
             {

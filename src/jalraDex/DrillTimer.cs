@@ -69,7 +69,7 @@ namespace jalraDex
             this.Tapped += OnTapped;
 
             // Redraws on each "TimerSeconds" broadcast from DXTimer. The subscription is dropped
-            // once time runs out, so later ticks are ignored.
+            // once time runs out, so later ticks are ignored until the next Start.
             MessagingCenter.Subscribe<DXTimer, DateTimeOffset>(this, "TimerSeconds", (sender, arg) =>
             {
                 UpdateTime(arg);
@@ -105,6 +105,13 @@ namespace jalraDex
             duration = TimeSpan.FromMinutes(activity.Duration);
             startTime = DateTimeOffset.Now;
             pausedTime = null;
+
+            // A clock that ran out for an earlier activity stopped listening, so it listens again.
+            MessagingCenter.Unsubscribe<DXTimer, DateTimeOffset>(this, "TimerSeconds");
+            MessagingCenter.Subscribe<DXTimer, DateTimeOffset>(this, "TimerSeconds", (sender, arg) =>
+            {
+                UpdateTime(arg);
+            });
 
             UpdateColor();
             // Draws the full duration right away, without waiting for the first tick.
@@ -169,9 +176,9 @@ namespace jalraDex
                 }
                 else
                 {
-                    // Only the Minutes component is shown, so an hour or more wraps. For example,
-                    // 65:30 remaining shows as 5:30.
-                    timerLbl.Text = string.Format("{0}:{1:D2}", elapsed.Minutes, elapsed.Seconds);
+                    // Shown as whole minutes and seconds, so an hour or more stays in minutes. For
+                    // example, 65:30 remaining shows as 65:30.
+                    timerLbl.Text = string.Format("{0}:{1:D2}", (int)elapsed.TotalMinutes, elapsed.Seconds);
                 }
             }
         }
