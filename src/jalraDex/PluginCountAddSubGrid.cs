@@ -75,7 +75,10 @@ namespace jalraDex
             StyleColumn(count);
             Add(count);
 
-            var total = new IntColumn { Key = "Total", Resource = "grid.total" };
+            // A fractional step, such as 0.25, makes the total fractional, so it takes a float column.
+            NumericColumn total = metric.IsIntegerValue ? new IntColumn() : new FloatColumn();
+            total.Key = "Total";
+            total.Resource = "grid.total";
             StyleColumn(total);
             Add(total);
         }

@@ -86,11 +86,10 @@ namespace jalraDex
 			StyleColumn(c1);
 			Add(c1);
 
-			IntColumn c2 = new IntColumn()
-			{
-				Key = "Total",
-				Resource = "grid.total",
-			};
+			// A fractional step, such as 0.25, makes the total fractional, so it takes a float column.
+			NumericColumn c2 = metric.IsIntegerValue ? new IntColumn() : new FloatColumn();
+			c2.Key = "Total";
+			c2.Resource = "grid.total";
 			StyleColumn(c2);
 			Add(c2);
 		}
