@@ -223,7 +223,8 @@ namespace jalraDex
                 var column = new IntColumn
                 {
                     Key  = $"Values[{i}]",
-                    Text = $"{i}",
+                    // Column i counts the rating MinValue + i.
+                    Text = $"{metric.MinValue + i}",
                     SortMode = DataReflectionMode.Display
                 };
                 StyleColumn(column);
@@ -349,8 +350,9 @@ namespace jalraDex
             else
             {
                 var step = (double)form.GetInt("step", false).Value;
+                // The range holds both ends, so 1 to 6 holds six values.
                 var size = max - min;
-                size = size + (min == 0 ? 1 : 0);
+                size = size + 1;
                 var values = (size) / step;
                 if (values < 1 || values > MaxValues)
                 {
