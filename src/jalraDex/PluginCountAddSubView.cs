@@ -37,9 +37,10 @@ namespace jalraDex
             // is initialised; the total starts at the metric start value.
             count = 0;
             total = (float)metric.StartValue.Value;
-            // Min starts at float.MaxValue so the first recorded total always replaces it.
+            // Min starts at float.MaxValue so the first recorded total always replaces it; max
+            // starts at the start total, the first one seen.
             min = float.MaxValue;
-            max = 0;
+            max = total;
         }
 
         /// <summary>

@@ -42,9 +42,10 @@ namespace jalraDex
             // The total starts from the configured start value, while the count of taps starts at
             // zero.
             total = (float)metric.StartValue;
-            // Min starts at float.MaxValue and max at 0, so the first recorded total sets both.
+            // Min starts at float.MaxValue and max at the start total, the first one seen, so the
+            // first recorded total sets min.
             min = float.MaxValue;
-            max = 0;
+            max = total;
 
             // A reset coming from the group arrives with float.MinValue, which RecordStat reads as
             // a reset.
