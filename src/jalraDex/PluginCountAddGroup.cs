@@ -25,9 +25,9 @@ namespace jalraDex
             count = 0;
             total = 0;
 
-            // The tap count is only shown when each tap adds more than 1, because with a step of 1
-            // or less it is not shown separately.
-            showCount = metric.Step > 1;
+            // The tap count is only shown when each tap adds other than 1, because with a step of 1
+            // it equals the total.
+            showCount = metric.Step != 1;
 
             MessagingCenter.Subscribe<PluginCountAddView, Stat>(this, "PluginCountAdd", (sender, stat) =>
             {

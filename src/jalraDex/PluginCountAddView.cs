@@ -30,7 +30,7 @@ namespace jalraDex
             // The view total includes the configured start value, but the group total starts at 0.
             total = (float)metric.StartValue;
 
-            showCount = metric.Step > 1;
+            showCount = metric.Step != 1;
         }
 
         protected override async void RecordStat(Stat stat, float? value)

@@ -38,7 +38,7 @@ namespace jalraDex
 			total = 0;
 			// Count is only shown when the step is not 1, because with a step of 1 count equals
 			// total.
-			showCount = metric.Step > 1; // 1 is default
+			showCount = metric.Step != 1; // 1 is default
 
 			MessagingCenter.Subscribe<PluginPointAddView, Stat>(this, "PluginPointAdd", (sender, stat) =>
 			{

@@ -41,7 +41,7 @@ namespace jalraDex
 			count = 0;
 			// Throws if the metric has no StartValue.
 			total = metric.StartValue.Value;
-			showCount = metric.Step > 1; // 1 is default
+			showCount = metric.Step != 1; // 1 is default
 
 			MessagingCenter.Subscribe<PluginPointAddGroup, Stat>(this, "PluginPointAdd", (sender, stat) =>
 			{
