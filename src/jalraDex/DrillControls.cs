@@ -27,8 +27,8 @@ namespace jalraDex
             undoBtn = new ButtonRound(this) { Resource = "undo", Title = "record.undo", Color = TorvoVik.UI.DXStyle.Positive, IsDisabled = true, ButtonTapped = OnUndoTapped};
             history = new DrillUndoHistory { Vertical = LayoutOptions.StartAndExpand };
             Add(history);
-            // Any pushed undo entry turns the undo button on; it goes off again only when popping
-            // empties the history.
+            // Any pushed undo entry turns the undo button on; it goes off again when popping
+            // empties the history or a new start clears it.
             MessagingCenter.Subscribe<RecordUndo, Stat>(this, "RecordUndoPush", (sender, evt) =>
                 {
                     undoBtn.IsDisabled = false;
@@ -39,6 +39,8 @@ namespace jalraDex
         {
             this.activity = activity;
             history.Reset();
+            // The history starts empty, so there is nothing to undo until a push.
+            undoBtn.IsDisabled = true;
         }
 
         private void OnPauseTapped()

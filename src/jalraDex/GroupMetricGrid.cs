@@ -16,7 +16,6 @@ namespace jalraDex
 		private readonly GroupHeader header;
 		private DXGridLayout grid;
 		private readonly List<PluginGroup> groupMetricViews;
-		private readonly PluginGroup emptyView;
 		private readonly Activity activity;
 
 		/**********************************************************************/
@@ -43,7 +42,6 @@ namespace jalraDex
 				metricColumn.Init(activity, group, metric);
 				groupMetricViews.Add(metricColumn);
 			}
-			emptyView = new PluginGroup();
 		}
 
 		public void UpdateLayout(LayoutType size, int columns)
@@ -97,7 +95,8 @@ namespace jalraDex
 					for (int c = 0; c < cols; c++)
 					{
 						int i = r * cols + c;
-						PluginGroup view = i < metricCount ? groupMetricViews[i] : emptyView;
+						// Each empty cell takes a view of its own, as a view has only one parent.
+						PluginGroup view = i < metricCount ? groupMetricViews[i] : new PluginGroup();
 						grid.Add(view, c, r);
 					}
 				}
