@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using TorvoVik.Utils;
+using Xamarin.Forms;
 using Xunit;
 
 namespace jalraDex.Tests
@@ -283,6 +285,32 @@ namespace jalraDex.Tests
             Assert.InRange(times[0], 900, 1900);
             Assert.All(times.Skip(1), time => Assert.InRange(time, 1900, 3200));
         }
+
+        [Fact]
+        public void APlayersStoppedStopwatchStaysStoppedThroughTheGroupsPause()
+        {
+            using var app = new AppRun();
+            app.Run(RecordingTests.Setup(new string[0], "Stopwatch").Concat(new[] { "tap START", "wait 1",
+                "tap start in PluginTimeStopwatchGroup", "tap plus in Ann", "tap stop in PluginTimeStopwatchView", "tap outside",
+                "tap pause in PluginTimeStopwatchGroup", "tap start in PluginTimeStopwatchGroup", "tap stop in PluginTimeStopwatchGroup" }).ToArray());
+
+            // Ann's own stop and Bea's from the group's stop, no second one for Ann
+            Assert.Equal(2, RecordingTests.Stats(app).Length);
+        }
+    }
+
+    public class RecordingCounterTests
+    {
+        [Fact]
+        public void ACountersHighestTotalCountsItsStartValue()
+        {
+            using var app = new AppRun();
+            var custom = RecordingTests.Metric("Free Throws", "FT", "Counter", "Add/Subtract", "tap 0", "tap backspace", "tap 5", "tap check_circle").ToArray();
+            var output = app.Run(RecordingTests.Setup(custom, "Free Throws").Concat(new[] { "tap START", "wait 1" })
+                .Concat(RecordingTests.Ann("minus", "PluginCountAddSubView")).Concat(new[] { "tap plus in Ann", "screen" }).ToArray());
+
+            Assert.Matches("PluginCountAddSubView\n(?: .*\n)*? *DXLabel \"MAX 5\"", output);
+        }
     }
 
     public class RecordingRatingTests
@@ -298,6 +326,88 @@ namespace jalraDex.Tests
             Assert.Matches("DXShape \"0\"\n.*\n *DXShape \"2\"\n.*\n *DXShape \"4\"", output);
             Assert.Equal("EFT NUM AVG 2 3.0", RecordingTests.Tile(output.Substring(output.LastIndexOf("> screen", StringComparison.Ordinal)), "PluginRatingRange"));
             Assert.Equal(new[] { 4f, 2f }, RecordingTests.Stats(app).Select(s => s["Value"].Value<float>()));
+        }
+    }
+
+    [Collection(InProcess.Collection)]
+    public class RecordingClockTests
+    {
+        static void Tick(string message, DateTimeOffset now) => MessagingCenter.Send(DXTimer.Instance, message, now);
+
+        static string Time(Layout<View> clock) => clock.Children.OfType<Label>().Last().Text;
+
+        [Fact]
+        public void ADrillClockThatRanOutCountsDownTheNextActivityInMinutes()
+        {
+            var shown = InProcess.Run(() =>
+            {
+                var clock = new DrillTimer();
+                clock.Start(new Activity { Duration = 0 });
+                Tick("TimerSeconds", DateTimeOffset.Now.AddSeconds(2));
+                clock.Start(new Activity { Duration = 90 });
+                var started = Time(clock);
+                Tick("TimerSeconds", DateTimeOffset.Now.AddSeconds(60.5));
+                return (started, Time(clock));
+            });
+
+            Assert.Equal(("90:00", "88:59"), shown);
+        }
+
+        [Fact]
+        public void PracticeTimeCountsToTheEventsEndFromWhenRecordingOpens()
+        {
+            var shown = InProcess.Run(() =>
+            {
+                var practice = new DrillPracticeTimer();
+                practice.Start(new Activity { Event = new Event { StartTime = DateTimeOffset.Now, Duration = 60 } });
+                Tick("TimerMinutes", DateTimeOffset.Now.AddMinutes(61));
+                // Opened 20 minutes into the next event's hour
+                practice.Start(new Activity { Event = new Event { StartTime = DateTimeOffset.Now.AddMinutes(-19.5), Duration = 60 } });
+                var opened = Time(practice);
+                Tick("TimerMinutes", DateTimeOffset.Now.AddMinutes(1));
+                return (opened, Time(practice));
+            });
+
+            Assert.Equal(("0:40", "0:39"), shown);
+        }
+    }
+
+    [Collection(InProcess.Collection)]
+    public class RecordingGridTests
+    {
+        public RecordingGridTests()
+        {
+            AnalyzeSeason.Ready();
+        }
+
+        // The cells of the metric's grid for Ann with stats of these values
+        static string Cells(Func<PluginGrid> create, Metric metric, params float[] values) => InProcess.Run(() =>
+        {
+            Player ann = Shell.CurrentUser.Organizations[0].Teams[0].Seasons[0].GetPlayerByName("Ann Adams");
+            var data = new AnalyzeData { Metric = metric, Players = { ann } };
+            data.Stats.AddRange(values.Select(value => new Stat { Player = ann, Metric = metric, Value = value }));
+            var grid = create();
+            grid.Init(data);
+            return string.Join(" | ", AnalyzeSeason.Labels(grid).Select(l => l.Text));
+        });
+
+        [Fact]
+        public void TotalsOfAHalfStepKeepTheirFraction()
+        {
+            var metric = new Metric { Step = 0.5f };
+            var grids = new Func<PluginGrid>[] { () => new PluginCountAddGrid(), () => new PluginCountAddSubGrid(),
+                () => new PluginPointAddGrid(), () => new PluginPointAddSubGrid() };
+
+            Assert.All(grids, grid => Assert.EndsWith("TOTAL | 1.5 | 1.5", Cells(grid, metric, 0.5f, 0.5f, 0.5f)));
+        }
+
+        [Fact]
+        public void RatingColumnsAreHeadedByTheirRatings()
+        {
+            var metric = new Metric { MinValue = 1, MaxValue = 4, Step = 1 };
+
+            Assert.StartsWith("PLAYER | Ann Adams | TOTAL | 1 | 1 | 1 | 2 | 0 | 0 | 3 | 0 | 0 | 4 | 1 | 1 |",
+                Cells(() => new PluginRatingRangeGrid(), metric, 1, 4));
         }
     }
 }
