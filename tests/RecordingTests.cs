@@ -341,6 +341,7 @@ namespace jalraDex.Tests
         {
             var shown = InProcess.Run(() =>
             {
+                // Runs out on its first tick, then times a 90-minute activity
                 var clock = new DrillTimer();
                 clock.Start(new Activity { Duration = 0 });
                 Tick("TimerSeconds", DateTimeOffset.Now.AddSeconds(2));
@@ -358,10 +359,10 @@ namespace jalraDex.Tests
         {
             var shown = InProcess.Run(() =>
             {
+                // Runs out with its event's hour, then opens 20 minutes into the next event's hour
                 var practice = new DrillPracticeTimer();
                 practice.Start(new Activity { Event = new Event { StartTime = DateTimeOffset.Now, Duration = 60 } });
                 Tick("TimerMinutes", DateTimeOffset.Now.AddMinutes(61));
-                // Opened 20 minutes into the next event's hour
                 practice.Start(new Activity { Event = new Event { StartTime = DateTimeOffset.Now.AddMinutes(-19.5), Duration = 60 } });
                 var opened = Time(practice);
                 Tick("TimerMinutes", DateTimeOffset.Now.AddMinutes(1));
