@@ -129,5 +129,24 @@ namespace jalraDex.Tests
             Assert.DoesNotContain("Exception", output);
             Assert.Equal("random", (string)Assert.Single(Records(app, "Activities"))["AssignType"]);
         }
+
+        [Fact]
+        public void AnActivityStartedEarlyAfterOneThatNeverRanCopiesNoGroupsAndKeepsItsRealStartAndLength()
+        {
+            using var app = new AppRun();
+            string output = app.Run(AppRun.NewSeason.Concat(Drill(2)).Concat(NewEvent).Concat(new[]
+            {
+                "tap SAVE", "wait 1", "tap event", "wait 1", "tap Add New", "wait 1", "pick Template Serve", "tap SAVE", "wait 1",
+                "tap Add New", "wait 1", "pick Template Serve", "pick \"Start time\" 18:30", "tap 0:10", "wait 1", "pick minute 20", "tap OK",
+                "wait 1", "pick \"Group assignment\" Previous", "tap SAVE", "wait 1", "tap START in 20m 0s", "wait 2", "tap stop", "wait 1", "tap END", "wait 2"
+            }).ToArray());
+
+            Assert.DoesNotContain("unhandled exception", output);
+            var activity = Records(app, "Activities").Single(a => (string)a["AssignType"] == "previous");
+            Assert.Equal(2, activity["Groups"].Count());
+            // Started at once in an event just started, 30 minutes ahead of plan, and ended at once
+            Assert.Equal(0, (int)activity["ActualStartOffset"]);
+            Assert.Equal(0, (int)activity["ActualDuration"]);
+        }
     }
 }

@@ -259,10 +259,9 @@ namespace jalraDex
         }
 
         /// <summary>
-        /// This is async void, so callers cannot await it; the stats are cached only after the end
-        /// has been committed.
+        /// The stats are cached only after the end has been committed.
         /// </summary>
-        public async void Stop()
+        public async Task Stop()
         {
             // Start a batch
             IWriteBatch batch = DXData.StartBatch();
@@ -449,8 +448,8 @@ namespace jalraDex
         }
 
         /// <summary>
-        /// Copies the group members of the previous activity in start order, position by position;
-        /// that activity needs at least GroupCount groups.
+        /// Copies the group members of the previous activity in start order, position by position,
+        /// as far as that activity has groups (none if it never started).
         /// </summary>
         private void AssignPrevious()
         {
@@ -458,7 +457,7 @@ namespace jalraDex
 
             if (prev != null)
             {
-                for (int i = 0; i < GroupCount; i++)
+                for (int i = 0; i < GroupCount && i < prev.Groups.Count; i++)
                 {
                     Group group = prev.Groups[i];
 
@@ -591,18 +590,17 @@ namespace jalraDex
 
         private void UpdateStart(IWriteBatch batch)
         {
-            // Stores the planned offset from the event start, not the current clock time, so 18:30
-            // against 18:00 gives 30.
-            ActualStartOffset = (int) LocalStartTime.Subtract(Event.LocalStartTime).TotalMinutes;
+            // Stores the minutes from the event's actual start to now, so a start at 18:30 in an
+            // event started at 18:00 gives 30, whatever the plan.
+            ActualStartOffset = (int) DXUtils.Now().Subtract(Event.ActualStartTime.Value).TotalMinutes;
 
             Update(batch, nameof(ActualStartOffset), ActualStartOffset);
         }
 
         private void UpdateEnd(IWriteBatch batch)
         {
-            // Stores the planned length from LocalEndTime minus LocalStartTime, which equals
-            // Duration.
-            ActualDuration = (int) LocalEndTime.Subtract(LocalStartTime).TotalMinutes;
+            // Stores the minutes from the actual start to now.
+            ActualDuration = (int) DXUtils.Now().Subtract(ActualStartTime).TotalMinutes;
 
             Update(batch, nameof(ActualDuration), ActualDuration);
         }
