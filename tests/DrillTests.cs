@@ -61,6 +61,21 @@ namespace jalraDex.Tests
             var drill = JObject.Parse(CardPageRun.Store(app, "Drills")).Properties().Single().Value;
             Assert.Equal(new[] { "volleyball.defense.dig", "volleyball.serve.rating", "volleyball.set.assist" }, drill["MetricIds"].Select(m => (string)m));
         }
+
+        [Fact]
+        public void ASavedDrillsMetricsDraggedThenAddedToKeepTheirNewOrder()
+        {
+            using var app = new AppRun();
+            app.Run(AppRun.NewSeason.Concat(new[]
+            {
+                "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill",
+                "tap add", "wait 1", "tap Serve Rating", "wait 1", "tap add", "wait 1", "tap Assists", "wait 1", "tap SAVE", "wait 1",
+                "tap EDIT", "wait 1", "drag Assists to Serve Rating", "tap add", "wait 1", "tap Digs", "wait 1", "tap SAVE", "wait 1"
+            }).ToArray());
+
+            var drill = JObject.Parse(CardPageRun.Store(app, "Drills")).Properties().Single().Value;
+            Assert.Equal(new[] { "volleyball.set.assist", "volleyball.serve.rating", "volleyball.defense.dig" }, drill["MetricIds"].Select(m => (string)m));
+        }
     }
 
     [Collection(InProcess.Collection)]
@@ -97,6 +112,7 @@ namespace jalraDex.Tests
                 readOnly.SetItems(new List<Metric> { first });
                 ((SfListView)readOnly.Content).SwipeItem(0);
                 Assert.Empty(Inside(readOnly).OfType<DXListDelete>());
+                Assert.False(((SfListView)readOnly.Content).MoveItem(0, 0));
                 return 0;
             });
         }

@@ -120,6 +120,20 @@ namespace jalraDex.Tests
         }
 
         [Fact]
+        public void AMetricInATypedNewCategoryIsFiledUnderIt()
+        {
+            using var app = new AppRun();
+            string output = app.Run(AppRun.NewSeason.Concat(new[]
+            {
+                "tap Metrics", "wait 1", "tap Add New Metric", "wait 1", "pick Category Other", "type Category Footwork", "type Name Steps",
+                "type \"Short name\" STP", "pick Type Count", "pick Template Add", "tap SAVE", "wait 1", "screen"
+            }).ToArray());
+
+            Assert.Equal("footwork", (string)Assert.Single(Custom(app))["Category"]);
+            Assert.Contains("\"FOOTWORK\"", output);
+        }
+
+        [Fact]
         public void AStopwatchPreviewCounts()
         {
             using var app = new AppRun();

@@ -175,9 +175,9 @@ namespace jalraDex
             if (items != null)
             {
                 metrics.AddRange(items);
-                // The list holds the caller's list, while metrics is a separate copy, so the two
-                // can diverge until the next add or delete calls SetItems.
-                list.SetItems(items);
+                // The list holds the local copy, so a drag reorders the list that the next add or
+                // delete shows again.
+                list.SetItems(metrics);
                 list.IsVisible = items.Count > 0;
             }
             UpdatePreview();
@@ -337,8 +337,7 @@ namespace jalraDex
 
             BackgroundColor = DXStyle.Light1;
             Padding = Pad;
-            // Read-only mode dims the list and turns off swiping, although drag on hold is still
-            // set.
+            // Read-only mode dims the list and turns off swiping and dragging.
             Opacity = readOnly ? 0.5 : 1;
 
             CreateList();
@@ -368,7 +367,7 @@ namespace jalraDex
                 IsScrollingEnabled = true,
                 IsScrollBarVisible = true,
                 SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
-                DragStartMode = Syncfusion.ListView.XForms.DragStartMode.OnHold,
+                DragStartMode = editable ? Syncfusion.ListView.XForms.DragStartMode.OnHold : Syncfusion.ListView.XForms.DragStartMode.None,
                 AllowSwiping = editable,
                 SwipeOffset = RowHt,
                 SwipeThreshold = RowHt / 2,

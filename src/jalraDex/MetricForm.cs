@@ -98,6 +98,11 @@ namespace jalraDex
 
             string category = GetObject("category", true) as string;
             string other = GetString("other", true);
+            // A typed category replaces the "other" pick, under the key the team files it by.
+            if (!string.IsNullOrEmpty(other))
+            {
+                category = other.ToCanonical(true);
+            }
             string name = GetString("name", true);
             string shrt = GetString("short", true);
             string descr = GetString("desc", true);
