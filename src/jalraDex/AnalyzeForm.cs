@@ -19,6 +19,7 @@ namespace jalraDex
 		readonly AnalyzeGrids grids;
 		readonly AnalyzeData data;
 		readonly DXLabel emptyLbl;
+		bool exporting;
 
 		public AnalyzeForm(string scope, string title, AnalyzeData data)
 		{
@@ -80,6 +81,7 @@ namespace jalraDex
 
 		async void OnExport(string email)
 		{
+			exporting = true;
 			DXSpinner.Instance.Start(true);
 
 			// Same resource key pattern as the header, so the e-mail title matches the scope
@@ -104,6 +106,7 @@ namespace jalraDex
 
 		void OnDone()
 		{
+			exporting = false;
 			Shell.Instance.ToolBar.ResetCustom();
 			DXSpinner.Instance.Stop();
 		}
@@ -113,8 +116,12 @@ namespace jalraDex
 			header.UpdateLayout(type);
 			grids?.UpdateLayout(type);
 
-			// Stops the spinner the export started once layout refreshes.
-			DXSpinner.Instance.Stop();
+			// Stops the spinner Shell.ShowAnalyzeForm started once layout refreshes, but not an
+			// export's.
+			if (!exporting)
+			{
+				DXSpinner.Instance.Stop();
+			}
 		}
 	}
 }

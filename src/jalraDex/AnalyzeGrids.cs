@@ -58,8 +58,7 @@ namespace jalraDex
 				Cards.Add(card);
 
 				g2.AddAutoRow();
-				// Rows start at 1, leaving row 0 empty.
-				g2.Add(card, 0, i + 1);
+				g2.Add(card, 0, i);
 			}
 
 			g1.Content = g2;

@@ -69,7 +69,7 @@ namespace jalraDex
             PdfBrush brush = new PdfSolidBrush(color);
             PdfRectangle rect = new PdfRectangle(brush, weight, ht);
             rect.Draw(page, x, y);
-            rect.Draw(page, x + wd, y + 1);
+            rect.Draw(page, x + wd, y);
             PdfRectangle rect2 = new PdfRectangle(brush, wd + weight, weight);
             rect2.Draw(page, x, y);
             rect2.Draw(page, x, y + ht);
