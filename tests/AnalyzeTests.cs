@@ -49,7 +49,17 @@ namespace jalraDex.Tests
             return true;
         });
 
-        public static void Ready() => _ = ready.Value;
+        /// <summary>Sets the season up once; signs its user in again, on Season Home, where another test signed in another.</summary>
+        public static void Ready()
+        {
+            if (ready.IsValueCreated && InProcess.Run(() => Shell.CurrentUser?.Username) != "analyze@example.com")
+            {
+                InProcess.SignOut();
+                InProcess.Touch("tap USE EXISTING ACCOUNT", "type Email analyze@example.com", "type Password Secret123!", "tap SIGN IN", "wait 1",
+                    "tap Riverside Club", "wait 1", "tap Riverside 16s", "wait 1", "tap Fall 2026", "wait 1");
+            }
+            _ = ready.Value;
+        }
 
         static Season Season => Shell.CurrentUser.Organizations[0].Teams[0].Seasons[0];
 

@@ -68,13 +68,15 @@ namespace jalraDex.Tests
             using var app = new AppRun();
             app.Run(AppRun.NewSeason.Concat(new[]
             {
-                "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Serving", "type Name Serve Drill",
+                "tap Drills", "wait 1", "tap Add New Drill", "wait 1", "pick Category Other", "type Category Footwork", "type Name Serve Drill",
                 "tap add", "wait 1", "tap Serve Rating", "wait 1", "tap add", "wait 1", "tap Assists", "wait 1", "tap SAVE", "wait 1",
                 "tap EDIT", "wait 1", "drag Assists to Serve Rating", "tap add", "wait 1", "tap Digs", "wait 1", "tap SAVE", "wait 1"
             }).ToArray());
 
             var drill = JObject.Parse(CardPageRun.Store(app, "Drills")).Properties().Single().Value;
             Assert.Equal(new[] { "volleyball.set.assist", "volleyball.serve.rating", "volleyball.defense.dig" }, drill["MetricIds"].Select(m => (string)m));
+            // A typed new category is the drill's own
+            Assert.Equal("footwork", (string)drill["Category"]);
         }
     }
 

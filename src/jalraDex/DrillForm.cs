@@ -183,10 +183,14 @@ namespace jalraDex
         {
             base.OnSaveTapped();
 
-            // With "Other" chosen, the category is the Other key and the typed name only goes to
-            // the team's category list.
+            // With "Other" chosen, the typed name is the category, under the key the team's
+            // category list files it by.
             string g = GetObject("category") as string;
             string o = GetString("other");
+            if (!string.IsNullOrEmpty(o))
+            {
+                g = o.ToCanonical(true);
+            }
             string n = GetString("name");
             int? gr = GetInt("groups");
             int? d = GetDuration("duration");

@@ -161,8 +161,7 @@ namespace jalraDex
     }
 
     /// <summary>
-    /// DXAuth may answer more than once (e.g. an error, then its timeout); the first answer
-    /// counts.
+    /// Only the first answer to a sign-out counts.
     /// </summary>
     static void OnLogoutCompleted(DXAuth.AuthResult result)
     {
