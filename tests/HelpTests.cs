@@ -10,7 +10,7 @@ namespace jalraDex.Tests
     public class HelpTests
     {
         // An MP4 with only its movie header: one second long.
-        static byte[] OneSecondVideo()
+        internal static byte[] OneSecondVideo()
         {
             static byte[] Box(string type, byte[] payload) =>
                 BitConverter.GetBytes(8 + payload.Length).Reverse().Concat(Encoding.ASCII.GetBytes(type)).Concat(payload).ToArray();

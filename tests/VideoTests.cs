@@ -18,7 +18,7 @@ namespace jalraDex.Tests
         static string VideoFile()
         {
             string file = Path.Combine(InProcess.Root, "video.mp4");
-            File.WriteAllBytes(file, (byte[])typeof(HelpTests).GetMethod("OneSecondVideo", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
+            File.WriteAllBytes(file, HelpTests.OneSecondVideo());
             return file;
         }
 

@@ -59,12 +59,7 @@ namespace jalraDex
             StyleColumn(count);
             Add(count);
 
-            // A fractional step, such as 0.25, makes the total fractional, so it takes a float column.
-            NumericColumn total = metric.IsIntegerValue ? new IntColumn() : new FloatColumn();
-            total.Key = "Total";
-            total.Resource = "grid.total";
-            StyleColumn(total);
-            Add(total);
+            AddTotalColumn();
         }
     }
 }

@@ -177,6 +177,19 @@ namespace jalraDex
             this.Columns.Add(column);
         }
 
+        /// <summary>
+        /// Adds the styled "Total" column. A fractional step, such as 0.25, makes the total
+        /// fractional, so it then takes a float column.
+        /// </summary>
+        protected void AddTotalColumn()
+        {
+            NumericColumn total = metric.IsIntegerValue ? new IntColumn() : new FloatColumn();
+            total.Key = "Total";
+            total.Resource = "grid.total";
+            StyleColumn(total);
+            Add(total);
+        }
+
         private void OnPopulateTotals(object sender, GridUnboundRowEventArgs args)
         {
             // The column index picks which total the subclass returns for the bottom row.

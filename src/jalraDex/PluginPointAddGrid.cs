@@ -86,12 +86,7 @@ namespace jalraDex
 			StyleColumn(c1);
 			Add(c1);
 
-			// A fractional step, such as 0.25, makes the total fractional, so it takes a float column.
-			NumericColumn c2 = metric.IsIntegerValue ? new IntColumn() : new FloatColumn();
-			c2.Key = "Total";
-			c2.Resource = "grid.total";
-			StyleColumn(c2);
-			Add(c2);
+			AddTotalColumn();
 		}
 
 		#endregion

@@ -111,12 +111,7 @@ namespace jalraDex
 			StyleColumn(c3);
 			Add(c3);
 
-			// A fractional step, such as 0.25, makes the total fractional, so it takes a float column.
-			NumericColumn c4 = metric.IsIntegerValue ? new IntColumn() : new FloatColumn();
-			c4.Key = "Total";
-			c4.Resource = "grid.total";
-			StyleColumn(c4);
-			Add(c4);
+			AddTotalColumn();
 		}
 
 		#endregion
