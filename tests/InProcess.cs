@@ -52,7 +52,7 @@ namespace jalraDex.Tests
             return folder;
         }
 
-        /// <summary>Runs the work on the program's main thread and lets the program settle.</summary>
+        /// <summary>Runs the work on the program's main thread, lets a task it returns finish there, and lets the program settle.</summary>
         public static T Run<T>(Func<T> func)
         {
             _ = Root;
@@ -64,6 +64,10 @@ namespace jalraDex.Tests
                 try
                 {
                     result = func();
+                    // Async work goes on in this thread's loop, so the loop runs until it is done
+                    if (result is System.Threading.Tasks.Task task)
+                        while (!task.IsCompleted)
+                            Headless.PumpUntilIdle();
                     Headless.PumpUntilIdle();
                 }
                 catch (Exception e)
