@@ -18,9 +18,9 @@ namespace TorvoVik.Droid.Video
       intent.SetAction(Intent.ActionGetContent);
 
       // MainActivity has to complete PickImageCompletion when the chooser returns; request code
-      // 1000 identifies the result.
+      // PickImageCode identifies the result.
       MainActivity activity = (MainActivity) CrossCurrentActivity.Current.Activity;
-      activity.StartActivityForResult(Intent.CreateChooser(intent, DXString.Get("video.local")), 1000);
+      activity.StartActivityForResult(Intent.CreateChooser(intent, DXString.Get("video.local")), MainActivity.PickImageCode);
       // Created after starting the chooser, so a result arriving before this line would complete
       // the wrong task or none.
       activity.PickImageCompletion = new TaskCompletionSource<string>();

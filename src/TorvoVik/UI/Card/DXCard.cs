@@ -107,7 +107,7 @@ namespace TorvoVik.UI.Card
         public virtual void Reset()
         {
             Opacity = DefaultOpacity;
-            Background.Elevation = 4;
+            Background.Elevation = DefaultElevation;
         }
 
         public virtual void Update(DXModel model)
