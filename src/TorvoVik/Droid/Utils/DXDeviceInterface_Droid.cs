@@ -80,10 +80,10 @@ namespace TorvoVik.Droid.Utils
     private bool HasNavBar()
     {
       var resources = Android.App.Application.Context.Resources;
-      int hasMenuKeyId = resources.GetIdentifier("config_showNavigationBar", "bool", "android");
+      int showNavBarId = resources.GetIdentifier("config_showNavigationBar", "bool", "android");
 
       // False when the system has no such flag, so the height falls to 0.
-      return hasMenuKeyId > 0 && resources.GetBoolean(hasMenuKeyId);
+      return showNavBarId > 0 && resources.GetBoolean(showNavBarId);
     }
 
     public void SetNavBarColor(Xamarin.Forms.Color color)

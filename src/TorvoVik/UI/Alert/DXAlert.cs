@@ -331,12 +331,9 @@ namespace TorvoVik.UI.Alert
             ShowRawNegativeCancel(DXString.Get(title), DXString.Get(msg), destroy, action, null);
         }
 
-        /// <summary>
-        /// action2 is wired as the cancel callback.
-        /// </summary>
-        public static void ShowRawNegativeCancel(string title, string msg, string destroy, System.Action action, System.Action action2 = null)
+        public static void ShowRawNegativeCancel(string title, string msg, string destroy, System.Action action, System.Action cancel = null)
         {
-            ShowRaw(title, msg, action, action2);
+            ShowRaw(title, msg, action, cancel);
             cancelBtn.IsVisible = true;
             actionBtn.Resource = destroy;
             actionBtn.Type = DXButton.ButtonType.Negative;

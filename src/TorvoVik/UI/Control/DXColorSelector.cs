@@ -15,7 +15,7 @@ namespace TorvoVik.UI.Control
     public class DXColorSelector
     {
         private static readonly Color BorderColor = DXStyle.Dark1;
-        private static readonly List<Color> DefaultPallette = new List<Color>()
+        private static readonly List<Color> DefaultPalette = new List<Color>()
         {
             DXStyle.Negative, Color.FromHex("CA268C"), Color.FromHex("8E24AA"), Color.FromHex("6A1B9A"),
             Color.FromHex("673AB7"), Color.FromHex("3F51B5"), Color.FromHex("5A66BD"), DXStyle.Action,
@@ -50,7 +50,7 @@ namespace TorvoVik.UI.Control
 
         public DXColorSelector()
         {
-            palette = new List<Color>(DefaultPallette);
+            palette = new List<Color>(DefaultPalette);
             selectedIndex = 0;
 
             var content = new DXContent
@@ -117,7 +117,7 @@ namespace TorvoVik.UI.Control
         /// </summary>
         public void AddWhite()
         {
-            if (palette.Count == DefaultPallette.Count)
+            if (palette.Count == DefaultPalette.Count)
             {
                 var white = DXStyle.Light4;
                 palette.Add(white);
