@@ -160,7 +160,7 @@ namespace TorvoVik.UI.Control
                 }
                 else
                 {
-                    row = (double) selectedIndex - 2;
+                    row = selectedIndex - 2;
                 }
 
                 var scrollY = row * (RowHt + layout.RowSpacing);

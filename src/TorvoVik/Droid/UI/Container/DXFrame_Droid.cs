@@ -66,8 +66,8 @@ namespace TorvoVik.Droid.UI.Container
     private void DrawBorder(Canvas canvas, int width, int height)
     {
       double borderWidth = ((DXFrame) Element).BorderWidth;
-      double radius = ((DXFrame) Element).CornerRadius;
-      Xamarin.Forms.Color color = ((DXFrame) Element).BorderColor;
+      double radius = Element.CornerRadius;
+      Xamarin.Forms.Color color = Element.BorderColor;
 
       // Zero or negative width draws nothing.
       if (borderWidth > 0)
