@@ -260,7 +260,7 @@ namespace TorvoVik.UI.Alert
             // insert is formatted into the error prefix.
             string t = titleInsert == null ? DXString.Get("alert.error") : DXString.Get("alert.error.prefix", DXString.Get(titleInsert));
             string m = DXString.Get(msg, msgInsert, msgInsert2);
-            if (code.HasValue && code.HasValue)
+            if (code.HasValue)
             {
                 // Appends the numeric code in brackets, e.g. " (404)".
                 m += string.Format(" ({0})", code);
