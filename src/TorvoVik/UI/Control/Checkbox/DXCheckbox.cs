@@ -90,7 +90,7 @@ namespace TorvoVik.UI.Control.Checkbox {
 
 		public object Data { get; set; }
 
-		// checkbox is clicked by the user or 'IsChecked' is set -- set value quied, does not trigger OnStateChanged()
+		// checkbox is clicked by the user or 'IsChecked' is set -- set value quietly, does not trigger OnStateChanged()
 		public void SetChecked(bool value) {
 			// The flag is also cleared by OnStateChanged; assigning the same value raises no
 			// event, so it is cleared here too.
