@@ -60,7 +60,7 @@ namespace TorvoVik.UI.Card
         protected DXCard()
         {
             Color = DXStyle.Light4;
-            CornerRadius = 5;
+            CornerRadius = DefaultRadius;
             HasBackground = true;
 
             layout = new DXGridLayout
