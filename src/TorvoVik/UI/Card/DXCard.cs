@@ -60,7 +60,7 @@ namespace TorvoVik.UI.Card
         protected DXCard()
         {
             Color = DXStyle.Light4;
-            CornerRadius = 5;
+            CornerRadius = DefaultRadius;
             HasBackground = true;
 
             layout = new DXGridLayout
@@ -107,7 +107,7 @@ namespace TorvoVik.UI.Card
         public virtual void Reset()
         {
             Opacity = DefaultOpacity;
-            Background.Elevation = 4;
+            Background.Elevation = DefaultElevation;
         }
 
         public virtual void Update(DXModel model)
