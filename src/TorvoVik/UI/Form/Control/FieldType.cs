@@ -16,9 +16,4 @@ namespace TorvoVik.UI.Form.Control {
 		URL,
 		Password,
 	}
-
-	/// <summary>
-	/// Duration is a separate picker mode from Time, for a length rather than a time of day.
-	/// </summary>
-	public enum PickerType { Date, Time, Duration }
 }
