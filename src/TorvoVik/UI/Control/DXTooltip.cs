@@ -50,7 +50,7 @@ namespace TorvoVik.UI.Control
 
         public static void Show(View view, string resource)
         {
-            Show(view, resource, DefaultWd, 0);
+            Show(view, resource, DefaultWd, DefaultHt);
         }
 
         public static void Show(View view, string resource, double wd, double ht)
@@ -61,7 +61,7 @@ namespace TorvoVik.UI.Control
 
         public static void ShowText(View view, string text)
         {
-            ShowText(view, text, DefaultWd, 0);
+            ShowText(view, text, DefaultWd, DefaultHt);
         }
 
         public static void ShowText(View view, string text, double wd, double ht)

@@ -124,9 +124,7 @@ namespace TorvoVik.UI.Form
 
         public async Task<byte[]> GetImage()
         {
-            const int MAX_SIZE = 640;
-
-            return await imageArea.GetImage(MAX_SIZE, MAX_SIZE);
+            return await imageArea.GetImage(Image.ImageSize, Image.ImageSize);
         }
 
         private void OnImageTapped(object sender, DownUpEventArgs args)

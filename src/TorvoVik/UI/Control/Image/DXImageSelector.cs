@@ -102,7 +102,7 @@ namespace TorvoVik.UI.Control.Image
                 var options = new PickMediaOptions
                 {
                     PhotoSize = PhotoSize.Large,
-                    CompressionQuality = 92,
+                    CompressionQuality = DXImage.JpegQuality,
                     RotateImage = false
                 };
                 // Picking can throw, for example when photo library permission is refused.
@@ -141,7 +141,7 @@ namespace TorvoVik.UI.Control.Image
                 var options = new StoreCameraMediaOptions
                 {
                     PhotoSize = PhotoSize.Large,
-                    CompressionQuality = 92,
+                    CompressionQuality = DXImage.JpegQuality,
                     SaveToAlbum = false,
                     AllowCropping = true,
                     DefaultCamera = CameraDevice.Rear,

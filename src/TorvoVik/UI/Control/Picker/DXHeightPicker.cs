@@ -100,7 +100,7 @@ namespace TorvoVik.UI.Control.Picker {
 		public void Init() {
 			// Feet run 0 to MaxFeet inclusive, 100 entries at the default 99; inches run 0 to 11.
 			for (int i = 0; i <= MaxFeet; i++) feetList.Add(i);
-			for (int i = 0; i < 12; i++) inchesList.Add(i);
+			for (int i = 0; i < DXUnits.InchesPerFoot; i++) inchesList.Add(i);
 
 			// Calling Init twice appends duplicate entries and columns.
 			columns.Add(feetList);
@@ -114,8 +114,8 @@ namespace TorvoVik.UI.Control.Picker {
 		private void SelectValue(int height) {
 			this.selectedHeight = height;
 			// Example: 74 inches gives 6 feet and 2 inches.
-			int feet = (height / 12);
-			int inches = (height % 12);
+			int feet = (height / DXUnits.InchesPerFoot);
+			int inches = (height % DXUnits.InchesPerFoot);
 			this.picker.SelectedItem = new ObservableCollection<Object> { feet, inches };
 		}
 
@@ -133,7 +133,7 @@ namespace TorvoVik.UI.Control.Picker {
 			int feet = (int) list[0];
 			int inches = (int) list[1];
 			// Example: 5 feet 11 inches gives 71.
-			this.selectedHeight = (feet * 12) + inches;
+			this.selectedHeight = (feet * DXUnits.InchesPerFoot) + inches;
 			this.Selected?.Invoke(this.selectedHeight);
 		}
 

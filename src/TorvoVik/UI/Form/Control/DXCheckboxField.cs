@@ -71,7 +71,7 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled(disabled);
 
-            double opacity = disabled ? 0.5 : 1;
+            double opacity = disabled ? DisabledOpacity : 1;
 
             checkboxLbl.Opacity = opacity;
             checkbox.Opacity = opacity;
@@ -91,7 +91,7 @@ namespace TorvoVik.UI.Form.Control
 
         public override void Init()
         {
-            AddControlRow(layout, 36, true);
+            AddControlRow(layout, DefaultControlHt, true);
         }
 
         public override object GetObject()

@@ -86,7 +86,7 @@ namespace TorvoVik.UI.Form.Control
         {
             Color = SelectedValue != null ? Color.FromUint ((uint)SelectedValue) : EmptyColor;
 
-            AddControlRow (swatch, 36);
+            AddControlRow (swatch, DefaultControlHt);
         }
 
         public override object GetObject ()

@@ -63,7 +63,7 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled (disabled);
 
-            entryBtn.Opacity = disabled ? 0.5 : 1;
+            entryBtn.Opacity = disabled ? DisabledOpacity : 1;
         }
 
         bool IsInRange ()
@@ -84,7 +84,7 @@ namespace TorvoVik.UI.Form.Control
                 Completed = OnCompleted
             };
 
-            AddControlRow (entryBtn, 36);
+            AddControlRow (entryBtn, DefaultControlHt);
         }
 
         public override object GetObject ()

@@ -102,7 +102,7 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled (disabled);
 
-            entryBtn.Opacity = disabled ? 0.5 : 1;
+            entryBtn.Opacity = disabled ? DisabledOpacity : 1;
         }
 
         void Show ()
@@ -138,7 +138,7 @@ namespace TorvoVik.UI.Form.Control
 
         public override void Init ()
         {
-            AddControlRow (entryBtn, 36);
+            AddControlRow (entryBtn, DefaultControlHt);
         }
 
         public override object GetObject ()

@@ -75,7 +75,7 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled (disabled);
 
-            textField.Opacity = disabled ? 0.5 : 1;
+            textField.Opacity = disabled ? DisabledOpacity : 1;
         }
 
         bool IsInRange ()
@@ -85,7 +85,7 @@ namespace TorvoVik.UI.Form.Control
 
         public override void Init ()
         {
-            AddControlRow (textField, 36);
+            AddControlRow (textField, DefaultControlHt);
         }
 
         public override object GetObject ()

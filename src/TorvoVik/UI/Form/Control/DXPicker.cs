@@ -151,15 +151,15 @@ namespace TorvoVik.UI.Form.Control
             switch (pickerType)
             {
                 case PickerType.Date:
-                    AddControlRow (datePicker, 36);
+                    AddControlRow (datePicker, DefaultControlHt);
                     break;
 
                 case PickerType.Time:
-                    AddControlRow (timePicker, 36);
+                    AddControlRow (timePicker, DefaultControlHt);
                     break;
 
                 case PickerType.Duration:
-                    AddControlRow (durationPicker, 36);
+                    AddControlRow (durationPicker, DefaultControlHt);
                     break;
             }
         }

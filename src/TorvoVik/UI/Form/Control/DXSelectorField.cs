@@ -126,7 +126,7 @@ namespace TorvoVik.UI.Form.Control
             // Required fields and settings fields never get a clear button, since clearing would
             // leave them empty or invalid.
             HasClear = !HideClear && !IsRequired && !IsSettings;
-            AddControlRow(selector, 36, true);
+            AddControlRow(selector, DefaultControlHt, true);
 
             UpdateClear();
         }

@@ -114,12 +114,12 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled (disabled);
 
-            stepper.Opacity = disabled ? 0.5 : 1;
+            stepper.Opacity = disabled ? DisabledOpacity : 1;
         }
 
         public override void Init ()
         {
-            AddControlRow (stepper, 36);
+            AddControlRow (stepper, DefaultControlHt);
         }
 
         public override object GetObject ()

@@ -81,14 +81,14 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled(disabled);
 
-            textArea.Opacity = disabled ? 0.5 : 1;
+            textArea.Opacity = disabled ? DisabledOpacity : 1;
         }
 
         public override void Init()
         {
             // On iOS a height of 0 is passed so the editor can grow with its text instead of a
             // fixed 36.
-            AddControlRow(textArea, DXDevice.IsIOS ? 0 : 36, true);
+            AddControlRow(textArea, DXDevice.IsIOS ? 0 : DefaultControlHt, true);
         }
 
         public override object GetObject()

@@ -185,12 +185,12 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled(disabled);
 
-            textField.Opacity = disabled ? 0.5 : 1;
+            textField.Opacity = disabled ? DisabledOpacity : 1;
         }
 
         public override void Init()
         {
-            AddControlRow(textField, 36, true);
+            AddControlRow(textField, DefaultControlHt, true);
         }
 
         public override object GetObject()
