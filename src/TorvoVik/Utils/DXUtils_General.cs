@@ -212,9 +212,7 @@ namespace TorvoVik.Utils
         double a = color.A * 255;
 
         // Packs ARGB into one value; each channel is truncated, so 0.5 gives 127, not 128.
-        uint value = ((uint)a << 24) | ((uint)r << 16) | ((uint)g << 8) | ((uint)b);
-
-        return value;
+        return ((uint)a << 24) | ((uint)r << 16) | ((uint)g << 8) | ((uint)b);
     }
 
     public static Color ColorWithAlpha(Color color, double alpha)

@@ -39,8 +39,7 @@ namespace TorvoVik.UI.Control
             {
                 // Get returns null when a key is missing; Init must run first, because a null
                 // table throws a different exception.
-                var value = tooltipTable[key];
-                return value;
+                return tooltipTable[key];
             }
             catch (KeyNotFoundException)
             {

@@ -119,8 +119,7 @@ namespace TorvoVik.UI.Control.Image
             {
                 return null;
             }
-            byte[] bytes = await image.ToByteArray(width, height);
-            return bytes;
+            return await image.ToByteArray(width, height);
         }
 
         public void SetImage(byte[] bytes)

@@ -29,7 +29,7 @@ namespace TorvoVik.UI.Control.List
             {
                 if (listView != null)
                 {
-                    ((Xamarin.Forms.Layout)listView).Padding = value;
+                    listView.Padding = value;
                 }
             }
         }
@@ -80,8 +80,8 @@ namespace TorvoVik.UI.Control.List
                 ItemSelected = OnItemSelected,
             };
 
-            listView.ItemTemplate = new DataTemplate(() => HasIcon ? (object)new DXListImageTemplate(Icon, false) : new DXListTemplate(false));
-            listView.SelectedItemTemplate = new DataTemplate(() => HasIcon ? (object)new DXListImageTemplate(Icon, true) : new DXListTemplate(true));
+            listView.ItemTemplate = new DataTemplate(() => HasIcon ? new DXListImageTemplate(Icon, false) : new DXListTemplate(false));
+            listView.SelectedItemTemplate = new DataTemplate(() => HasIcon ? new DXListImageTemplate(Icon, true) : new DXListTemplate(true));
 
             if (sorted)
             {

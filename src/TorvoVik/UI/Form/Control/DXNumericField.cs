@@ -91,7 +91,7 @@ namespace TorvoVik.UI.Form.Control
         public override object GetObject ()
         {
             // The raw text is returned, not the parsed int, and empty text gives null.
-            return string.IsNullOrEmpty (Text) ? null : (object)Text;
+            return string.IsNullOrEmpty (Text) ? null : Text;
         }
 
         public override void SetPlaceholder (bool focused)

@@ -94,7 +94,7 @@ namespace TorvoVik.UI.Form.Control
         public override object GetObject()
         {
             // The text is returned untrimmed, unlike DXTextField.
-            return !string.IsNullOrEmpty(textArea.Text) ? (object)textArea.Text : null;
+            return !string.IsNullOrEmpty(textArea.Text) ? textArea.Text : null;
         }
 
         public override void SetPlaceholder(bool focused)

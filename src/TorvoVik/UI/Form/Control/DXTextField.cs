@@ -197,7 +197,7 @@ namespace TorvoVik.UI.Form.Control
         {
             // The trimmed text is returned, so leading and trailing spaces never reach the
             // submission, but whitespace-only input returns an empty string rather than null.
-            return !string.IsNullOrEmpty(textField.Text) ? (object)textField.Text.Trim() : null;
+            return !string.IsNullOrEmpty(textField.Text) ? textField.Text.Trim() : null;
         }
 
         public override void SetPlaceholder(bool focused)
