@@ -82,7 +82,7 @@ namespace TorvoVik.UI.Control
             layout.WidthRequest = wd == 0 ? DefaultWd : wd;
             layout.HeightRequest = ht == 0 ? (estimatedLines * 16) + layout.Padding.VerticalThickness : ht;
 
-            var table = new DXLabel()
+            var label = new DXLabel()
             {
                 Text = text,
                 TextColor = DXStyle.Dark1,
@@ -92,7 +92,7 @@ namespace TorvoVik.UI.Control
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            layout.Add(table);
+            layout.Add(label);
 
             new DXPopup(null, layout) { PopupClosed = OnPopupClosed }.ShowFromView(view);
         }

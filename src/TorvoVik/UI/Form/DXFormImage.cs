@@ -55,13 +55,12 @@ namespace TorvoVik.UI.Form
                 BorderWidth = 2
             };
 
-            // The name reads the opposite way: this is true when the form is editable, and it
-            // gates both the help row and the tap handler.
-            bool asReadOnly = !parent.IsReadOnly;
+            // Gates both the help row and the tap handler.
+            bool editable = !parent.IsReadOnly;
 
             helpLayout = new DXStackLayout
             {
-                IsVisible = asReadOnly,
+                IsVisible = editable,
                 Orientation = StackOrientation.Horizontal,
                 Margin = new Thickness(0, 10),
                 Spacing = 10,
@@ -90,7 +89,7 @@ namespace TorvoVik.UI.Form
             helpLayout.Add(helpLbl);
             helpLayout.Add(helpBtn);
 
-            if (asReadOnly)
+            if (editable)
             {
                 // Only editable forms listen for taps, so a read-only form never opens the picker.
                 Down += OnImageTapped;

@@ -35,7 +35,7 @@ namespace TorvoVik.UI.Form.Control
             bool tablet = Utils.DXDevice.IsTablet;
             // Always false on iOS. On other platforms it is true when the major OS version is 9 or
             // higher.
-            bool newiOS = !iOS ? Utils.DXDevice.Version.Major >= 9 : false;
+            bool newAndroid = !iOS ? Utils.DXDevice.Version.Major >= 9 : false;
             double buttonWidth = 26;
 
             Syncfusion.SfNumericUpDown.XForms.UpDownButtonSettings incrementButtonSetting = new Syncfusion.SfNumericUpDown.XForms.UpDownButtonSettings
