@@ -19,7 +19,7 @@ namespace TorvoVik.UI.Form {
 		/// <summary>
 		/// Entries are split on spaces, so every item must be a valid email on its own.
 		/// </summary>
-		EmailList,      //a list of email separated with with space, valid email format expected
+		EmailList,      //a list of email separated with space, valid email format expected
 		URL,            //valid URL (http, www, .com etc) format needs supplied
 		/// <summary>
 		/// Rule as stated: at least 8 characters, with upper case, lower case and digits.
@@ -30,6 +30,6 @@ namespace TorvoVik.UI.Form {
 		/// <summary>
 		/// Checks a media source instead of text, unlike every other hint.
 		/// </summary>
-		Video,          //valid video MeadiaElement source required
+		Video,          //valid video MediaElement source required
 	}
 }

@@ -12,7 +12,7 @@ namespace TorvoVik.UI.Form.Control
     // - textArea: DXTextArea_Control (Editor); as the native control
     //
     // Properties
-    // - Text (public) (get, set): string; the text lavel in the Editor (textArea)
+    // - Text (public) (get, set): string; the text label in the Editor (textArea)
     // - MinLength (public) (get, set): integer; the minimum length of input required for validation
     // - MaxLength (public) (get, set): integer; the maximum length of input in the Editor
     //
@@ -29,7 +29,7 @@ namespace TorvoVik.UI.Form.Control
     // - SetPlaceholder: (override) sets the Title of the control as the Editor's placeholder
     //      + If the Editor has text or is focused, the Editor's Placeholder is null (not visible)
     // - HasValue: (override) returns boolean; whether Text is not empty
-    // - IsValid: (override) returns boolean; overriden validation check responding to length checks
+    // - IsValid: (override) returns boolean; overridden validation check responding to length checks
     // - OnFocused/OnUnfocused/OnTextChanged/OnCompleted: sets control mechanics after base (alert) checks
     //
     //

@@ -19,7 +19,7 @@ namespace TorvoVik.UI.Form.Control
     //
     // Properties
     // - Type (get, set): FieldType(enum); the allowed input type
-    // - Text (public) (get, set): string; the text lavel in the Entry (textField)
+    // - Text (public) (get, set): string; the text label in the Entry (textField)
     // - MinLength (public) (get, set): integer; the minimum length of input required for validation
     // - MaxLength (public) (get, set): integer; the maximum length of input in the Entry
     // - IsEmpty (get): boolean; whether Text is empty
@@ -44,7 +44,7 @@ namespace TorvoVik.UI.Form.Control
     // - SetPlaceholder: (override) sets the Title of the control as the Entry's placeholder
     //      + If the Entry has text or is focused, the Entry's Placeholder is null (not visible)
     // - HasValue: (override) returns boolean; whether Text is not empty
-    // - IsValid: (override) returns boolean; overriden validation check responding to type-checks (email/URI) and length checks
+    // - IsValid: (override) returns boolean; overridden validation check responding to type-checks (email/URI) and length checks
     // - OnFocused/OnUnfocused/OnTextChanged/OnCompleted: sets control mechanics after base (alert) checks
     // - OnClearTapped: (override) sets control mechanics after base (alert) checks; resets control
     //
