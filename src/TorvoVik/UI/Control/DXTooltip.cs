@@ -39,8 +39,7 @@ namespace TorvoVik.UI.Control
             {
                 // Get returns null when a key is missing; Init must run first, because a null
                 // table throws a different exception.
-                var value = tooltipTable[key];
-                return value;
+                return tooltipTable[key];
             }
             catch (KeyNotFoundException)
             {
@@ -50,7 +49,7 @@ namespace TorvoVik.UI.Control
 
         public static void Show(View view, string resource)
         {
-            Show(view, resource, DefaultWd, 0);
+            Show(view, resource, DefaultWd, DefaultHt);
         }
 
         public static void Show(View view, string resource, double wd, double ht)
@@ -61,7 +60,7 @@ namespace TorvoVik.UI.Control
 
         public static void ShowText(View view, string text)
         {
-            ShowText(view, text, DefaultWd, 0);
+            ShowText(view, text, DefaultWd, DefaultHt);
         }
 
         public static void ShowText(View view, string text, double wd, double ht)
@@ -83,7 +82,7 @@ namespace TorvoVik.UI.Control
             layout.WidthRequest = wd == 0 ? DefaultWd : wd;
             layout.HeightRequest = ht == 0 ? (estimatedLines * 16) + layout.Padding.VerticalThickness : ht;
 
-            var table = new DXLabel()
+            var label = new DXLabel()
             {
                 Text = text,
                 TextColor = DXStyle.Dark1,
@@ -93,7 +92,7 @@ namespace TorvoVik.UI.Control
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            layout.Add(table);
+            layout.Add(label);
 
             new DXPopup(null, layout) { PopupClosed = OnPopupClosed }.ShowFromView(view);
         }

@@ -75,7 +75,7 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled (disabled);
 
-            textField.Opacity = disabled ? 0.5 : 1;
+            textField.Opacity = disabled ? DisabledOpacity : 1;
         }
 
         bool IsInRange ()
@@ -85,13 +85,13 @@ namespace TorvoVik.UI.Form.Control
 
         public override void Init ()
         {
-            AddControlRow (textField, 36);
+            AddControlRow (textField, DefaultControlHt);
         }
 
         public override object GetObject ()
         {
             // The raw text is returned, not the parsed int, and empty text gives null.
-            return string.IsNullOrEmpty (Text) ? null : (object)Text;
+            return string.IsNullOrEmpty (Text) ? null : Text;
         }
 
         public override void SetPlaceholder (bool focused)

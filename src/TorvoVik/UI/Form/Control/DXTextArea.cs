@@ -12,7 +12,7 @@ namespace TorvoVik.UI.Form.Control
     // - textArea: DXTextArea_Control (Editor); as the native control
     //
     // Properties
-    // - Text (public) (get, set): string; the text lavel in the Editor (textArea)
+    // - Text (public) (get, set): string; the text label in the Editor (textArea)
     // - MinLength (public) (get, set): integer; the minimum length of input required for validation
     // - MaxLength (public) (get, set): integer; the maximum length of input in the Editor
     //
@@ -29,7 +29,7 @@ namespace TorvoVik.UI.Form.Control
     // - SetPlaceholder: (override) sets the Title of the control as the Editor's placeholder
     //      + If the Editor has text or is focused, the Editor's Placeholder is null (not visible)
     // - HasValue: (override) returns boolean; whether Text is not empty
-    // - IsValid: (override) returns boolean; overriden validation check responding to length checks
+    // - IsValid: (override) returns boolean; overridden validation check responding to length checks
     // - OnFocused/OnUnfocused/OnTextChanged/OnCompleted: sets control mechanics after base (alert) checks
     //
     //
@@ -81,20 +81,20 @@ namespace TorvoVik.UI.Form.Control
         {
             base.SetDisabled(disabled);
 
-            textArea.Opacity = disabled ? 0.5 : 1;
+            textArea.Opacity = disabled ? DisabledOpacity : 1;
         }
 
         public override void Init()
         {
             // On iOS a height of 0 is passed so the editor can grow with its text instead of a
             // fixed 36.
-            AddControlRow(textArea, DXDevice.IsIOS ? 0 : 36, true);
+            AddControlRow(textArea, DXDevice.IsIOS ? 0 : DefaultControlHt, true);
         }
 
         public override object GetObject()
         {
             // The text is returned untrimmed, unlike DXTextField.
-            return !string.IsNullOrEmpty(textArea.Text) ? (object)textArea.Text : null;
+            return !string.IsNullOrEmpty(textArea.Text) ? textArea.Text : null;
         }
 
         public override void SetPlaceholder(bool focused)
