@@ -7,7 +7,7 @@ namespace jalraDex
     /// </summary>
     public static class Basketball
     {
-        public const string Offsense = "offense";
+        public const string Offense = "offense";
         public const string Defense = "defense";
 
         public static List<Metric> CreateMetrics()
