@@ -28,7 +28,7 @@ namespace jalraDex
 			BackgroundColor = DXStyle.Dark1;
 			Padding = 0;
 
-			DXScroll g1 = new DXScroll
+			DXScroll scroll = new DXScroll
 			{
 				BackgroundColor = DXStyle.Dark1,
 				Padding = new Thickness(0, 0, 0, 15),
@@ -36,7 +36,7 @@ namespace jalraDex
 				Vertical = LayoutOptions.FillAndExpand,
 			};
 
-			DXGridLayout g2 = new DXGridLayout()
+			DXGridLayout grid = new DXGridLayout()
 			{
 				BackgroundColor = DXStyle.Dark1,
 				Padding = 0,
@@ -57,12 +57,12 @@ namespace jalraDex
 				GridCard card = new GridCard(data);
 				Cards.Add(card);
 
-				g2.AddAutoRow();
-				g2.Add(card, 0, i);
+				grid.AddAutoRow();
+				grid.Add(card, 0, i);
 			}
 
-			g1.Content = g2;
-			Content = g1;
+			scroll.Content = grid;
+			Content = scroll;
 		}
 
 		#endregion

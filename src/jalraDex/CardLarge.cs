@@ -46,12 +46,12 @@ namespace jalraDex
         /// </summary>
         public CardLarge(bool readOnly) : base(10)
         {
-            bool isTablet = DXDevice.IsTabletWide;
+            bool isTabletWide = DXDevice.IsTabletWide;
 
             layout.AddStarColumn();
             layout.AddAutoColumn();
-            layout.AddStarRow(isTablet ? 60 : 65);
-            layout.AddStarRow(isTablet ? 40 : 35);
+            layout.AddStarRow(isTabletWide ? 60 : 65);
+            layout.AddStarRow(isTabletWide ? 40 : 35);
             layout.AddFixedRow(ButtonRowHt);
 
             layout.Add(imageArea, 0, 0, 2, 1);

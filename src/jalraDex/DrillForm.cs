@@ -185,16 +185,16 @@ namespace jalraDex
 
             // With "Other" chosen, the typed name is the category, under the key the team's
             // category list files it by.
-            string g = GetObject("category") as string;
-            string o = GetString("other");
-            if (!string.IsNullOrEmpty(o))
+            string category = GetObject("category") as string;
+            string other = GetString("other");
+            if (!string.IsNullOrEmpty(other))
             {
-                g = o.ToCanonical(true);
+                category = other.ToCanonical(true);
             }
-            string n = GetString("name");
-            int? gr = GetInt("groups");
-            int? d = GetDuration("duration");
-            string s = GetString("desc");
+            string name = GetString("name");
+            int? groupCount = GetInt("groups");
+            int? duration = GetDuration("duration");
+            string description = GetString("desc");
 
             // Get metric keys
             List<string> keys = builder.GetMetricKeys();
@@ -205,18 +205,18 @@ namespace jalraDex
             {
                 var drill = data as Drill;
 
-                drill.Category = g;
-                drill.Name = n;
+                drill.Category = category;
+                drill.Name = name;
                 // The casts assume the stepper and picker always hold values; null would throw.
-                drill.GroupCount = (int)gr;
-                drill.Duration = (int)d;
-                drill.Description = s;
+                drill.GroupCount = (int)groupCount;
+                drill.Duration = (int)duration;
+                drill.Description = description;
 
                 // Metric keys are saved onto the drill before it is written.
                 drill.SaveMetrics(keys);
 
                 // Add a new category if the string is valid and does not already exist.
-                await team.AddCategory(o);
+                await team.AddCategory(other);
                 await SaveImage(drill);
                 await drill.Update();
             }
@@ -224,11 +224,11 @@ namespace jalraDex
             {
                 var drill = new Drill()
                 {
-                    Category = g,
-                    Name = n,
-                    GroupCount = (int)gr,
-                    Duration = (int)d,
-                    Description = s,
+                    Category = category,
+                    Name = name,
+                    GroupCount = (int)groupCount,
+                    Duration = (int)duration,
+                    Description = description,
                     SeasonId = season.UniqueId,
                     Season = season                  
                 };
@@ -236,7 +236,7 @@ namespace jalraDex
                 drill.SaveMetrics(keys);
 
                 // Add a new category if the string is valid and does not already exist.
-                await team.AddCategory(o);
+                await team.AddCategory(other);
                 await SaveImage(drill);
 
                 // The new drill is added to the season list before the server create finishes.
