@@ -12,9 +12,7 @@ namespace jalraDex
 
         public static List<Metric> CreateMetrics()
         {
-            List<Metric> metrics = new();
-
-            return metrics;
+            return new List<Metric>();
         }
     }
 }

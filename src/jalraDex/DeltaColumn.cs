@@ -43,8 +43,7 @@ namespace jalraDex
         public override object Parse(string value)
         {
             int iv = int.Parse(value);
-            string text = iv.ToString(NumericFormat);
-            return text;
+            return iv.ToString(NumericFormat);
         }
     }
 }

@@ -143,8 +143,7 @@ namespace jalraDex
         ///********************************************************************
         public List<Metric> GetMetrics()
         {
-            var items = list.GetItems();
-            return items;
+            return list.GetItems();
         }
 
         ///********************************************************************
@@ -399,8 +398,7 @@ namespace jalraDex
         ///********************************************************************
         public List<Metric> GetItems()
         {
-            List<Metric> indices = list.ItemsSource as List<Metric>;
-            return indices;
+            return list.ItemsSource as List<Metric>;
         }
 
         ///********************************************************************

@@ -79,7 +79,7 @@ namespace jalraDex
             });
 
             // Stored duration is in whole minutes; a new drill uses the default duration.
-            TimeSpan? duration = new TimeSpan?(HasData ? TimeSpan.FromMinutes(drill.Duration) : Drill.DefaultDuration);
+            TimeSpan? duration = HasData ? TimeSpan.FromMinutes(drill.Duration) : Drill.DefaultDuration;
             AddControl(new DXPicker()
             {
                 Key = "duration",
