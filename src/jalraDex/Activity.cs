@@ -648,7 +648,7 @@ namespace jalraDex
                     IWriteBatch batch = DXData.StartBatch();
 
                     // At most 500 deletes per batch, the Firestore write limit for one batch.
-                    for (int count = 0; count < 500; count++)
+                    for (int count = 0; count < DXData.MaxBatchSize; count++)
                     {
                         if (index >= total)
                         {

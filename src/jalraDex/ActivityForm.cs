@@ -277,7 +277,7 @@ namespace jalraDex
         private void RemoveGroups()
         {
             // Keys group1 to group4, as AddGroups numbers its fields.
-            for (int i = 1; i <= 4; i++)
+            for (int i = 1; i <= Activity.MaxGroups; i++)
             {
                 var field = GetControl($"group{i}");
                 RemoveControl(field, true);

@@ -291,7 +291,7 @@ namespace jalraDex
             Add(aboutLink, 1, 0);
 
             var text = DXString.Get("settings.version");
-            var version = "1.3.6";
+            var version = App.AppVersion;
 
             var verLabel = new DXLabel()
             {

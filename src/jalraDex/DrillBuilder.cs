@@ -68,7 +68,7 @@ namespace jalraDex
             list = new DrillBuilderList
             {
                 IsVisible = false,
-                RowHt = 60,
+                RowHt = DrillBuilderTemplate.RowHt,
                 ItemSelected = OnMetricSelected,
                 Cancelled = OnCancelled,
                 Reordered = OnListReordered,
@@ -517,7 +517,7 @@ namespace jalraDex
             Padding = 0;
             // With no items the height comes out at -1.
             int count = items.Count;
-            double rht = 60;
+            double rht = DrillBuilderTemplate.RowHt;
             // The height fits all rows with dividers between them, capped at 7.5 rows so a
             // half-visible row hints that the list scrolls, for example 10 rows cap at 61*7.5 =
             // 457.5.

@@ -72,7 +72,7 @@ namespace jalraDex
                 Title = "drill.groups",
                 Number = groups,
                 MinValue = 1,
-                MaxValue = 4,
+                MaxValue = Activity.MaxGroups,
                 Step = 1,
                 IsLooping = false,
                 Help = "drill.groups",
