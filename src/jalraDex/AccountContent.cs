@@ -91,7 +91,7 @@ namespace jalraDex
 			DXLabel title = new DXLabel { Resource = "purchase.units", FontResource = DXLabel.FontType.RobotoBold, FontSize = textSize, TextColor = DXStyle.Dark1 };
 			purchaseLayout.Add(title);
 
-			// separater
+			// separator
 			DXLine line = new DXLine { Thickness = 1, WidthRequest = lineWd, Color = DXStyle.Dark1 };
 			purchaseLayout.Add(line);
 
