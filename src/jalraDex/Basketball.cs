@@ -7,14 +7,12 @@ namespace jalraDex
     /// </summary>
     public static class Basketball
     {
-        public const string Offsense = "offense";
+        public const string Offense = "offense";
         public const string Defense = "defense";
 
         public static List<Metric> CreateMetrics()
         {
-            List<Metric> metrics = new();
-
-            return metrics;
+            return new List<Metric>();
         }
     }
 }
