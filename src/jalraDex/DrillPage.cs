@@ -97,19 +97,19 @@ namespace jalraDex
 
         async void OnAnalyzeTapped(DXCard card)
         {
-            Drill data = card.Data as Drill;
+            Drill drill = card.Data as Drill;
             Season season = this.data as Season;
 
             // Data
-            AnalyzeData value = await data.BuildData(new AnalyzeData()
+            AnalyzeData analyzeData = await drill.BuildData(new AnalyzeData()
             {
                 Scope = "drill",
-                ScopeObject = data,
+                ScopeObject = drill,
                 Season = season
             });
 
             // Form
-            var form = new AnalyzeForm("drill", data.Name, value);
+            var form = new AnalyzeForm("drill", drill.Name, analyzeData);
 
             // Add
             Shell.Instance.ShowAnalyzeForm(form);

@@ -166,10 +166,10 @@ namespace jalraDex
         {
             if ( !IsPaused )
             {
-                TimeSpan elapsed = GetRemainingTime(now);
+                TimeSpan remaining = GetRemainingTime(now);
                 // Once time runs out, the clock stops listening for ticks and shows 0:00 instead
                 // of a negative time.
-                if ( elapsed.TotalSeconds < 0 )
+                if ( remaining.TotalSeconds < 0 )
                 {
                     MessagingCenter.Unsubscribe<DXTimer, DateTimeOffset>(this, "TimerSeconds");
                     timerLbl.Text = "0:00";
@@ -178,7 +178,7 @@ namespace jalraDex
                 {
                     // Shown as whole minutes and seconds, so an hour or more stays in minutes. For
                     // example, 65:30 remaining shows as 65:30.
-                    timerLbl.Text = string.Format("{0}:{1:D2}", (int)elapsed.TotalMinutes, elapsed.Seconds);
+                    timerLbl.Text = string.Format("{0}:{1:D2}", (int)remaining.TotalMinutes, remaining.Seconds);
                 }
             }
         }

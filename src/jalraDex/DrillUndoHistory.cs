@@ -92,16 +92,16 @@ namespace jalraDex
             return count == 0;
         }
 
-        private string CreateLine(Stat evt)
+        private string CreateLine(Stat stat)
         {
             bool isTablet = DXDevice.IsTablet;
             // The name is abbreviated first, so the later truncation to 28/32 chars only matters
             // for a long abbreviation.
-            String firstName = evt.Player.GetAbbrevFirst(isTablet ? 12 : 8);
+            String firstName = stat.Player.GetAbbrevFirst(isTablet ? 12 : 8);
             int cardChars = isTablet ? 32 : 28;
             String player = DXUtils.Truncate(firstName, cardChars);
-            String metric = evt.Metric.ShortName;
-            String action = evt.Action;
+            String metric = stat.Metric.ShortName;
+            String action = stat.Action;
 
             return player + " " + metric + " " + action;
         }

@@ -59,27 +59,27 @@ namespace jalraDex
                 string ckey = item.Key;
                 HelpTreeData category = new HelpTreeData { Tree = this, Name = item.Value };
                 category.SubData = new ObservableCollection<HelpTreeData>();
-                foreach (DXListItem tmp in DXString.GetLookupList("help." + ckey))
+                foreach (DXListItem entry in DXString.GetLookupList("help." + ckey))
                 {
-                    string tkey = tmp.Key;
+                    string tkey = entry.Key;
                     // A non-empty list under the deeper key makes this entry a subcategory. An
                     // empty list makes the entry itself a topic.
                     List<DXListItem> tlist = DXString.GetLookupList("help." + ckey + "." + tkey);
                     if (tlist.Count > 0)
                     {
                         HelpTreeData subcategory = new HelpTreeData
-                        { Tree = this, Name = tmp.Value };
+                        { Tree = this, Name = entry.Value };
                         subcategory.SubData = new ObservableCollection<HelpTreeData>();
-                        foreach (DXListItem item2 in tlist)
+                        foreach (DXListItem topicItem in tlist)
                         {
-                            HelpTreeData topic2 = CreateTopic(ckey + "." + tkey, item2);
-                            subcategory.SubData.Add(topic2);
+                            HelpTreeData subtopic = CreateTopic(ckey + "." + tkey, topicItem);
+                            subcategory.SubData.Add(subtopic);
                         }
                         category.SubData.Add(subcategory);
                     }
                     else
                     {
-                        HelpTreeData topic = CreateTopic(ckey, tmp);
+                        HelpTreeData topic = CreateTopic(ckey, entry);
                         category.SubData.Add(topic);
                     }
                 }
