@@ -42,8 +42,7 @@ namespace jalraDex
         public override object Parse(string value)
         {
             float fv = float.Parse(value);
-            string text = fv.ToString(NumericFormat);
-            return text;
+            return fv.ToString(NumericFormat);
         }
     }
 }

@@ -55,8 +55,7 @@ namespace jalraDex
         public override object Parse(string value)
         {
             float fv = float.Parse(value);
-            string text = fv.ToString(Shell.Settings.FloatFormat);
-            return text;
+            return fv.ToString(Shell.Settings.FloatFormat);
         }
     }
 }

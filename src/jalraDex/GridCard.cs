@@ -33,8 +33,7 @@ namespace jalraDex
 			Margin = new Thickness(15, 0);
 			Padding = new Thickness(30, 15, 30, 30);
 
-			DXGridLayout g = (DXGridLayout)layout;
-			g.RowSpacing = 15;
+			layout.RowSpacing = 15;
 
 			Metric metric = data.Metric;
 
