@@ -351,7 +351,7 @@ namespace jalraDex
       {
         groups.MediumFont = true;
         layout.AddStarColumns(6);
-        layout.AddFixedRows(5, height);
+        layout.AddFixedRows(rows, height);
 
         Add(events, 0, 0, 3, 2);
         Add(roster, 3, 0, 3, 2);
