@@ -66,7 +66,7 @@ namespace jalraDex
             }
 
             // We can create a new drill if the current user
-            // has the correct privledges
+            // has the correct privileges
             if (Drill.CanCreate(season))
             {
                 AddNewCard("drill", CardSmall.CardHt);
