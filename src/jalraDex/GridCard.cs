@@ -46,8 +46,8 @@ namespace jalraDex
 			// Grid
 
 			string name = metric.PluginName + "Grid";
-			// The grid type is looked up by name, so a metric with PluginName "PointAdd" needs a
-			// class named PluginPointAddGrid.
+			// The grid type is looked up by name, so a metric with PluginName "PluginPointAdd"
+			// needs a class named PluginPointAddGrid.
 			Grid = DXResource.CreateInstance(name) as PluginGrid;
 			Grid.Init(data);
 			// 45 leaves room for the header and row spacing; a grid height of 300 gives a card of
