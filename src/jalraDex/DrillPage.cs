@@ -66,7 +66,7 @@ namespace jalraDex
             }
 
             // We can create a new drill if the current user
-            // has the correct privledges
+            // has the correct privileges
             if (Drill.CanCreate(season))
             {
                 AddNewCard("drill", CardSmall.CardHt);
@@ -97,19 +97,19 @@ namespace jalraDex
 
         async void OnAnalyzeTapped(DXCard card)
         {
-            Drill data = card.Data as Drill;
+            Drill drill = card.Data as Drill;
             Season season = this.data as Season;
 
             // Data
-            AnalyzeData value = await data.BuildData(new AnalyzeData()
+            AnalyzeData analyzeData = await drill.BuildData(new AnalyzeData()
             {
                 Scope = "drill",
-                ScopeObject = data,
+                ScopeObject = drill,
                 Season = season
             });
 
             // Form
-            var form = new AnalyzeForm("drill", data.Name, value);
+            var form = new AnalyzeForm("drill", drill.Name, analyzeData);
 
             // Add
             Shell.Instance.ShowAnalyzeForm(form);

@@ -33,8 +33,7 @@ namespace jalraDex
 			Margin = new Thickness(15, 0);
 			Padding = new Thickness(30, 15, 30, 30);
 
-			DXGridLayout g = (DXGridLayout)layout;
-			g.RowSpacing = 15;
+			layout.RowSpacing = 15;
 
 			Metric metric = data.Metric;
 
@@ -47,8 +46,8 @@ namespace jalraDex
 			// Grid
 
 			string name = metric.PluginName + "Grid";
-			// The grid type is looked up by name, so a metric with PluginName "PointAdd" needs a
-			// class named PluginPointAddGrid.
+			// The grid type is looked up by name, so a metric with PluginName "PluginPointAdd"
+			// needs a class named PluginPointAddGrid.
 			Grid = DXResource.CreateInstance(name) as PluginGrid;
 			Grid.Init(data);
 			// 45 leaves room for the header and row spacing; a grid height of 300 gives a card of
