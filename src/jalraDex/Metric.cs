@@ -193,12 +193,12 @@ namespace jalraDex
                 foreach (Activity activity in evt.Activities)
                 {
                     await activity.PopulateStats();
-                    foreach (Stat value in activity.Stats)
+                    foreach (Stat stat in activity.Stats)
                     {
-                        if (Equals(value.Metric))
+                        if (Equals(stat.Metric))
                         {
-                            data.Players.Add(value.Player);
-                            data.Stats.Add(value);
+                            data.Players.Add(stat.Player);
+                            data.Stats.Add(stat);
                         }
                     }
                 }
@@ -230,8 +230,8 @@ namespace jalraDex
         {
             // Expects an MR.Gestures tap on a Grid bound to a Metric; any other sender throws a
             // NullReferenceException.
-            Metric SingletonMetric = ((sender as MR.Gestures.TapEventArgs).Sender as MR.Gestures.Grid).BindingContext as Metric;
-            AndroidTapped?.Invoke(SingletonMetric);
+            Metric metric = ((sender as MR.Gestures.TapEventArgs).Sender as MR.Gestures.Grid).BindingContext as Metric;
+            AndroidTapped?.Invoke(metric);
         }
     }
 }

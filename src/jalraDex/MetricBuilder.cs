@@ -217,10 +217,10 @@ namespace jalraDex
             form.ClearExtended(false);
 
             DXSelectorField typeSel = form.GetControl("type", false) as DXSelectorField;
-            DXSelectorField tempSel = control as DXSelectorField;
+            DXSelectorField templateSel = control as DXSelectorField;
             // The color default is looked up by "type.template"; a pair missing from TagColors
             // throws KeyNotFoundException.
-            string key = typeSel.SelectedItem + "." + tempSel.SelectedItem;
+            string key = typeSel.SelectedItem + "." + templateSel.SelectedItem;
             (form.GetControl("color", false) as DXColorSelectorField).SelectedColor = Metric.TagColors[key];
 
             AddExtended(control);

@@ -225,10 +225,10 @@ namespace jalraDex
             // Children are matched on their OrganizationId field. Each team gets its parent
             // reference before its own Populate.
             Teams = await ReadChildren<Team>("Teams", "OrganizationId");
-            foreach (Team o in Teams)
+            foreach (Team t in Teams)
             {
-                o.Organization = this;
-                await o.Populate();
+                t.Organization = this;
+                await t.Populate();
             }
         }
 

@@ -157,15 +157,15 @@ namespace jalraDex
                 case ExportCellType.RecordCell:
                     Columns columns = grid.Columns;
                     // The index of the last column resolves to Count - 1, so the highlighted
-                    // column is the last one even though the flag is named first.
+                    // column is the last one.
                     int index = columns.IndexOf(columns.LastOrDefault());
                     // Comparing mapping names marks only the cells of that last column.
-                    bool first = columns[index].MappingName == name;
-                    if (first)
+                    bool last = columns[index].MappingName == name;
+                    if (last)
                     {
                         style.BackgroundBrush = PDFUtils.GetBrush(DXStyle.Accent2);
                     }
-                    style.Font = first ? boldFont : regularFont;
+                    style.Font = last ? boldFont : regularFont;
                     break;
                 case ExportCellType.TableSummaryCell:
                     style.Font = boldFont;

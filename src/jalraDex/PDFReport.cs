@@ -48,8 +48,8 @@ namespace jalraDex
             // used, so it does not move y.
             PDFUtils.DrawText(page, text, "Fonts/Roboto-Medium.ttf", 12,
                 PDFUtils.GetColor(DXStyle.Dark4), 130, 1);
-            PDFPreamble ppreamble = new PDFPreamble(config, page);
-            y = ppreamble.Draw(y + 4);
+            PDFPreamble preamble = new PDFPreamble(config, page);
+            y = preamble.Draw(y + 4);
             y += 8;
             foreach (GridCard card in config.Cards)
             {

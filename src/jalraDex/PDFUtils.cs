@@ -87,10 +87,10 @@ namespace jalraDex
         public static float FillCircle(PdfPage page, Color color, float x, float y, float radius)
         {
             PdfBrush brush = new PdfSolidBrush(color);
-            float xx = radius * 2;
+            float diameter = radius * 2;
             float xxp = x - radius;
             float yyp = y - radius;
-            PdfEllipse ellipse = new PdfEllipse(brush, xx, xx);
+            PdfEllipse ellipse = new PdfEllipse(brush, diameter, diameter);
             PdfLayoutResult result = ellipse.Draw(page, xxp, yyp);
             return result.Bounds.Bottom;
         }

@@ -91,9 +91,9 @@ namespace jalraDex
 			// With no players the grid and height are left unchanged.
 			if (playerCount > 0 && playerCards.Count > 0)
 			{
-				foreach (var player in playerCards)
+				foreach (var card in playerCards)
 				{
-                    player.UpdateLayout(size, mode);
+                    card.UpdateLayout(size, mode);
 				}
 
                 // Rows round up: 7 players over 3 columns give 3 rows.

@@ -38,7 +38,7 @@ namespace jalraDex
 			const double pad = 12;
 			const double iconHt = 34;
 			const double badgeHt = 28;
-			const double numberFt = 16;
+			const double nameFt = 16;
 			const double badgeFt = 15.2;
 
             var grid = new DXGridLayout
@@ -104,7 +104,7 @@ namespace jalraDex
 			{
 				TextColor = DXStyle.Dark1,
 				FontResource = DXLabel.FontType.RobotoBold,
-				FontSize = numberFt,
+				FontSize = nameFt,
 				LineBreakMode = Xamarin.Forms.LineBreakMode.NoWrap,
                 VAlign = TextAlignment.Center,
 				Horizontal = LayoutOptions.Start,

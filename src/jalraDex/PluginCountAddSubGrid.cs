@@ -24,23 +24,23 @@ namespace jalraDex
         protected override void CalculateRow(Stat stat, PluginData data)
         {
             var row = data as PluginPointAddSubData;
-            float addValue = (float)stat.Value;
+            float value = (float)stat.Value;
             // Only the sign is counted here; a zero value is neither a sub nor an add but still
             // increases Count and adds 0 to Total. Example: values +2, -1, +3 give Subs 1, Adds 2,
             // Count 3, Total 4.
-            float subValue = addValue < 0 ? 1 : 0;
-            float addValue2 = addValue > 0 ? 1 : 0;
+            float subValue = value < 0 ? 1 : 0;
+            float addValue = value > 0 ? 1 : 0;
 
             row.Subs += subValue;
-            row.Adds += addValue2;
+            row.Adds += addValue;
             row.Count += 1;
-            row.Total += addValue;
+            row.Total += value;
 
             var total = totalRow as PluginPointAddSubData;
             total.Subs += subValue;
-            total.Adds += addValue2;
+            total.Adds += addValue;
             total.Count += 1;
-            total.Total += addValue;
+            total.Total += value;
         }
 
         protected override object PopulateTotals(int column)

@@ -51,9 +51,9 @@ namespace jalraDex
 
             // This unbound row pinned to the bottom is the totals row, filled through
             // QueryUnboundRow.
-            GridUnboundRow row2 = new GridUnboundRow();
-            row2.Position = Syncfusion.SfDataGrid.XForms.UnboundRowsPosition.FixedBottom;
-            this.UnboundRows.Add(row2);
+            GridUnboundRow unboundRow = new GridUnboundRow();
+            unboundRow.Position = Syncfusion.SfDataGrid.XForms.UnboundRowsPosition.FixedBottom;
+            this.UnboundRows.Add(unboundRow);
 
             this.AutoGenerateColumns = false;
             this.ShowRowHeader = false;
