@@ -123,7 +123,7 @@ namespace jalraDex
 
 		public bool IsValid()
 		{
-			List<string> keys = playerList.GetSelectedKeys();
+			List<string> keys = playerList.GetKeys();
 			return keys != null && keys.Count > 0;
 		}
 		
@@ -141,7 +141,7 @@ namespace jalraDex
 
 		public List<string> GetPlayerKeys()
 		{
-			return playerList.GetSelectedKeys();
+			return playerList.GetKeys();
 		}
 
 		public void SetPlayers(List<Player> players)

@@ -180,12 +180,12 @@ namespace jalraDex
             unsortedItems = items;
             var itemCount = items.Count;
 
-			var iconHt = PlayerListTemplate.RowHt;
+			var rowHt = PlayerListTemplate.RowHt;
 			// Rows plus a divider above, between and below: 5 rows give 40*5 + 1*6 = 206.
-			var listHt = iconHt * itemCount + DividerHt * (itemCount + 1);
+			var listHt = rowHt * itemCount + DividerHt * (itemCount + 1);
             // Height is capped at 9.5 rows so a half row shows there is more to scroll: 41*9.5 + 1
             // = 390.5.
-            var maxHt = (iconHt + DividerHt) * ScrollRows + DividerHt;
+            var maxHt = (rowHt + DividerHt) * ScrollRows + DividerHt;
             ViewWidth = ListWd;
             ViewHeight = Math.Min(listHt, maxHt) + 2;
 
@@ -230,7 +230,7 @@ namespace jalraDex
         /// <summary>
         /// Returns the keys of every item in list order, whether or not it is selected.
         /// </summary>
-        public List<string> GetSelectedKeys()
+        public List<string> GetKeys()
         {
 			var keys = new List<string>();
 
