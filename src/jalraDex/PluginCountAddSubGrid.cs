@@ -16,14 +16,14 @@ namespace jalraDex
 
         protected override PluginData CreateRow()
         {
-            // Rows are PluginPointAddSubData, and CalculateRow and PopulateTotals cast to that
+            // Rows are PluginCountAddSubData, and CalculateRow and PopulateTotals cast to that
             // same type, so all three must stay in step.
-            return new PluginPointAddSubData();
+            return new PluginCountAddSubData();
         }
 
         protected override void CalculateRow(Stat stat, PluginData data)
         {
-            var row = data as PluginPointAddSubData;
+            var row = data as PluginCountAddSubData;
             float value = (float)stat.Value;
             // Only the sign is counted here; a zero value is neither a sub nor an add but still
             // increases Count and adds 0 to Total. Example: values +2, -1, +3 give Subs 1, Adds 2,
@@ -36,7 +36,7 @@ namespace jalraDex
             row.Count += 1;
             row.Total += value;
 
-            var total = totalRow as PluginPointAddSubData;
+            var total = totalRow as PluginCountAddSubData;
             total.Subs += subValue;
             total.Adds += addValue;
             total.Count += 1;
@@ -45,7 +45,7 @@ namespace jalraDex
 
         protected override object PopulateTotals(int column)
         {
-            var totals = totalRow as PluginPointAddSubData;
+            var totals = totalRow as PluginCountAddSubData;
 
             switch ((ColumnName)column)
             {
