@@ -169,8 +169,7 @@ namespace jalraDex
         {
             string units = (Units == UnitsShort) ? UnitsShort : UnitsLong;
             string apad = abbrev ? "abbrev." : string.Empty;
-            string ukey = "units." + baseKey + "." + units + "." + apad + "us";
-            return ukey;
+            return "units." + baseKey + "." + units + "." + apad + "us";
         }
 
         private void SetResourceKey(string key)

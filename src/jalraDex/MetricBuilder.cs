@@ -96,8 +96,7 @@ namespace jalraDex
             string ptype = DXUtils.ToFirstUpper(type);
             string ttype = DXUtils.ToFirstUpper(template);
             string name = "Plugin" + ptype + ttype + "Entry";
-            PluginEntry plugin = DXResource.CreateInstance(name) as PluginEntry;
-            return plugin;
+            return DXResource.CreateInstance(name) as PluginEntry;
         }
 
         ///********************************************************************

@@ -265,7 +265,7 @@ namespace jalraDex
                     foreach (Stat stat in a.Stats)
                     {
                         // Add stat for this player
-                        if (this.Equals((object)stat.Player))
+                        if (this.Equals(stat.Player))
                         {
                             // Metrics are added once for every matching stat, so a metric can
                             // appear more than once.

@@ -36,7 +36,7 @@ namespace jalraDex
             // Count, total, min and max are per view instance and start fresh each time the logic
             // is initialised; the total starts at the metric start value.
             count = 0;
-            total = (float)metric.StartValue.Value;
+            total = metric.StartValue.Value;
             // Min starts at float.MaxValue so the first recorded total always replaces it; max
             // starts at the start total, the first one seen.
             min = float.MaxValue;
@@ -53,7 +53,7 @@ namespace jalraDex
 
             count++;
             // value must be non-null here; value.Value throws on null before any stat is created.
-            total += (float) value.Value;
+            total += value.Value;
 
             if (stat == null)
             {
@@ -91,9 +91,9 @@ namespace jalraDex
                 count--;
                 // Undo subtracts the stat's own value, so a minus tap of -1 adds 1 back to the
                 // total.
-                total -= (float)stat.Value.Value;
-                min = (float)stat.Min.Value;
-                max = (float)stat.Max.Value;
+                total -= stat.Value.Value;
+                min = stat.Min.Value;
+                max = stat.Max.Value;
 
                 UpdateValues();
 

@@ -42,8 +42,7 @@ namespace jalraDex
         public override object Parse(string value)
         {
             float fv = float.Parse(value);
-            string text = fv.ToString(NumericFormat);
-            return text;
+            return fv.ToString(NumericFormat);
         }
     }
 
@@ -88,8 +87,7 @@ namespace jalraDex
             // P1 multiplies by 100, so dividing first keeps the value: 45.5 becomes 0.455, which
             // is shown as 45.5 %.
             float fp = fv / 100;
-            string text = fp.ToString(NumericFormat);
-            return text;
+            return fp.ToString(NumericFormat);
         }
     }
 }
