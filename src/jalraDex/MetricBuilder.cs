@@ -249,7 +249,7 @@ namespace jalraDex
             PluginView preview = CreatePreview(metric);
 
             ViewWidth = 250;
-            ViewHeight = 44;
+            ViewHeight = PluginView.ViewHt;
             PopupClosed = OnClosed;
 
             SetContent(preview);

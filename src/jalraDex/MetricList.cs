@@ -33,7 +33,7 @@ namespace jalraDex
 
             List<Metric> metrics = activity.Drill.Metrics;
 
-            double metricViewHt = 44;
+            double metricViewHt = PluginView.ViewHt;
             int metricsCount = metrics.Count;
             for (int i = 0; i < metricsCount; i++)
             {

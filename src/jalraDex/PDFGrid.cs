@@ -30,8 +30,8 @@ namespace jalraDex
         ///************************************************************************
         public PDFGrid()
         {
-			regularFont = PDFUtils.GetFont("Fonts/Roboto-Regular.ttf", 8);
-			boldFont = PDFUtils.GetFont("Fonts/Roboto-Medium.ttf", 8);
+			regularFont = PDFUtils.GetFont(PDFUtils.RegularFont, 8);
+			boldFont = PDFUtils.GetFont(PDFUtils.BoldFont, 8);
 		}
 
         ///************************************************************************
@@ -55,7 +55,7 @@ namespace jalraDex
 
             // If fewer than 60 points remain below the requested position, the title and header
             // rows start on a new page instead of being split off at the bottom.
-            if (ny + 60 > size.Height)
+            if (ny + PDFReport.TitleHt > size.Height)
             {
                 page = document.Pages.Add();
                 ny = 0;
@@ -65,7 +65,7 @@ namespace jalraDex
             // pagination update the current page, and it is detached again before returning.
             document.Pages.PageAdded += PageAdded;
 
-            ny = PDFUtils.DrawText(page, card.Title, "Fonts/Roboto-Medium.ttf", 12, PDFUtils.GetColor(DXStyle.Dark1), 0, ny);
+            ny = PDFUtils.DrawText(page, card.Title, PDFUtils.BoldFont, 12, PDFUtils.GetColor(DXStyle.Dark1), 0, ny);
 
             ExportController controller = new ExportController();
             controller.RowExporting += RowExporting;
@@ -101,7 +101,7 @@ namespace jalraDex
             // Paginate lets a long grid continue on added pages, and each added page raises
             // PageAdded.
             PdfGridLayoutFormat format = new PdfGridLayoutFormat { Break = PdfLayoutBreakType.FitColumnsToPage, Layout = PdfLayoutType.Paginate };
-            ny += 6;
+            ny += PDFReport.TitleSpacing;
 
             PdfGridLayoutResult result = pdfGrid.Draw(page, new PointF(1, ny), format);
 

@@ -68,7 +68,7 @@ namespace jalraDex
             config.Line2 = name;
             config.Line3 = title;
             config.Line4 = null;
-            float delta = 2;
+            float delta = PDFReport.Spacing;
             float yy = y;
             yy = DrawLine1(name, yy + delta * 4);
             yy = DrawLine2(title, yy + delta);
@@ -86,7 +86,7 @@ namespace jalraDex
             config.Line2 = tname;
             config.Line3 = title;
             config.Line4 = null;
-            float delta = 2;
+            float delta = PDFReport.Spacing;
             float yy = y;
             yy = DrawLine1(tname, yy + delta * 4);
             yy = DrawLine2(title, yy + delta);
@@ -107,7 +107,7 @@ namespace jalraDex
             config.Line2 = tname;
             config.Line3 = sname;
             config.Line4 = null;
-            float delta = 2;
+            float delta = PDFReport.Spacing;
             float yy = y;
             yy = DrawLine1(tname, yy + delta * 4);
             yy = DrawLine2(sname, yy + delta);
@@ -128,7 +128,7 @@ namespace jalraDex
             config.Line2 = tname;
             config.Line3 = ename;
             config.Line4 = vname;
-            float delta = 2;
+            float delta = PDFReport.Spacing;
             float yy = y;
             yy = DrawLine1(tname, yy + delta * 4);
             yy = DrawLine2(ename, yy + delta);
@@ -150,7 +150,7 @@ namespace jalraDex
             config.Line2 = tname;
             config.Line3 = ename;
             config.Line4 = aname;
-            float delta = 2;
+            float delta = PDFReport.Spacing;
             float yy = y;
             yy = DrawLine1(tname, yy + delta * 4);
             yy = DrawLine2(ename, yy + delta);
@@ -175,7 +175,7 @@ namespace jalraDex
             config.Line2 = mname;
             config.Line3 = tname;
             config.Line4 = sname;
-            float delta = 2;
+            float delta = PDFReport.Spacing;
             float yy = y;
             yy = DrawLine1(mname, yy + delta * 4);
             yy = DrawLine2(tname, yy + delta);
@@ -197,7 +197,7 @@ namespace jalraDex
             float yy = y;
             if (text != null)
             {
-                yy = PDFUtils.DrawText(page, text, "Fonts/Roboto-Medium.ttf", 12, TextColor, 0, yy);
+                yy = PDFUtils.DrawText(page, text, PDFUtils.BoldFont, 12, TextColor, 0, yy);
             }
             return yy;
         }
@@ -207,7 +207,7 @@ namespace jalraDex
             float yy = y;
             if (text != null)
             {
-                yy = PDFUtils.DrawText(page, text, "Fonts/Roboto-Regular.ttf", 10, TextColor, 0, yy);
+                yy = PDFUtils.DrawText(page, text, PDFUtils.RegularFont, 10, TextColor, 0, yy);
             }
             return yy;
         }
@@ -217,7 +217,7 @@ namespace jalraDex
             float yy = y;
             if (text != null)
             {
-                yy = PDFUtils.DrawText(page, text, "Fonts/Roboto-Regular.ttf", 8, TextColor, 0, yy);
+                yy = PDFUtils.DrawText(page, text, PDFUtils.RegularFont, 8, TextColor, 0, yy);
             }
             return yy;
         }

@@ -46,7 +46,7 @@ namespace jalraDex
             string text = config.Title.ToUpper();
             // The title is drawn at a fixed x of 130, next to the logo. Its returned bottom is not
             // used, so it does not move y.
-            PDFUtils.DrawText(page, text, "Fonts/Roboto-Medium.ttf", 12,
+            PDFUtils.DrawText(page, text, PDFUtils.BoldFont, 12,
                 PDFUtils.GetColor(DXStyle.Dark4), 130, 1);
             PDFPreamble preamble = new PDFPreamble(config, page);
             y = preamble.Draw(y + 4);

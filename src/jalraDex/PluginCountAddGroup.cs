@@ -50,13 +50,13 @@ namespace jalraDex
 
             countHeader = new DXLabel { IsVisible = showCount, Text = DXString.Get("record.metric.count") };
             StyleHeader(countHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(countHeader, 1, 0);
 
             totalHeader = new DXLabel { Text = DXString.Get("record.metric.total") };
             StyleHeader(totalHeader);
             // Non-integer totals need a wider column for their decimals.
-            AddFixedColumn(metric.IsIntegerValue ? 35 : 50);
+            AddFixedColumn(metric.IsIntegerValue ? ColumnWd : WideColumnWd);
             Add(totalHeader, 2, 0);
 
             countLbl = new DXLabel { IsVisible = showCount };

@@ -51,7 +51,7 @@ namespace jalraDex
             countHeader = new DXLabel { Text = DXString.Get("record.metric.count") };
             StyleHeader(countHeader);
 
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(countHeader, 1, 0);
 
             // Total
@@ -59,7 +59,7 @@ namespace jalraDex
             totalHeader = new DXLabel { Text = DXString.GetUpper(unitsKey) };
             StyleHeader(totalHeader);
 
-            AddFixedColumn(50);
+            AddFixedColumn(WideColumnWd);
             Add(totalHeader, 2, 0);
 
             countLbl = new DXLabel { };
