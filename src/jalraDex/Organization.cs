@@ -93,7 +93,7 @@ namespace jalraDex
         /// <summary>
         /// A secondary unique ID for the object based on the first 5 characters of
         /// the internal ID. It is sometimes handy for humans to be able to correlate
-        /// objects using a more managable ID.
+        /// objects using a more manageable ID.
         /// </summary>
         /// <value>The debug identifier.</value>
         [Ignored]

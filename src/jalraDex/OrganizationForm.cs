@@ -10,7 +10,7 @@ using FFImageLoading.Forms;
 namespace jalraDex
 {
     /// <summary>
-    /// Represents the detry form used for entering new organizations or
+    /// Represents the entry form used for entering new organizations or
     /// editing existing ones.
     /// </summary>
     public class OrganizationForm : DXForm

@@ -26,7 +26,7 @@ namespace jalraDex
         public Root Root { get; set; }
 
         /// <summary>
-        /// The players first name.
+        /// The player's first name.
         /// </summary>
         /// <value>The name of the first.</value>
         public string FirstName { get; set; }
@@ -44,7 +44,7 @@ namespace jalraDex
         public string Nickname { get; set; }
 
         /// <summary>
-        /// The players jersey number.
+        /// The player's jersey number.
         /// </summary>
         /// <value>The number.</value>
         public string Number { get; set; }
@@ -83,7 +83,7 @@ namespace jalraDex
         public bool IsRooted { get { return this.Root != null; } }
 
         /// <summary>
-        /// Gets the root identifier. This will be the roooted player's root
+        /// Gets the root identifier. This will be the rooted player's root
         /// if rooted, else it returns the current identifier.
         /// </summary>
         /// <value>The root identifier.</value>
@@ -95,7 +95,7 @@ namespace jalraDex
         }
 
         /// <summary>
-        /// Gets the grade year human readible name.
+        /// Gets the grade year human readable name.
         /// </summary>
         /// <value>The name of the year.</value>
         [Ignored]
@@ -279,7 +279,7 @@ namespace jalraDex
         }
 
         /// <summary>
-        /// Determines if a player can be create using the specified season.
+        /// Determines if a player can be created using the specified season.
         /// </summary>
         /// <returns><c>true</c> if this instance can create the specified season; otherwise, <c>false</c>.</returns>
         /// <param name="season">Season.</param>
