@@ -96,8 +96,7 @@ namespace jalraDex
             string ptype = DXUtils.ToFirstUpper(type);
             string ttype = DXUtils.ToFirstUpper(template);
             string name = "Plugin" + ptype + ttype + "Entry";
-            PluginEntry plugin = DXResource.CreateInstance(name) as PluginEntry;
-            return plugin;
+            return DXResource.CreateInstance(name) as PluginEntry;
         }
 
         ///********************************************************************
@@ -217,10 +216,10 @@ namespace jalraDex
             form.ClearExtended(false);
 
             DXSelectorField typeSel = form.GetControl("type", false) as DXSelectorField;
-            DXSelectorField tempSel = control as DXSelectorField;
+            DXSelectorField templateSel = control as DXSelectorField;
             // The color default is looked up by "type.template"; a pair missing from TagColors
             // throws KeyNotFoundException.
-            string key = typeSel.SelectedItem + "." + tempSel.SelectedItem;
+            string key = typeSel.SelectedItem + "." + templateSel.SelectedItem;
             (form.GetControl("color", false) as DXColorSelectorField).SelectedColor = Metric.TagColors[key];
 
             AddExtended(control);
@@ -250,7 +249,7 @@ namespace jalraDex
             PluginView preview = CreatePreview(metric);
 
             ViewWidth = 250;
-            ViewHeight = 44;
+            ViewHeight = PluginView.ViewHt;
             PopupClosed = OnClosed;
 
             SetContent(preview);

@@ -93,7 +93,7 @@ namespace jalraDex
         /// <summary>
         /// A secondary unique ID for the object based on the first 5 characters of
         /// the internal ID. It is sometimes handy for humans to be able to correlate
-        /// objects using a more managable ID.
+        /// objects using a more manageable ID.
         /// </summary>
         /// <value>The debug identifier.</value>
         [Ignored]
@@ -225,10 +225,10 @@ namespace jalraDex
             // Children are matched on their OrganizationId field. Each team gets its parent
             // reference before its own Populate.
             Teams = await ReadChildren<Team>("Teams", "OrganizationId");
-            foreach (Team o in Teams)
+            foreach (Team t in Teams)
             {
-                o.Organization = this;
-                await o.Populate();
+                t.Organization = this;
+                await t.Populate();
             }
         }
 

@@ -7,48 +7,6 @@ namespace jalraDex
 {
     ///************************************************************************
     /// <summary>
-    /// Class for integer values.
-    /// </summary>
-    ///************************************************************************
-    public class IntColumn : NumericColumn
-    {
-        public const string NumericFormat = "N0";
-
-        ///********************************************************************
-        /// <summary>
-        /// Constructor.
-        /// </summary>
-        ///********************************************************************
-        public IntColumn()
-        {
-            Digits = 0;
-        }
-
-        ///********************************************************************
-        /// <summary>
-        /// Get the format for this column.
-        /// </summary>
-        ///********************************************************************
-        public override string GetFormat()
-        {
-            return NumericFormat;
-        }
-
-        ///********************************************************************
-        /// <summary>
-        /// Parse a value.
-        /// </summary>
-        ///********************************************************************
-        public override object Parse(string value)
-        {
-            float fv = float.Parse(value);
-            string text = fv.ToString(NumericFormat);
-            return text;
-        }
-    }
-
-    ///************************************************************************
-    /// <summary>
     /// Class for percent values.
     /// </summary>
     ///************************************************************************
@@ -88,8 +46,7 @@ namespace jalraDex
             // P1 multiplies by 100, so dividing first keeps the value: 45.5 becomes 0.455, which
             // is shown as 45.5 %.
             float fp = fv / 100;
-            string text = fp.ToString(NumericFormat);
-            return text;
+            return fp.ToString(NumericFormat);
         }
     }
 }
