@@ -74,21 +74,21 @@ namespace jalraDex {
         protected override void Format() {
             base.Format();
 
-            var tl = new IntColumn() { Key = "Count", Resource = "grid.count" };
-            StyleColumn(tl);
-            Add(tl);
+            var countColumn = new IntColumn() { Key = "Count", Resource = "grid.count" };
+            StyleColumn(countColumn);
+            Add(countColumn);
 
-            var tr = new FloatColumn() { Key = "Min", Resource = "grid.min" };
-            StyleColumn(tr);
-            Add(tr);
+            var minColumn = new FloatColumn() { Key = "Min", Resource = "grid.min" };
+            StyleColumn(minColumn);
+            Add(minColumn);
 
-            var fg = new FloatColumn() { Key = "Max", Resource = "grid.max" };
-            StyleColumn(fg);
-            Add(fg);
+            var maxColumn = new FloatColumn() { Key = "Max", Resource = "grid.max" };
+            StyleColumn(maxColumn);
+            Add(maxColumn);
 
-            var fga = new FloatColumn() { Key = "Average", Resource = "grid.average" };
-            StyleColumn(fga);
-            Add(fga);
+            var avgColumn = new FloatColumn() { Key = "Average", Resource = "grid.average" };
+            StyleColumn(avgColumn);
+            Add(avgColumn);
         }
 
         private enum ColumnName {

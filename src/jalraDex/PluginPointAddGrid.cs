@@ -78,13 +78,13 @@ namespace jalraDex
 		{
 			base.Format();
 
-			IntColumn c1 = new IntColumn()
+			IntColumn countColumn = new IntColumn()
 			{
 				Key = "Count",
 				Resource = "grid.count",
 			};
-			StyleColumn(c1);
-			Add(c1);
+			StyleColumn(countColumn);
+			Add(countColumn);
 
 			AddTotalColumn();
 		}

@@ -87,29 +87,29 @@ namespace jalraDex
 		{
 			base.Format();
 
-			IntColumn c1 = new IntColumn()
+			IntColumn subsColumn = new IntColumn()
 			{
 				Key = "Subs",
 				Resource = "grid.sub",
 			};
-			StyleColumn(c1);
-			Add(c1);
+			StyleColumn(subsColumn);
+			Add(subsColumn);
 
-			IntColumn c2 = new IntColumn()
+			IntColumn addsColumn = new IntColumn()
 			{
 				Key = "Adds",
 				Resource = "grid.add",
 			};
-			StyleColumn(c2);
-			Add(c2);
+			StyleColumn(addsColumn);
+			Add(addsColumn);
 
-			IntColumn c3 = new IntColumn()
+			IntColumn countColumn = new IntColumn()
 			{
 				Key = "Count",
 				Resource = "grid.count",
 			};
-			StyleColumn(c3);
-			Add(c3);
+			StyleColumn(countColumn);
+			Add(countColumn);
 
 			AddTotalColumn();
 		}
