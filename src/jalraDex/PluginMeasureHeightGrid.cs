@@ -84,33 +84,33 @@ namespace jalraDex
             // Short units show raw numbers; any other units value falls back to the formatted
             // strings.
             var isShortUnits = metric.Units == "short";
-            object count;
+            object value;
 
             switch ((ColumnName)column)
             {
                 case ColumnName.Player:
-                    count = totalStr;
+                    value = totalStr;
                     break;
                 case ColumnName.Count:
-                    count = totalsData.Count;
+                    value = totalsData.Count;
                     break;
                 case ColumnName.Min:
-                    count = isShortUnits ? (object)totalsData.Min : totalsData.MinStr;
+                    value = isShortUnits ? (object)totalsData.Min : totalsData.MinStr;
                     break;
                 case ColumnName.Max:
-                    count = isShortUnits ? (object)totalsData.Max : totalsData.MaxStr;
+                    value = isShortUnits ? (object)totalsData.Max : totalsData.MaxStr;
                     break;
                 case ColumnName.Average:
                     // Average is turned into text with the app float format here, while Min and
                     // Max are passed back as numbers.
-                    count = isShortUnits ? totalsData.Average.ToString(Shell.Settings.FloatFormat) : totalsData.AverageStr;
+                    value = isShortUnits ? totalsData.Average.ToString(Shell.Settings.FloatFormat) : totalsData.AverageStr;
                     break;
                 default:
-                    count = null;
+                    value = null;
                     break;
             }
 
-            return count;
+            return value;
         }
 
         /// <summary>

@@ -93,18 +93,18 @@ namespace jalraDex
 
             var min   = (int)metric.MinValue.Value;
             var max   = (int)metric.MaxValue.Value;
-            var range = (int)metric.Step.Value;
-            var count = (max - min) / range + 1;
-            count = Math.Min(count, 5);
+            var step  = (int)metric.Step.Value;
+            var buttonCount = (max - min) / step + 1;
+            buttonCount = Math.Min(buttonCount, 5);
 
-            for (var i = 0; i < count; i++)
+            for (var i = 0; i < buttonCount; i++)
             {
                 row2.AddStarColumn();
 
-                var c   = AlphaScale.Length - count + i;
-                var alpha = AlphaScale[c];
+                var alphaIndex = AlphaScale.Length - buttonCount + i;
+                var alpha = AlphaScale[alphaIndex];
 
-                var value = min + i * range;
+                var value = min + i * step;
 
                 var color = DXUtils.ColorWithAlpha(metric.Color, alpha);
 
@@ -135,10 +135,10 @@ namespace jalraDex
         void UpdateValues()
         {
             average = count > 0 ? total / count : 0;
-            var avgStr2 = count > 0 ? average.ToString(Shell.Settings.FloatFormat) : emptyStr;
+            var avgValue = count > 0 ? average.ToString(Shell.Settings.FloatFormat) : emptyStr;
 
             countLbl.Text = $"{countStr} {count}";
-            avgLbl.Text = $"{avgStr} {avgStr2}";
+            avgLbl.Text = $"{avgStr} {avgValue}";
         }
     }
 
@@ -184,17 +184,17 @@ namespace jalraDex
             var value = (float)stat.Value;
             var index = (int)(value - metric.MinValue);
 
-            var data1 = data as PluginRatingRangeData;
-            data1.Values[index]++;
-            data1.Count++;
-            data1.Total   += (float)value;
-            data1.Average  = data1.Total / data1.Count;
+            var row = data as PluginRatingRangeData;
+            row.Values[index]++;
+            row.Count++;
+            row.Total   += (float)value;
+            row.Average  = row.Total / row.Count;
 
-            var data2 = totalRow as PluginRatingRangeData;
-            data2.Values[index]++;
-            data2.Count++;
-            data2.Total += (float)value;
-            data2.Average = data2.Total / data2.Count;
+            var totals = totalRow as PluginRatingRangeData;
+            totals.Values[index]++;
+            totals.Count++;
+            totals.Total += (float)value;
+            totals.Average = totals.Total / totals.Count;
         }
 
         protected override object PopulateTotals(int column)
@@ -415,21 +415,21 @@ namespace jalraDex
             else
                 z = 1;
 
-            var data1 = data as PluginRatingPlusMinusData;
-            data1.Minuses  += m;
-            data1.Zeroes   += z;
-            data1.Pluses   += p;
-            data1.Count    += 1;
-            data1.Total    += (float)value;
-            data1.Average   = data1.Total / data1.Count;
+            var row = data as PluginRatingPlusMinusData;
+            row.Minuses  += m;
+            row.Zeroes   += z;
+            row.Pluses   += p;
+            row.Count    += 1;
+            row.Total    += (float)value;
+            row.Average   = row.Total / row.Count;
 
-            var data2 = totalRow as PluginRatingPlusMinusData;
-            data2.Minuses  += m;
-            data2.Zeroes   += z;
-            data2.Pluses   += p;
-            data2.Count    += 1;
-            data2.Total    += (float)value;
-            data2.Average   = data2.Total / data2.Count;
+            var totals = totalRow as PluginRatingPlusMinusData;
+            totals.Minuses  += m;
+            totals.Zeroes   += z;
+            totals.Pluses   += p;
+            totals.Count    += 1;
+            totals.Total    += (float)value;
+            totals.Average   = totals.Total / totals.Count;
         }
 
         protected override object PopulateTotals(int column)
@@ -693,10 +693,10 @@ namespace jalraDex
         void UpdateValues()
         {
             average = count > 0 ? total / count : 0;
-            var avgStr2 = count > 0 ? FloatColumn.ToString(average) : emptyStr;
+            var avgValue = count > 0 ? FloatColumn.ToString(average) : emptyStr;
 
             countLbl.Text = $"{countStr} {count}";
-            avgLbl.Text = $"{avgStr} {avgStr2}";
+            avgLbl.Text = $"{avgStr} {avgValue}";
         }
 
         void OnValueTapped(DXButton button)
