@@ -65,10 +65,10 @@ namespace jalraDex {
                 count--;
                 total -= stat.Value.Value;
                 // When entries remain, the display shows the last value left; with none it clears.
-                bool canUndo = count > 0;
+                bool hasCounts = count > 0;
 
-                valueLbl.Text = canUndo ? activity.Stats.FindLast(s => s != stat && StatForView(s)).Value.ToString() : emptyStr;
-                unitsLbl.IsVisible = canUndo;
+                valueLbl.Text = hasCounts ? activity.Stats.FindLast(s => s != stat && StatForView(s)).Value.ToString() : emptyStr;
+                unitsLbl.IsVisible = hasCounts;
                 // Clears keypad input so the next entry starts empty.
                 keypad.Reset();
                 UpdateValues();

@@ -44,19 +44,19 @@ namespace jalraDex
             {
                 if (StatForGroup(stat))
                 {
-                    bool isPush = stat.IsUndo;
+                    bool undo = stat.IsUndo;
                     ValueIndex valueIndex = (ValueIndex)stat.Value;
 
                     // totalAttempts counts every tap, whether it is an attempt or an error, so it
                     // is the divisor for the success rate.
-                    totalAttempts += isPush ? -1 : 1;
+                    totalAttempts += undo ? -1 : 1;
                     switch (valueIndex)
                     {
                         case ValueIndex.Attempt:
-                            attempts += isPush ? -1 : 1;
+                            attempts += undo ? -1 : 1;
                             break;
                         case ValueIndex.Error:
-                            errors += isPush ? -1 : 1;
+                            errors += undo ? -1 : 1;
                             break;
                     }
 

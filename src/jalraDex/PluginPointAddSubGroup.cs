@@ -85,7 +85,7 @@ namespace jalraDex
         private void UpdateGroup(Stat stat)
         {
             // IsUndo marks a stat being taken back, so the usual direction is reversed.
-            bool isPush = stat.IsUndo;
+            bool undo = stat.IsUndo;
 
             if (stat.IsReset)
             {
@@ -96,8 +96,8 @@ namespace jalraDex
                 float statCount = (float)stat.Value1;
                 // The view's total counts from StartValue, which the group never added.
                 float statTotal = (float)stat.Value2 - (float)metric.StartValue;
-                count += isPush ? statCount : -statCount;
-                total += isPush ? statTotal : -statTotal;
+                count += undo ? statCount : -statCount;
+                total += undo ? statTotal : -statTotal;
             }
             else
             {
@@ -105,8 +105,8 @@ namespace jalraDex
                 // and negated on undo.
                 float value = (float)stat.Value;
 
-                count += isPush ? -1 : 1;
-                total += isPush ? -value : value; // Minux because value already includes the operator.
+                count += undo ? -1 : 1;
+                total += undo ? -value : value; // Minux because value already includes the operator.
             }
 
             UpdateValues();

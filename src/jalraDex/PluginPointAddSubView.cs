@@ -67,7 +67,7 @@ namespace jalraDex
 
             // Update values: a reset from the group carries no player; a replayed reset of this view does.
             // A reset from the group is stored as this player's reset but not sent back to the group.
-            bool wasReset = stat != null && stat.IsReset && stat.Player == null;
+            bool fromGroup = stat != null && stat.IsReset && stat.Player == null;
 
             // The values before the change go into Value1 and Value2 so an undone reset can put
             // them back.
@@ -85,7 +85,7 @@ namespace jalraDex
                 total += (float)value;
             }
 
-            if (stat == null || wasReset)
+            if (stat == null || fromGroup)
                 stat = await CreateStat(new Stat
                     {
                         IsReset = isReset,
@@ -106,7 +106,7 @@ namespace jalraDex
             min = total < min ? total : min;
             max = total > max ? total : max;
             RecordUndo.Instance.Push(stat);
-            if (!wasReset)
+            if (!fromGroup)
                 MessagingCenter.Send(this, "PluginPointAddSub", stat);
 
             UpdateValues();
