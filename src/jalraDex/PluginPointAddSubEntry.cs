@@ -33,7 +33,7 @@ namespace jalraDex
                 Key = "step",
                 Title = "metric.addSub",
                 Number = hasMetric ? metric.Step : 1,
-                MinValue = (float)0.25,
+                MinValue = 0.25f,
                 MaxValue = 100,
                 MaxDecimals = 2,
                 Hint = HintType.RequiredRange,

@@ -93,9 +93,9 @@ namespace jalraDex
                 // Value2. When it is first applied they are subtracted; undoing it adds them back.
                 // For example a count of 4 with a total of 6 goes to 0 and 0, then back to 4 and 6
                 // on undo.
-                float statCount = (float)stat.Value1;
+                float statCount = stat.Value1;
                 // The view's total counts from StartValue, which the group never added.
-                float statTotal = (float)stat.Value2 - (float)metric.StartValue;
+                float statTotal = stat.Value2 - (float)metric.StartValue;
                 count += undo ? statCount : -statCount;
                 total += undo ? statTotal : -statTotal;
             }

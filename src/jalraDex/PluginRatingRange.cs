@@ -187,13 +187,13 @@ namespace jalraDex
             var row = data as PluginRatingRangeData;
             row.Values[index]++;
             row.Count++;
-            row.Total   += (float)value;
+            row.Total   += value;
             row.Average  = row.Total / row.Count;
 
             var totals = totalRow as PluginRatingRangeData;
             totals.Values[index]++;
             totals.Count++;
-            totals.Total += (float)value;
+            totals.Total += value;
             totals.Average = totals.Total / totals.Count;
         }
 
@@ -420,7 +420,7 @@ namespace jalraDex
             row.Zeroes   += z;
             row.Pluses   += p;
             row.Count    += 1;
-            row.Total    += (float)value;
+            row.Total    += value;
             row.Average   = row.Total / row.Count;
 
             var totals = totalRow as PluginRatingPlusMinusData;
@@ -428,7 +428,7 @@ namespace jalraDex
             totals.Zeroes   += z;
             totals.Pluses   += p;
             totals.Count    += 1;
-            totals.Total    += (float)value;
+            totals.Total    += value;
             totals.Average   = totals.Total / totals.Count;
         }
 
