@@ -83,7 +83,7 @@ namespace jalraDex
             var totalsData = this.totalRow as PluginMeasureHeightData;
             // Short units show raw numbers; any other units value falls back to the formatted
             // strings.
-            var isShortUnits = metric.Units == "short";
+            var isShortUnits = metric.Units == Metric.UnitsShort;
             object value;
 
             switch ((ColumnName)column)
@@ -128,11 +128,11 @@ namespace jalraDex
 
             var unitsResource = metric.Units;
 
-            if (unitsResource == "short")
+            if (unitsResource == Metric.UnitsShort)
             {
                 FormatShort();
             }
-            else if (unitsResource == "long")
+            else if (unitsResource == Metric.UnitsLong)
             {
                 FormatLong();
             }

@@ -77,7 +77,7 @@ namespace jalraDex
 
             // With short units the totals return numbers, except Average, which is preformatted
             // text; long units return the inch-converted strings.
-            var isShort = metric.Units == "short";
+            var isShort = metric.Units == Metric.UnitsShort;
 
             switch ((ColumnName)column )
 			{
@@ -104,10 +104,10 @@ namespace jalraDex
 			// GetColumnCount still says 5.
 			switch (metric.Units)
 			{
-                case "short":
+                case Metric.UnitsShort:
                     FormatShort();
                     break;
-                case "long":
+                case Metric.UnitsLong:
                     FormatLong();
                     break;
             }

@@ -95,7 +95,7 @@ namespace jalraDex
             var max   = (int)metric.MaxValue.Value;
             var step  = (int)metric.Step.Value;
             var buttonCount = (max - min) / step + 1;
-            buttonCount = Math.Min(buttonCount, 5);
+            buttonCount = Math.Min(buttonCount, PluginRatingRangeEntry.MaxValues);
 
             for (var i = 0; i < buttonCount; i++)
             {
