@@ -106,7 +106,7 @@ namespace jalraDex
                 float value = (float)stat.Value;
 
                 count += undo ? -1 : 1;
-                total += undo ? -value : value; // Minux because value already includes the operator.
+                total += undo ? -value : value; // Minus because value already includes the operator.
             }
 
             UpdateValues();
