@@ -272,7 +272,7 @@ namespace jalraDex
             total   = 0;
             average = 0;
 
-            MessagingCenter.Subscribe<PluginRatingRangeView, Stat>(this, $"PluginRatingRange", (sender, stat) =>
+            MessagingCenter.Subscribe<PluginRatingRangeView, Stat>(this, "PluginRatingRange", (sender, stat) =>
             {
                 if (StatForGroup(stat))
                 {
@@ -517,7 +517,7 @@ namespace jalraDex
             total   = 0;
             average = 0;
 
-            MessagingCenter.Subscribe<PluginRatingPlusMinusView, Stat>(this, $"PluginRatingPlusMinus", (sender, stat) =>
+            MessagingCenter.Subscribe<PluginRatingPlusMinusView, Stat>(this, "PluginRatingPlusMinus", (sender, stat) =>
             {
                 if (StatForGroup(stat))
                 {
