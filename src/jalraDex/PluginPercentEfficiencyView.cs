@@ -65,8 +65,7 @@ namespace jalraDex
             // come from the counters before this tap is added.
             if (stat == null)
             {
-                var newStat = new Stat { Action = action, Value = value, Count = attempts, Total = conversions, Average = percent };
-                stat = await CreateStat(newStat);
+                stat = await CreateStat(new Stat { Action = action, Value = value, Count = attempts, Total = conversions, Average = percent });
             }
 
             // Every tap counts as an attempt for the ratio, including conversions and errors.
