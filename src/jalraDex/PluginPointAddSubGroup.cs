@@ -85,7 +85,7 @@ namespace jalraDex
         private void UpdateGroup(Stat stat)
         {
             // IsUndo marks a stat being taken back, so the usual direction is reversed.
-            bool isPush = stat.IsUndo;
+            bool undo = stat.IsUndo;
 
             if (stat.IsReset)
             {
@@ -93,11 +93,11 @@ namespace jalraDex
                 // Value2. When it is first applied they are subtracted; undoing it adds them back.
                 // For example a count of 4 with a total of 6 goes to 0 and 0, then back to 4 and 6
                 // on undo.
-                float statCount = (float)stat.Value1;
+                float statCount = stat.Value1;
                 // The view's total counts from StartValue, which the group never added.
-                float statTotal = (float)stat.Value2 - (float)metric.StartValue;
-                count += isPush ? statCount : -statCount;
-                total += isPush ? statTotal : -statTotal;
+                float statTotal = stat.Value2 - (float)metric.StartValue;
+                count += undo ? statCount : -statCount;
+                total += undo ? statTotal : -statTotal;
             }
             else
             {
@@ -105,8 +105,8 @@ namespace jalraDex
                 // and negated on undo.
                 float value = (float)stat.Value;
 
-                count += isPush ? -1 : 1;
-                total += isPush ? -value : value; // Minux because value already includes the operator.
+                count += undo ? -1 : 1;
+                total += undo ? -value : value; // Minus because value already includes the operator.
             }
 
             UpdateValues();
