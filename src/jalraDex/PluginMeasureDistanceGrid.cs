@@ -26,12 +26,12 @@ namespace jalraDex
 
         protected override PluginData CreateRow()
         {
-            return new PlusingMeasureDistanceData();
+            return new PluginMeasureDistanceData();
         }
 
         protected override void CalculateRow(Stat stat, PluginData data)
         {
-            var myData = data as PlusingMeasureDistanceData;
+            var myData = data as PluginMeasureDistanceData;
 
             var value = (float)stat.Value;
 
@@ -40,7 +40,7 @@ namespace jalraDex
             myData.Count += 1;
             myData.Total += value;
 
-            var myTotal = totalRow as PlusingMeasureDistanceData;
+            var myTotal = totalRow as PluginMeasureDistanceData;
 
             myTotal.Count += 1;
             myTotal.Total += value;
@@ -48,7 +48,7 @@ namespace jalraDex
 
         protected override object PopulateTotals(int column)
         {
-            var total = totalRow as PlusingMeasureDistanceData;
+            var total = totalRow as PluginMeasureDistanceData;
 
             switch ((ColumnName)column )
 			{

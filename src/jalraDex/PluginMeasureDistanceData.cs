@@ -4,7 +4,7 @@ namespace jalraDex
 	/// Per-player row for the distance grid; the Count and Total names must match the grid column
 	/// keys.
 	/// </summary>
-	public class PlusingMeasureDistanceData : PluginData
+	public class PluginMeasureDistanceData : PluginData
 	{
         public float Count { get; set; }
         public float Total { get; set; }
