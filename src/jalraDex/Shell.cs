@@ -28,7 +28,7 @@ namespace jalraDex
     /// Backing field for ForcePortrait; setting the property also locks or unlocks the device
     /// orientation.
     /// </summary>
-    private bool forcePortait;
+    private bool forcePortrait;
     private Activity currentActivity;
 
     // Singleton
@@ -87,10 +87,10 @@ namespace jalraDex
     /// </summary>
     public bool ForcePortrait
     {
-      get => forcePortait;
+      get => forcePortrait;
       set
       {
-        forcePortait = value;
+        forcePortrait = value;
         DXDevice.LockOrientation(value);
       }
     }

@@ -11,7 +11,7 @@ namespace jalraDex
     /// </summary>
     public class TeamPage : CardPage
     {
-        public TeamPage(object d) : base(d)
+        public TeamPage(object org) : base(org)
         {
             Title = DXString.Get("team.plural");
         }
