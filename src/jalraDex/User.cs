@@ -188,9 +188,9 @@ namespace jalraDex
             // organization scope. Leaving any one of these set would restore stale state on the
             // next launch.
             Shell.CurrentUser = null;
-            DXPreferences.Set("launch.user", (String)null);
-            DXPreferences.Set("launch.path", (String)null);
-            DXPreferences.Set("scope.org", (String)null);
+            DXPreferences.Set("launch.user", null);
+            DXPreferences.Set("launch.path", null);
+            DXPreferences.Set("scope.org", null);
         }
 
         /// <summary>
