@@ -181,9 +181,9 @@ namespace jalraDex
       if (drawerOverlay.IsVisible)
       {
         drawerOverlay.IsVisible = false;
-        // The overlay stays until the hide animation finishes, then the callback removes it; 320
-        // looks like the animation time.
-        drawer.Hide(() => Layout.Remove(drawerOverlay), 320);
+        // The overlay stays until the hide animation finishes, then the callback removes it; the
+        // drawer slides out by its full width.
+        drawer.Hide(() => Layout.Remove(drawerOverlay), DXDrawer.DefaultWd);
       }
     }
 
@@ -441,7 +441,7 @@ namespace jalraDex
       // to change.
       HideDrawer();
       double top = ios ? statusHt : 0;
-      double width = 320;
+      double width = DXDrawer.DefaultWd;
 
       Layout.SetFullBounds(drawerOverlay);
       // The drawer is 320 wide at the right edge; on iOS it starts below the status bar and
