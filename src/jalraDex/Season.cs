@@ -226,7 +226,7 @@ namespace jalraDex
         /// <summary>
         /// Checks if the specified player exists
         /// </summary>
-        /// <param name="uniqueId">The player uniqeue id</param>
+        /// <param name="uniqueId">The player unique id</param>
         public bool HasPlayer(string uniqueId)
         {
             foreach (Player player in Players)

@@ -52,7 +52,7 @@ namespace jalraDex
     public ToolBar ToolBar => AppBar.ToolBar;
 
     /// <summary>
-    /// Bar at the bottom representing current navigation path (ORANIZATIONS > X > TEAMS > Y > SEASONS > ...)
+    /// Bar at the bottom representing current navigation path (ORGANIZATIONS > X > TEAMS > Y > SEASONS > ...)
     /// </summary>
     public PathBar PathBar { get; private set; }
 

@@ -20,7 +20,7 @@ namespace jalraDex
 		public const string CollectionKey = "Stats";
 
 		/// <summary>
-		/// Sentinel lowest float value; the name suggests it marks a reset.
+		/// Sentinel lowest float value that marks a reset.
 		/// </summary>
 		public const float ResetValue = -float.MaxValue;
 

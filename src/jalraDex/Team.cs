@@ -59,7 +59,7 @@ namespace jalraDex
 
         /// <summary>
         /// A set of key/value pairs to store arbitrary custom categories. The
-        /// reason for doing this is the the Teams collection can be get a little
+        /// reason for doing this is the Teams collection can get a little
         /// large in the Firestore when we consider the magnitude of the object.
         /// Using strings instead of Dictionary because of Firestore compatibility.
         ///

@@ -65,7 +65,7 @@ namespace jalraDex
 
         /// <summary>
         /// Indicates if the user wants to receive email updates.
-        /// Note that by law, a service notifcation is required
+        /// Note that by law, a service notification is required
         /// that cannot be suppressed.
         /// </summary>
         /// <value><c>true</c> if newsletter; otherwise, <c>false</c>.</value>
