@@ -134,14 +134,14 @@ namespace jalraDex
             row1.AddFixedColumn(HeaderSize);
             row1.AddStarColumn();
 
-            var c = new DXShape
+            var circle = new DXShape
             {
                 Shape     = DXShape.ShapeType.Circle,
                 Color     = metricColor,
                 HasShadow = false
             };
 
-            row1.Add(c, 0, 0);
+            row1.Add(circle, 0, 0);
             
             titleLbl = new DXLabel
             {

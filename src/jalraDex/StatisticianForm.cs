@@ -141,21 +141,21 @@ namespace jalraDex
 
             if (HasData)
             {
-                var stat = data as Statistician;
-                stat.Type = type;
-                stat.FirstName = first;
-                stat.LastName = last;
-                stat.Nickname = nickname;
-                stat.Notes = notes;
+                var statistician = data as Statistician;
+                statistician.Type = type;
+                statistician.FirstName = first;
+                statistician.LastName = last;
+                statistician.Nickname = nickname;
+                statistician.Notes = notes;
 
                 // The image is saved before Update so the update stores it.
-                await SaveImage(stat);
-                await stat.Update();
+                await SaveImage(statistician);
+                await statistician.Update();
             }
             else
             {
                 // SeasonId is the saved link; Season is set only for in-memory use.
-                var stat = new Statistician
+                var statistician = new Statistician
                 {
                     Type = type,
                     FirstName = first,
@@ -165,11 +165,11 @@ namespace jalraDex
                     SeasonId = season.UniqueId,
                     Season = season
                 };
-                await SaveImage(stat);
+                await SaveImage(statistician);
 
                 // Added to the season list before Create so the reloaded page shows it.
-                season.Statisticians.Add(stat);
-                await stat.Create();
+                season.Statisticians.Add(statistician);
+                await statistician.Create();
             }
 
             Shell.Instance.HideDataForm(true);

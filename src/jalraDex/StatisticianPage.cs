@@ -21,16 +21,16 @@ namespace jalraDex
             // Only reads the current user and discards the value.
             _ = Shell.CurrentUser;
             Season season = data as Season;
-            foreach (Statistician stat in season.Statisticians.OrderBy(s => s.LastName))
+            foreach (Statistician statistician in season.Statisticians.OrderBy(s => s.LastName))
             {
                 CardSmall card = new CardSmall()
                 {
-                    Data = stat,
+                    Data = statistician,
                     DefaultIcon = "statistician",
-                    ImageUrl = stat.ImageUrl,
+                    ImageUrl = statistician.ImageUrl,
                     ImageColor = season.Color,
-                    Title = stat.FullName,
-                    SubTitle = stat.TypeName,
+                    Title = statistician.FullName,
+                    SubTitle = statistician.TypeName,
                     HasAnalyze = true,
                     IsTappable = false,
                     IsAnalyzeEnabled = true,
@@ -78,9 +78,9 @@ namespace jalraDex
         /// </summary>
         private void OnEditTapped(DXCard card)
         {
-            var stat = card.Data as Statistician;
+            var statistician = card.Data as Statistician;
             var season = data as Season;
-            var statForm = new StatisticianForm(stat, season);
+            var statForm = new StatisticianForm(statistician, season);
             Shell.Instance.ShowDataForm(statForm);
         }
     }
