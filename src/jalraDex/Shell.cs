@@ -28,7 +28,7 @@ namespace jalraDex
     /// Backing field for ForcePortrait; setting the property also locks or unlocks the device
     /// orientation.
     /// </summary>
-    private bool forcePortait;
+    private bool forcePortrait;
     private Activity currentActivity;
 
     // Singleton
@@ -52,7 +52,7 @@ namespace jalraDex
     public ToolBar ToolBar => AppBar.ToolBar;
 
     /// <summary>
-    /// Bar at the bottom representing current navigation path (ORANIZATIONS > X > TEAMS > Y > SEASONS > ...)
+    /// Bar at the bottom representing current navigation path (ORGANIZATIONS > X > TEAMS > Y > SEASONS > ...)
     /// </summary>
     public PathBar PathBar { get; private set; }
 
@@ -87,10 +87,10 @@ namespace jalraDex
     /// </summary>
     public bool ForcePortrait
     {
-      get => forcePortait;
+      get => forcePortrait;
       set
       {
-        forcePortait = value;
+        forcePortrait = value;
         DXDevice.LockOrientation(value);
       }
     }
@@ -181,9 +181,9 @@ namespace jalraDex
       if (drawerOverlay.IsVisible)
       {
         drawerOverlay.IsVisible = false;
-        // The overlay stays until the hide animation finishes, then the callback removes it; 320
-        // looks like the animation time.
-        drawer.Hide(() => Layout.Remove(drawerOverlay), 320);
+        // The overlay stays until the hide animation finishes, then the callback removes it; the
+        // drawer slides out by its full width.
+        drawer.Hide(() => Layout.Remove(drawerOverlay), DXDrawer.DefaultWd);
       }
     }
 
@@ -441,7 +441,7 @@ namespace jalraDex
       // to change.
       HideDrawer();
       double top = ios ? statusHt : 0;
-      double width = 320;
+      double width = DXDrawer.DefaultWd;
 
       Layout.SetFullBounds(drawerOverlay);
       // The drawer is 320 wide at the right edge; on iOS it starts below the status bar and

@@ -65,7 +65,7 @@ namespace jalraDex
 
         /// <summary>
         /// Indicates if the user wants to receive email updates.
-        /// Note that by law, a service notifcation is required
+        /// Note that by law, a service notification is required
         /// that cannot be suppressed.
         /// </summary>
         /// <value><c>true</c> if newsletter; otherwise, <c>false</c>.</value>
@@ -188,9 +188,9 @@ namespace jalraDex
             // organization scope. Leaving any one of these set would restore stale state on the
             // next launch.
             Shell.CurrentUser = null;
-            DXPreferences.Set("launch.user", (String)null);
-            DXPreferences.Set("launch.path", (String)null);
-            DXPreferences.Set("scope.org", (String)null);
+            DXPreferences.Set("launch.user", null);
+            DXPreferences.Set("launch.path", null);
+            DXPreferences.Set("scope.org", null);
         }
 
         /// <summary>

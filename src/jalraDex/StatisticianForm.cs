@@ -141,21 +141,21 @@ namespace jalraDex
 
             if (HasData)
             {
-                var stat = data as Statistician;
-                stat.Type = type;
-                stat.FirstName = first;
-                stat.LastName = last;
-                stat.Nickname = nickname;
-                stat.Notes = notes;
+                var statistician = data as Statistician;
+                statistician.Type = type;
+                statistician.FirstName = first;
+                statistician.LastName = last;
+                statistician.Nickname = nickname;
+                statistician.Notes = notes;
 
                 // The image is saved before Update so the update stores it.
-                await SaveImage(stat);
-                await stat.Update();
+                await SaveImage(statistician);
+                await statistician.Update();
             }
             else
             {
                 // SeasonId is the saved link; Season is set only for in-memory use.
-                var stat = new Statistician
+                var statistician = new Statistician
                 {
                     Type = type,
                     FirstName = first,
@@ -165,95 +165,14 @@ namespace jalraDex
                     SeasonId = season.UniqueId,
                     Season = season
                 };
-                await SaveImage(stat);
+                await SaveImage(statistician);
 
                 // Added to the season list before Create so the reloaded page shows it.
-                season.Statisticians.Add(stat);
-                await stat.Create();
+                season.Statisticians.Add(statistician);
+                await statistician.Create();
             }
 
             Shell.Instance.HideDataForm(true);
-        }
-    }
-
-    /// <summary>
-    /// Card list of a season's statisticians, ordered by last name.
-    /// </summary>
-    public class StatisticianPage : CardPage
-    {
-        public StatisticianPage(Season season) :
-            base(season)
-        {
-            Title = DXString.Get("statistician.plural");
-        }
-
-        public override void LoadCards()
-        {
-            Clear();
-            // Only reads the current user and discards the value.
-            _ = Shell.CurrentUser;
-            Season season = data as Season;
-            foreach (Statistician stat in season.Statisticians.OrderBy(s => s.LastName))
-            {
-                CardSmall card = new CardSmall()
-                {
-                    Data = stat,
-                    DefaultIcon = "statistician",
-                    ImageUrl = stat.ImageUrl,
-                    ImageColor = season.Color,
-                    Title = stat.FullName,
-                    SubTitle = stat.TypeName,
-                    HasAnalyze = true,
-                    IsTappable = false,
-                    IsAnalyzeEnabled = true,
-                    IsEditEnabled = true,
-                    AnalyzeTapped = OnAnalyzeTapped,
-                    EditTapped = OnEditTapped
-                };
-                AddCard(card);
-            }
-            // The new-card tile shows only if the user may create here, so sample seasons hide it
-            // from non-admins.
-            if (Statistician.CanCreate(season))
-            {
-                AddNewCard("statistician", CardSmall.CardHt);
-            }
-        }
-
-        protected override void OnNewCardTapped(DXCard card)
-        {
-            Season season = data as Season;
-            var statForm = new StatisticianForm(null, season);
-            Shell.Instance.ShowDataForm(statForm);
-        }
-
-        /// <summary>
-        /// Gathers statistician-scoped analysis across the season, then shows it under the full
-        /// name.
-        /// </summary>
-        private async void OnAnalyzeTapped(DXCard card)
-        {
-            var statistician = card.Data as Statistician;
-            var season = data as Season;
-            var analyzeData = await statistician.BuildData(new AnalyzeData
-            {
-                Scope = "statistician",
-                ScopeObject = statistician,
-                Season = season
-            });
-            var analyzeForm = new AnalyzeForm("statistician", statistician.FullName, analyzeData);
-            Shell.Instance.ShowAnalyzeForm(analyzeForm);
-        }
-
-        /// <summary>
-        /// Opens the form in edit mode, bound to the card's statistician.
-        /// </summary>
-        private void OnEditTapped(DXCard card)
-        {
-            var stat = card.Data as Statistician;
-            var season = data as Season;
-            var statForm = new StatisticianForm(stat, season);
-            Shell.Instance.ShowDataForm(statForm);
         }
     }
 }
