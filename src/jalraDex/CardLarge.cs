@@ -16,7 +16,7 @@ namespace jalraDex
     public class CardLarge : CardBase
     {
         // Pages pass the same height to AddNewCard so that the "Add New" card matches
-        private const double CardHt = 430;
+        public const double CardHt = 430;
 
         private const double ButtonRowHt = 56;
 

@@ -71,7 +71,7 @@ namespace jalraDex
             }
 
             // Add the "..." card if there is room to create a new org
-            if (Organization.CanCreate()) AddNewCard("organization", 430);
+            if (Organization.CanCreate()) AddNewCard("organization", CardLarge.CardHt);
         }
 
         /// <summary>

@@ -175,7 +175,7 @@ namespace jalraDex
             valueBtn = new TorvoVik.UI.Control.Button.DXIconButton
             {
                 Resource = isShortUnits ? "analyze" : "measure",
-                Size = 27d,
+                Size = ButtonHt,
                 HasShadow = true,
                 IconColor = Action,
                 Margin = TorvoVik.Utils.DXUtils.Top(1),

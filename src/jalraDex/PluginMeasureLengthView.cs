@@ -133,7 +133,7 @@ namespace jalraDex
             valueBtn = new DXIconButton
             {
                 Resource = metric.IsShortUnits ? "analyze" : "measure",
-                Size = 27,
+                Size = ButtonHt,
                 HasShadow = true,
                 IconColor = DXStyle.Action,
                 Margin = DXUtils.Top(1),

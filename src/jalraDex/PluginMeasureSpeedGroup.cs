@@ -48,7 +48,7 @@ namespace jalraDex {
                 Text = DXString.Get("record.metric.count")
             };
             StyleHeader(countHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(countHeader, 1, 0);
 
             averageHeader = new DXLabel() {

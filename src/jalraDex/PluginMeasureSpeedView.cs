@@ -124,7 +124,7 @@ namespace jalraDex {
 
             keypadBtn = new DXIconButton() {
                 Resource = "analyze",
-                Size = 27,
+                Size = ButtonHt,
                 HasShadow = true,
                 IconColor = DXStyle.Action,
                 Margin = DXUtils.Top(2),

@@ -54,7 +54,7 @@ namespace jalraDex
             countHeader = new DXLabel { Text = DXString.Get("record.metric.count") };
             StyleHeader(countHeader);
 
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(countHeader, 1, 0);
 
             // Average

@@ -59,7 +59,7 @@ namespace jalraDex {
                 Text = metric.Label2.ToUpper()
             };
             StyleHeader(convertHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(convertHeader, 1, 0);
 
             percentHeader = new DXLabel() {

@@ -63,7 +63,7 @@ namespace jalraDex
 
             convertHeader = new DXLabel { Text = metric.Label2.ToUpper() };
             StyleHeader(convertHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(convertHeader, 1, 0);
 
             percentHeader = new DXLabel { Text = DXString.Get("record.metric.eff") };

@@ -71,7 +71,7 @@ namespace jalraDex
 
             errorHeader = new DXLabel { Text = DXString.Get("record.metric.err") };
             StyleHeader(errorHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(errorHeader, 1, 0);
 
             percentHeader = new DXLabel { Text = DXString.Get("record.metric.pct") };

@@ -71,7 +71,7 @@ namespace jalraDex
 
             successHeader = new DXLabel { Text = DXString.Get("record.metric.success") };
             StyleHeader(successHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(successHeader, 1, 0);
 
             percentHeader = new DXLabel { Text = DXString.Get("record.metric.pct") };

@@ -59,7 +59,7 @@ namespace jalraDex
 				Text = DXString.Get("record.metric.count"),
 			};
 			StyleHeader(countHeader);
-			AddFixedColumn(35);
+			AddFixedColumn(ColumnWd);
 			Add(countHeader, 1, 0);
 
 			totalHeader = new DXLabel()
@@ -68,7 +68,7 @@ namespace jalraDex
 			};
 			StyleHeader(totalHeader);
 			// Non-integer totals need a wider column for the decimals.
-			AddFixedColumn(metric.IsIntegerValue ? 35 : 50);
+			AddFixedColumn(metric.IsIntegerValue ? ColumnWd : WideColumnWd);
 			Add(totalHeader, 2, 0);
 
 			countLbl = new DXLabel()

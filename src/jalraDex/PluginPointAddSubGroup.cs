@@ -45,11 +45,11 @@ namespace jalraDex
 
             countHeader = new DXLabel { Text = DXString.Get("record.metric.count") };
             StyleHeader(countHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(countHeader, 1, 0);
             totalHeader = new DXLabel { Text = DXString.Get("record.metric.total") };
             StyleHeader(totalHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(totalHeader, 2, 0);
 
             countLbl = new DXLabel();

@@ -184,7 +184,7 @@ namespace jalraDex
 				{
 					Resource = "reset",
 					IconColor = DXStyle.Action,
-					Size = 27,
+					Size = ButtonHt,
 					Margin = 0,
 					Horizontal = LayoutOptions.End,
 					Vertical = LayoutOptions.End,

@@ -293,12 +293,12 @@ namespace jalraDex
 
             countHeader = new DXLabel { Text = DXString.Get("record.metric.count") };
             StyleHeader(countHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(countHeader, 1, 0);
 
             averageHeader = new DXLabel { Text = DXString.Get("record.metric.avg") };
             StyleHeader(averageHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(averageHeader, 2, 0);
 
             countLbl = new DXLabel { };
@@ -538,12 +538,12 @@ namespace jalraDex
 
             countHeader = new DXLabel { Text = DXString.Get("record.metric.count") };
             StyleHeader(countHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(countHeader, 1, 0);
 
             averageHeader = new DXLabel { Text = DXString.Get("record.metric.avg") };
             StyleHeader(averageHeader);
-            AddFixedColumn(35);
+            AddFixedColumn(ColumnWd);
             Add(averageHeader, 2, 0);
 
             countLbl = new DXLabel { };

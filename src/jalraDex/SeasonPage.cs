@@ -53,7 +53,7 @@ namespace jalraDex
 
             // add card for creating new season
             if (Season.CanCreate(team))
-                AddNewCard("season", 430d);
+                AddNewCard("season", CardLarge.CardHt);
 
             // The season list clears the remembered launch path, so a relaunch does not jump back
             // into a season.

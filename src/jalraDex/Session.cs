@@ -94,7 +94,7 @@ namespace jalraDex
             // The app version is fixed in code, so it must be changed here for each release.
             Session session = new Session()
             {
-                AppVersion = "1.3.6",
+                AppVersion = App.AppVersion,
                 Platform = DXDevice.Platform,
                 Idiom = DXDevice.Idiom,
                 Model = DXDevice.Model,

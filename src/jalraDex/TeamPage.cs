@@ -51,7 +51,7 @@ namespace jalraDex
 
             if (Team.CanCreate(org))
             {
-                AddNewCard("team", 430);
+                AddNewCard("team", CardLarge.CardHt);
             }
         }
 
