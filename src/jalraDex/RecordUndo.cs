@@ -45,7 +45,7 @@ namespace jalraDex
             if (stat != null)
             {
                 undoStack.Add(stat);
-                MessagingCenter.Send(this, $"RecordUndoPush", stat);
+                MessagingCenter.Send(this, "RecordUndoPush", stat);
             }
         }
 
@@ -60,7 +60,7 @@ namespace jalraDex
 
                 // Listeners hear of the pop before the stat is deleted, and the entry is removed
                 // only after the delete finishes.
-                MessagingCenter.Send(this, $"RecordUndoPop", stat);
+                MessagingCenter.Send(this, "RecordUndoPop", stat);
                 await stat.Delete(true);
                 undoStack.RemoveAt(lastIndex);
             }
@@ -102,7 +102,7 @@ namespace jalraDex
 
                 foreach (Stat stat in activity.Stats)
                 {                  
-                    MessagingCenter.Send(this, $"RecordRestore", stat);
+                    MessagingCenter.Send(this, "RecordRestore", stat);
                 }
             }
             catch
